@@ -1,0 +1,185 @@
+using System;
+
+namespace Rendarix.View.ValdeVex
+{
+    public static class IconResource
+    {
+        public const string AssemblyName = "/Rendarix.View.ValdeVex;component";
+
+        public const string XNADisplayApp = "/Images/AppBar/appbar.transform.up.png";
+        public const string SilverlightDisplayApp = "/Images/AppBar/appbar.transform.down.png";
+        public const string RouteApp = "/Images/AppBar/appbar.route.png";
+        public const string SearchApp = "/Images/AppBar/appbar.search.png";
+        public const string BusApp = "/Images/AppBar/appbar.bus.png";
+        public const string SendToFriendApp = "/Images/AppBar/appbar.sendToFriend.png";
+        public const string FeedbackApp = "/Images/AppBar/appbar.feedback.png";
+        public const string Search = "/Rendarix.View.ValdeVex;component/Images/Common/Search.png";
+        public const string Destination = "/Rendarix.View.ValdeVex;component/Images/Common/Destination.png";
+        public const string Collection = "/Rendarix.View.ValdeVex;component/Images/Common/Collection.png";
+        public const string EndRound = "/Rendarix.View.ValdeVex;component/Images/Route/click_DestPos.png";
+        public const string StartRound = "/Rendarix.View.ValdeVex;component/Images/Route/click_StarPos.png";
+        public const string Exchanged = "/Rendarix.View.ValdeVex;component/Images/Route/ExchangePoint.png";
+        public const string StartPoint = "/Rendarix.View.ValdeVex;component/Images/Route/StarPos.png";
+        public const string EndPoint = "/Rendarix.View.ValdeVex;component/Images/Route/DestPos.png";
+        public const string MyLocation = "/Rendarix.View.ValdeVex;component/Images/Route/myLocation.png";
+        public const string InMap = "/Rendarix.View.ValdeVex;component/Images/Route/selectedInMap.png";
+        public const string WhiteWalk = "/Rendarix.View.ValdeVex;component/Images/Route/white_walk.png";
+        public const string WhiteBus = "/Rendarix.View.ValdeVex;component/Images/Route/white_bus.png";
+        public const string WhiteCar = "/Rendarix.View.ValdeVex;component/Images/Route/white_car.png";
+        public const string GrayWalk = "/Rendarix.View.ValdeVex;component/Images/Route/gray_walk.png";
+        public const string GrayBus = "/Rendarix.View.ValdeVex;component/Images/Route/gray_bus.png";
+        public const string GrayCar = "/Rendarix.View.ValdeVex;component/Images/Route/gray_car.png";
+    }
+
+    public static class TextResource
+    {
+        public const string Help = "帮助";
+        public const string Accept = "接受";
+        public const string AcceptInfoOne = "使用本服务可能会导致通过您的运营商的网络传输数据。并非所有服务都能随时可用或始终准确。您在使用本服务时应保证安全第一。使用服务时可能需要发送您的位置信息。";
+        public const string AcceptInfoTwo = "我们可能会收集您使用手机和此服务的信息，以改进我们的产品，并为您提供更好的体验。";
+        public const string AcceptInfoThree = "接受即表示您已经阅读并同意接受";
+        public const string Address = "地址";
+        public const string AddFavoriteGroup = "增加分组";
+        public const string And = "和";
+        public const string Around = "周边";
+        public const string AroundClass = "周边分类";
+        public const string AroundSearch = "周边搜索";
+        public const string Bus = "公交";
+        public const string BusIntervalTime = "发车间隔";
+        public const string BusStartToEndTime = "首末车时间";
+        public const string BusStationCount = "站点数";
+        public const string BusTicketingType = "售票类型";
+        public const string BusWholeLength = "全程距离";
+        public const string BusWholeTime = "全程时间";
+        public const string CalculateCondition = "路线计算条件";
+        public const string BusRouteCondition = "公交计算条件";
+        public const string Carfare = "全程票价";
+        public const string ClearResult = "快速返回";
+        public const string CollectionPack = "收藏夹";
+        public const string CreateTime = "创建时间";
+        public const string DisplayZoomControl = "显示缩放控件";
+        public const string DebugSetting = "Debug设置";
+        public const string DestinationSetting = "设为目的地";
+        public const string Detail = "详情";
+        public const string Feedback = "反馈意见";
+        public const string InputInterestText = "输入名称或首字母";
+        public const string InputBusText = "输入要查询的公交线路";
+        public const string InputStationText = "输入要查询的公交站点";
+        public const string InputName = "输入名称或首字母";
+        public const string Layer = "图层";
+        public const string Location = "标记点";
+        public const string DisplayLocation = "显示标记点";
+        public const string MapColor = "地图色";
+        public const string Mode = "模式";
+        public const string More = "更多";
+        public const string MorePrivacyInfo = "关于隐私保护的更多信息";
+        public const string MyLocation = "我的位置";
+        public const string Name = "名称";
+        public const string NextPage = "下一页";
+        public const string GroupNameTitle = "组名：";
+        public const string PreviousPage = "上一页";
+        public const string PrivacyStatement = "隐私政策";
+        public const string Remark = "备注";
+        public const string RGRoute = "驾车路线";
+        public const string Route = "线路";
+        public const string RouteCalculate = "规划路线";
+        public const string RouteDetail = "路线详情";
+        public const string Result = "结果";
+        public const string Search = "搜索";
+        public const string SelectInMap = "从地图上选择";
+        public const string SelectionClass = "选择您要查询的分类";
+        public const string ServiceClause = "服务条款";
+        public const string SetDestination = "设置目的地";
+        public const string SetStart = "设置起始点";
+        public const string Setting = "设置";
+        public const string SearchBus = "查公交";
+        public const string StartSetting = "设为起始点";
+        public const string Station = "站点";
+        public const string SwitchDisplay = "切换显示";
+        public const string System = "系统";
+        public const string Support = "支持";
+        public const string ShareSoftware = "分享软件";
+        public const string Share = "分享";
+        public const string Telephone = "电话";
+        public const string UseMyLocation = "使用我的位置";
+        public const string UUEEye = "悠悠电子眼";
+        public const string UUNavi = "悠悠导航";
+        public const string Perform = "确定";
+
+        public const string ByActivity = "活动";
+        public const string ByClass = "分类";
+        public const string ByName = "名称";
+
+        public const string SendToFriendInfo = "我正在用悠悠手机地图，一款免费的手机地图，用起来非常方便！向你推荐一下，下载地址 http://www.mapvendor.example/download?type=map";
+        public const string WalkRoute = "步行路线";
+
+        public const string WarnSetEndPointMessage = "请先设置目的地再计算";
+        public const string WarnSetStartandEndPointMessage = "请先设置起止点再计算";
+        public const string WarnSetStartPointMessage = "请先设置起始点再计算";
+        public const string UseStatementKey = "欢迎使用悠悠手机地图！由于交通建设的快速发展，可能会出现电子地图与实际道路交通指示不一致的情况，请按实际道路行驶。";
+        public const string CheckUpdate = "检查更新";
+
+        public const string CommendRouteText = "推荐路线";
+        public const string AvoidHighWayText = "少走高速";
+        public const string DistanceFirstText = "距离优先";
+
+        public const string VersionKey = "1.8.2";
+        public const string QQKey = "10000001";
+        public const string LocationPrivacyTitle = "地理位置隐私说明：";
+        public const string LocationPrivacyInfo = "我们的程序会利用您位置数据，位置数据显示您目前所在的位置。未经您的许可，我们不会收集并共享您的位置数据。您可随时在设置中禁用”我的位置”。";
+        public const string DeepLink = "http://windowsphone.com/s?appid=YOUR_APP_ID";
+        public const string NoUpgrade = "未检测到新的版本！";
+        public const string Eat = "吃饭";
+        public const string Lav = "上厕所";
+        public const string Money = "取钱";
+        public const string Shopping = "买东西";
+        public const string Park = "停车";
+        public const string Sick = "看病";
+        public const string Drug = "买药";
+        public const string Indoor = "室内";
+        public const string Free = "休闲";
+        public const string Outdoor = "室外";
+        public const string Play = "游玩";
+        public const string ClassEat = "餐饮";
+        public const string ClassShop = "超市";
+        public const string ClassPlay = "娱乐";
+        public const string ClassHotel = "宾馆";
+        public const string ClassGas = "加油站";
+        public const string ClassPark = "停车场";
+        public const string ClassBlank = "银行";
+        public const string ClassATM = "ATM";
+        public const string ClassHospital = "医疗";
+        public const string ClassLav = "公厕";
+        public const string ClassAll = "全部";
+        public const string ClassOther = "其他分类";
+        public const string AroundMark = "*只列出了常用的活动，如果没有列出您想要的信息，您可以通过\"分类\"或者\"名称\"进行搜索。";
+        public const string About = "关于";
+        public const string Version = "产品版本";
+        public const string Copyright = "版权所有";
+        public const string CoNameKey = "Example Mapping Co.";
+        public const string Web = "新浪微博";
+        public const string WebAd = "悠悠官网";
+        public const string WebAdKey = "http://www.mapvendor.example";
+        public const string WebKey = "悠悠位置服务";
+        public const string DataApplier = "数据提供商";
+        public const string DataApplierKey = "易图通科技（北京）有限公司";
+        public const string UseStatement = "使用声明";
+        public const string ServiceAegis = "技术支持";
+        public const string ServiceAegisKey = "http://www.mapvendor.example/support";
+        public const string CommendToFriend = "推荐好友";
+        public const string QQInfo = "QQ讨论群";
+        public const string ServiceLink = "http://www.mapvendor.example/service-terms";
+        public const string ServiceAegisLink = "http://www.mapvendor.example/support";
+        public const string UUWbLink = "http://weibo.com/example_maps";
+        public const string PrivacyLink = "http://www.mapvendor.example/privacy-policy";
+        public const string Commend = "推荐";
+        public const string Expect = "敬请期待";
+        public const string LoveApp = "爱应用";
+        public const string MoreInfo = "更多信息";
+        public const string TMQQ = "腾讯微博";
+        public const string BusinessQQ = "商务QQ";
+        public const string BusinessQQKey = "10000002";
+        public const string BusinessEmail = "商务邮箱";
+        public const string BusinessEmailKey = "business@mapvendor.example";
+    }
+}

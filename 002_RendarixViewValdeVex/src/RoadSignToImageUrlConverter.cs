@@ -1,0 +1,76 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using Elnodor.LBS;
+namespace Rendarix.View.ValdeVex
+{
+    /// <summary>
+    /// Maps a guide code to a PNG path under Images/RouteSign. For example, TurnLeft gives
+    /// ".../RouteSign/TurnLeft.png". Unlisted codes fall back to TurnForward.
+    /// </summary>
+    public class RoadSignToImageUrlConverter : IValueConverter
+    {
+        public object Convert(object value,
+                              Type targetType,
+                              object parameter,
+                              System.Globalization.CultureInfo culture)
+        {
+            string baseImageUrl = "/Rendarix.View.ValdeVex;component/Images/RouteSign/";
+            string pic = "";
+
+            // A null value, or one that is not an RGGuideCode, throws on this cast.
+            RGGuideCode code = (RGGuideCode)value;
+
+            switch (code)
+            {
+                case RGGuideCode.TurnLeftForward: // Left Forward
+                        pic = "TurnLeftForward";
+                    break;
+                case RGGuideCode.TurnLeft: // Left
+                        pic = "TurnLeft";
+                    break;
+                case RGGuideCode.TurnLeftBack: // Left Back
+                        pic = "TurnLeftBack";
+                    break;
+                case RGGuideCode.TurnRightForward: // Right Forward
+                        pic = "TurnRightForward";
+                    break;
+                case RGGuideCode.TurnRight: // Right
+                        pic = "TurnRight";
+                    break;
+                case RGGuideCode.TurnRightBack: // Right Back
+                        pic = "TurnRightBack";
+                    break;
+                case RGGuideCode.TurnBack: //Back
+                // The automatic left and right turns share the turn-back image.
+                case RGGuideCode.AutoTurnLeft:
+                case RGGuideCode.AutoTurnRight:
+                        pic = "TurnBack";
+                    break;
+                case RGGuideCode.InLoop: //In Loop
+                        pic = "InLoop";
+                    break;
+                case RGGuideCode.OutLoop: // Out Loop
+                    pic = "OutLoop";
+                    break;
+                default:
+                        pic = "TurnForward";
+                    break;
+            }
+
+            return baseImageUrl + pic + ".png";
+        }
+
+        /// <summary>
+        /// Conversion is one-way only.
+        /// </summary>
+        public object ConvertBack(object value,
+                                  Type targetType,
+                                  object parameter,
+                                  System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace Elnodor.LBS.History
+{
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Elnodor.LBS.History
+{
+    public class HistoryHittedEventArgs : EventArgs
+    {
+        public HistoryItem HistoryItem
+        {
+            get;
+            set;
+        }
+    }
+}
