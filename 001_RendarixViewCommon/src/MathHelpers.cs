@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Microsoft.Xna.Framework;
+using Point = System.Windows.Point;
 
 namespace Rendarix.View.Common
 {

@@ -1,0 +1,444 @@
+// Stand-in for the phone toolkit's controls that this project's XAML and code use (PhoneTextBox,
+// ListPicker, ToggleSwitch, PerformanceProgressBar, WrapPanel, ContextMenu, MenuItem,
+// LongListSelector, the drag and flick gesture arguments), for this project's phone host: their values, selection and events; a hold
+// opens an element's context menu, a tap on a menu item clicks it, a tap on a toggle switch flips
+// it; a long list realises its groups' headers and items.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Markup;
+using System.Windows.Media;
+
+namespace Microsoft.Phone.Controls
+{
+    public class PhoneTextBox : TextBox
+    {
+        public string Hint { get; set; }
+
+        public ImageSource ActionIcon { get; set; }
+
+        public bool HidesActionItemWhenEmpty { get; set; }
+
+        public event EventHandler ActionIconTapped;
+
+        /// <summary>
+        /// Host: a tap on the box's action icon.
+        /// </summary>
+        public void PerformActionIconTap()
+        {
+            if (ActionIconTapped != null)
+            {
+                ActionIconTapped(this, EventArgs.Empty);
+            }
+        }
+    }
+
+    public enum ListPickerMode
+    {
+        Normal = 0,
+        Expanded = 1,
+        Full = 2,
+    }
+
+    public class ListPickerItem : ContentControl
+    {
+    }
+
+    public class ListPicker : Selector
+    {
+        public object Header { get; set; }
+
+        public DataTemplate FullModeItemTemplate { get; set; }
+
+        public object FullModeHeader { get; set; }
+
+        public ListPickerMode ListPickerMode { get; set; }
+
+        protected override bool IsItemItsOwnContainerOverride(object item)
+        {
+            return item is ListPickerItem;
+        }
+
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new ListPickerItem();
+        }
+
+        /// <summary>
+        /// A list picker shows its first item when it gets items (no SelectionChanged for that).
+        /// </summary>
+        internal override void OnItemsChanged()
+        {
+            base.OnItemsChanged();
+            if (this.SelectedIndex < 0 && this.Items.Count > 0)
+            {
+                Select(0, false);
+            }
+        }
+    }
+
+    public class ToggleSwitch : ContentControl
+    {
+        private bool? m_isChecked = false;
+
+        public object Header { get; set; }
+
+        public DataTemplate HeaderTemplate { get; set; }
+
+        /// <summary>
+        /// Raises Checked, Unchecked or Indeterminate when it changes.
+        /// </summary>
+        public bool? IsChecked
+        {
+            get { return m_isChecked; }
+            set
+            {
+                if (m_isChecked == value)
+                {
+                    return;
+                }
+                m_isChecked = value;
+                OnTargetPropertyChanged("IsChecked");
+                EventHandler<RoutedEventArgs> handler = value == true ? Checked : value == false ? Unchecked : Indeterminate;
+                if (handler != null)
+                {
+                    handler(this, new RoutedEventArgs { OriginalSource = this });
+                }
+            }
+        }
+
+        public event EventHandler<RoutedEventArgs> Checked;
+
+        public event EventHandler<RoutedEventArgs> Unchecked;
+
+        public event EventHandler<RoutedEventArgs> Indeterminate;
+
+        public event EventHandler<RoutedEventArgs> Click;
+
+        internal override bool OnMouseLeftButtonUpCore(MouseButtonEventArgs e)
+        {
+            if (this.IsEnabled)
+            {
+                this.IsChecked = this.IsChecked != true;
+                if (Click != null)
+                {
+                    Click(this, new RoutedEventArgs { OriginalSource = this });
+                }
+            }
+            return true;
+        }
+    }
+
+    public class PerformanceProgressBar : ProgressBar
+    {
+    }
+
+    public class WrapPanel : Panel
+    {
+        public Orientation Orientation { get; set; }
+
+        public double ItemWidth { get; set; }
+
+        public double ItemHeight { get; set; }
+    }
+
+    /// <summary>
+    /// A menu shown on a hold of the element it is attached to; its DataContext is that element's.
+    /// </summary>
+    public class ContextMenu : ItemsControl
+    {
+        private bool m_isOpen;
+
+        public bool IsOpen
+        {
+            get { return m_isOpen; }
+            set
+            {
+                if (m_isOpen == value)
+                {
+                    return;
+                }
+                m_isOpen = value;
+                RoutedEventHandler handler = value ? Opened : Closed;
+                if (handler != null)
+                {
+                    handler(this, new RoutedEventArgs { OriginalSource = this });
+                }
+            }
+        }
+
+        public bool IsZoomEnabled { get; set; }
+
+        public event RoutedEventHandler Opened;
+
+        public event RoutedEventHandler Closed;
+
+        internal UIElement Owner
+        {
+            get { return m_parent; }
+            set { m_parent = value; }
+        }
+    }
+
+    public static class ContextMenuService
+    {
+        public static readonly DependencyProperty ContextMenuProperty = DependencyProperty.RegisterAttached("ContextMenu", typeof(ContextMenu), typeof(ContextMenuService), new PropertyMetadata(null));
+
+        public static ContextMenu GetContextMenu(DependencyObject element)
+        {
+            return element != null ? (ContextMenu)element.GetValue(ContextMenuProperty) : null;
+        }
+
+        public static void SetContextMenu(DependencyObject element, ContextMenu value)
+        {
+            element.SetValue(ContextMenuProperty, value);
+            if (value != null)
+            {
+                value.Owner = element as UIElement;
+            }
+        }
+    }
+
+    public class HeaderedItemsControl : ItemsControl
+    {
+        public object Header { get; set; }
+
+        public DataTemplate HeaderTemplate { get; set; }
+    }
+
+    /// <summary>
+    /// A tap clicks the item and closes its context menu.
+    /// </summary>
+    public class MenuItem : HeaderedItemsControl
+    {
+        public ICommand Command { get; set; }
+
+        public object CommandParameter { get; set; }
+
+        public event RoutedEventHandler Click;
+
+        internal override bool OnMouseLeftButtonUpCore(MouseButtonEventArgs e)
+        {
+            if (!this.IsEnabled)
+            {
+                return true;
+            }
+            var menu = m_parent as ContextMenu;
+            if (menu != null)
+            {
+                menu.IsOpen = false;
+            }
+            if (Click != null)
+            {
+                Click(this, new RoutedEventArgs { OriginalSource = this });
+            }
+            if (this.Command != null && this.Command.CanExecute(this.CommandParameter))
+            {
+                this.Command.Execute(this.CommandParameter);
+            }
+            return true;
+        }
+    }
+
+    public class DragStartedGestureEventArgs : EventArgs
+    {
+    }
+
+    public class DragDeltaGestureEventArgs : EventArgs
+    {
+        public double HorizontalChange { get; set; }
+
+        public double VerticalChange { get; set; }
+    }
+
+    public class DragCompletedGestureEventArgs : EventArgs
+    {
+    }
+
+    public class FlickGestureEventArgs : EventArgs
+    {
+        public double Angle { get; set; }
+    }
+
+    public class GroupViewOpenedEventArgs : RoutedEventArgs
+    {
+        public GroupViewOpenedEventArgs(ItemsControl itemsControl)
+        {
+            this.ItemsControl = itemsControl;
+        }
+
+        public ItemsControl ItemsControl { get; private set; }
+    }
+
+    public class GroupViewClosingEventArgs : CancelEventArgs
+    {
+        public GroupViewClosingEventArgs(ItemsControl itemsControl, object selectedGroup)
+        {
+            this.ItemsControl = itemsControl;
+            this.SelectedGroup = selectedGroup;
+        }
+
+        public ItemsControl ItemsControl { get; private set; }
+
+        public object SelectedGroup { get; private set; }
+    }
+
+    /// <summary>
+    /// A list of groups (or of items, when flat): each group's header and items realised in turn,
+    /// following the groups' own collection changes.
+    /// </summary>
+    public class LongListSelector : ItemsControl
+    {
+        private readonly List<INotifyCollectionChanged> m_watchedGroups = new List<INotifyCollectionChanged>();
+
+        private ItemsControl m_groupView;
+
+        private object m_selectedItem;
+
+        public bool IsFlatList { get; set; }
+
+        public DataTemplate GroupHeaderTemplate { get; set; }
+
+        public DataTemplate GroupItemTemplate { get; set; }
+
+        public DataTemplate GroupFooterTemplate { get; set; }
+
+        public object ListHeader { get; set; }
+
+        public object ListFooter { get; set; }
+
+        public object SelectedItem
+        {
+            get { return m_selectedItem; }
+            set
+            {
+                object old = m_selectedItem;
+                m_selectedItem = value;
+                if (!object.Equals(old, value) && SelectionChanged != null)
+                {
+                    SelectionChanged(this, new SelectionChangedEventArgs(old != null ? new[] { old } : new object[0], value != null ? new[] { value } : new object[0]));
+                }
+            }
+        }
+
+        public event SelectionChangedEventHandler SelectionChanged;
+
+        public event EventHandler<GroupViewOpenedEventArgs> GroupViewOpened;
+
+        public event EventHandler<GroupViewClosingEventArgs> GroupViewClosing;
+
+        public void ScrollTo(object item)
+        {
+        }
+
+        public void ScrollToGroup(object group)
+        {
+        }
+
+        /// <summary>
+        /// Host: opens the group view (the list of groups, realised with GroupItemTemplate).
+        /// </summary>
+        public void DisplayGroupView()
+        {
+            m_groupView = new ItemsControl { ItemTemplate = this.GroupItemTemplate };
+            AttachChild(m_groupView);
+            m_groupView.ItemsSource = this.ItemsSource;
+            if (GroupViewOpened != null)
+            {
+                GroupViewOpened(this, new GroupViewOpenedEventArgs(m_groupView));
+            }
+        }
+
+        /// <summary>
+        /// Host: a group chosen in the open group view; GroupViewClosing may cancel the close.
+        /// </summary>
+        public void PerformGroupViewSelection(object group)
+        {
+            var args = new GroupViewClosingEventArgs(m_groupView, group);
+            if (GroupViewClosing != null)
+            {
+                GroupViewClosing(this, args);
+            }
+            if (!args.Cancel)
+            {
+                CloseGroupView();
+            }
+        }
+
+        public void CloseGroupView()
+        {
+            if (m_groupView != null)
+            {
+                DetachChild(m_groupView);
+                m_groupView = null;
+            }
+        }
+
+        internal override void OnItemsChanged()
+        {
+            foreach (INotifyCollectionChanged group in m_watchedGroups)
+            {
+                group.CollectionChanged -= OnGroupChanged;
+            }
+            m_watchedGroups.Clear();
+            if (!this.IsFlatList)
+            {
+                foreach (object item in this.Items)
+                {
+                    var group = item as INotifyCollectionChanged;
+                    if (group != null)
+                    {
+                        group.CollectionChanged += OnGroupChanged;
+                        m_watchedGroups.Add(group);
+                    }
+                }
+            }
+            base.OnItemsChanged();
+        }
+
+        private void OnGroupChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged();
+        }
+
+        internal override IEnumerable<KeyValuePair<object, DataTemplate>> RealisedItems()
+        {
+            if (this.IsFlatList)
+            {
+                foreach (KeyValuePair<object, DataTemplate> pair in base.RealisedItems())
+                {
+                    yield return pair;
+                }
+                yield break;
+            }
+            foreach (object group in this.Items)
+            {
+                yield return new KeyValuePair<object, DataTemplate>(group, this.GroupHeaderTemplate);
+                var items = group as IEnumerable;
+                if (items != null && !(group is string))
+                {
+                    foreach (object item in items)
+                    {
+                        yield return new KeyValuePair<object, DataTemplate>(item, this.ItemTemplate);
+                    }
+                }
+            }
+        }
+
+        internal override IList<UIElement> GetVisualChildren()
+        {
+            IList<UIElement> children = base.GetVisualChildren();
+            if (m_groupView != null)
+            {
+                children.Add(m_groupView);
+            }
+            return children;
+        }
+    }
+}

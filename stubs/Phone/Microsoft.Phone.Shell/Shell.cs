@@ -1,0 +1,224 @@
+// Stand-in for the phone SDK's SystemTray, ProgressIndicator and PhoneApplicationService, for this
+// project's phone host: the tray's state per page (the static properties act on the frame's
+// current page), the progress indicator's values, and the application service's lifetime events,
+// raised when the host starts and stops the application's lifetime objects.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace Microsoft.Phone.Shell
+{
+    public class ProgressIndicator : DependencyObject
+    {
+        public ProgressIndicator()
+        {
+            this.IsVisible = true;
+        }
+
+        public bool IsVisible { get; set; }
+
+        public bool IsIndeterminate { get; set; }
+
+        public string Text { get; set; }
+
+        public double Value { get; set; }
+    }
+
+    public static class SystemTray
+    {
+        public static readonly DependencyProperty IsVisibleProperty = DependencyProperty.RegisterAttached("IsVisible", typeof(bool), typeof(SystemTray), new PropertyMetadata(true));
+
+        public static readonly DependencyProperty OpacityProperty = DependencyProperty.RegisterAttached("Opacity", typeof(double), typeof(SystemTray), new PropertyMetadata(1.0));
+
+        public static readonly DependencyProperty ProgressIndicatorProperty = DependencyProperty.RegisterAttached("ProgressIndicator", typeof(ProgressIndicator), typeof(SystemTray), new PropertyMetadata(null));
+
+        private static readonly DependencyObject s_noPage = new DependencyObject();
+
+        /// <summary>
+        /// The frame's current page, or a holder used before any page is shown.
+        /// </summary>
+        private static DependencyObject CurrentPage
+        {
+            get
+            {
+                var frame = Application.Current != null ? Application.Current.RootVisual as ContentControl : null;
+                return frame != null && frame.Content is DependencyObject ? (DependencyObject)frame.Content : s_noPage;
+            }
+        }
+
+        public static bool IsVisible
+        {
+            get { return GetIsVisible(CurrentPage); }
+            set { SetIsVisible(CurrentPage, value); }
+        }
+
+        public static double Opacity
+        {
+            get { return GetOpacity(CurrentPage); }
+            set { SetOpacity(CurrentPage, value); }
+        }
+
+        public static ProgressIndicator ProgressIndicator
+        {
+            get { return GetProgressIndicator(CurrentPage); }
+            set { SetProgressIndicator(CurrentPage, value); }
+        }
+
+        public static Color BackgroundColor { get; set; }
+
+        public static Color ForegroundColor { get; set; }
+
+        public static bool GetIsVisible(DependencyObject element)
+        {
+            return (bool)element.GetValue(IsVisibleProperty);
+        }
+
+        public static void SetIsVisible(DependencyObject element, bool isVisible)
+        {
+            element.SetValue(IsVisibleProperty, isVisible);
+        }
+
+        public static double GetOpacity(DependencyObject element)
+        {
+            return (double)element.GetValue(OpacityProperty);
+        }
+
+        public static void SetOpacity(DependencyObject element, double opacity)
+        {
+            element.SetValue(OpacityProperty, opacity);
+        }
+
+        public static ProgressIndicator GetProgressIndicator(DependencyObject element)
+        {
+            return (ProgressIndicator)element.GetValue(ProgressIndicatorProperty);
+        }
+
+        public static void SetProgressIndicator(DependencyObject element, ProgressIndicator progressIndicator)
+        {
+            element.SetValue(ProgressIndicatorProperty, progressIndicator);
+        }
+    }
+
+    public enum IdleDetectionMode
+    {
+        Enabled = 0,
+        Disabled = 1,
+    }
+
+    public enum StartupMode
+    {
+        Launch = 0,
+        Activate = 1,
+    }
+
+    public sealed class LaunchingEventArgs : EventArgs
+    {
+    }
+
+    public sealed class ActivatedEventArgs : EventArgs
+    {
+        public bool IsApplicationInstancePreserved { get; internal set; }
+    }
+
+    public sealed class DeactivatedEventArgs : EventArgs
+    {
+    }
+
+    public sealed class ClosingEventArgs : EventArgs
+    {
+    }
+
+    /// <summary>
+    /// The application's lifetime service: Launching when the host starts the app, Closing when
+    /// it ends it; Deactivated/Activated when the host sends the app away and back.
+    /// </summary>
+    public class PhoneApplicationService : IApplicationService, IApplicationLifetimeAware
+    {
+        private readonly Dictionary<string, object> m_state = new Dictionary<string, object>();
+
+        public PhoneApplicationService()
+        {
+            Current = this;
+        }
+
+        public static PhoneApplicationService Current { get; private set; }
+
+        public IDictionary<string, object> State
+        {
+            get { return m_state; }
+        }
+
+        public IdleDetectionMode UserIdleDetectionMode { get; set; }
+
+        public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
+
+        public StartupMode StartupMode { get; private set; }
+
+        public event EventHandler<LaunchingEventArgs> Launching;
+
+        public event EventHandler<ActivatedEventArgs> Activated;
+
+        public event EventHandler<DeactivatedEventArgs> Deactivated;
+
+        public event EventHandler<ClosingEventArgs> Closing;
+
+        public void StartService(ApplicationServiceContext context)
+        {
+        }
+
+        public void StopService()
+        {
+        }
+
+        public void Starting()
+        {
+        }
+
+        public void Started()
+        {
+            this.StartupMode = StartupMode.Launch;
+            if (Launching != null)
+            {
+                Launching(this, new LaunchingEventArgs());
+            }
+        }
+
+        public void Exiting()
+        {
+            if (Closing != null)
+            {
+                Closing(this, new ClosingEventArgs());
+            }
+        }
+
+        public void Exited()
+        {
+        }
+
+        /// <summary>
+        /// Host: the app is sent away (another app or a launcher takes the screen).
+        /// </summary>
+        public void PerformDeactivate()
+        {
+            if (Deactivated != null)
+            {
+                Deactivated(this, new DeactivatedEventArgs());
+            }
+        }
+
+        /// <summary>
+        /// Host: the app comes back (its instance kept, or restored after a tombstone).
+        /// </summary>
+        public void PerformActivate(bool isApplicationInstancePreserved)
+        {
+            this.StartupMode = StartupMode.Activate;
+            if (Activated != null)
+            {
+                Activated(this, new ActivatedEventArgs { IsApplicationInstancePreserved = isApplicationInstancePreserved });
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for the phone SDK's launchers (SMS, phone call, web browser), for this project's phone
+// host: Show reports what the phone would launch (System.Windows.PhoneReport).
+using System;
+using System.Windows;
+
+namespace Microsoft.Phone.Tasks
+{
+    public sealed class SmsComposeTask
+    {
+        public string To { get; set; }
+
+        public string Body { get; set; }
+
+        public void Show()
+        {
+            PhoneReport.Write("SmsComposeTask To=" + this.To + " Body=" + this.Body);
+        }
+    }
+
+    public sealed class PhoneCallTask
+    {
+        public string PhoneNumber { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public void Show()
+        {
+            PhoneReport.Write("PhoneCallTask PhoneNumber=" + this.PhoneNumber + " DisplayName=" + this.DisplayName);
+        }
+    }
+
+    public sealed class WebBrowserTask
+    {
+        public Uri Uri { get; set; }
+
+        [Obsolete("Use Uri")]
+        public string URL
+        {
+            get { return this.Uri != null ? this.Uri.OriginalString : null; }
+            set { this.Uri = value != null ? new Uri(value, UriKind.RelativeOrAbsolute) : null; }
+        }
+
+        public void Show()
+        {
+            PhoneReport.Write("WebBrowserTask Uri=" + (this.Uri != null ? this.Uri.OriginalString : null));
+        }
+    }
+}

@@ -1,0 +1,138 @@
+// Stand-in for Silverlight's System.Windows.Input (gesture, key, mouse and manipulation event
+// arguments, keys, input scopes), for this project's phone host: the arguments the host's input
+// raises through UIElement.Perform*.
+using System;
+using System.Collections.Generic;
+
+namespace System.Windows.Input
+{
+    public enum Key
+    {
+        None = 0,
+        Back = 1,
+        Tab = 2,
+        Enter = 3,
+        Space = 9,
+        Unknown = 255,
+    }
+
+    public class GestureEventArgs : RoutedEventArgs
+    {
+        public bool Handled { get; set; }
+
+        public Point GetPosition(UIElement relativeTo)
+        {
+            return new Point();
+        }
+    }
+
+    public class KeyEventArgs : RoutedEventArgs
+    {
+        public KeyEventArgs(Key key)
+        {
+            this.Key = key;
+        }
+
+        public Key Key { get; private set; }
+
+        public int PlatformKeyCode { get; set; }
+
+        public bool Handled { get; set; }
+    }
+
+    public delegate void KeyEventHandler(object sender, KeyEventArgs e);
+
+    public class MouseEventArgs : RoutedEventArgs
+    {
+        public Point GetPosition(UIElement relativeTo)
+        {
+            return new Point();
+        }
+    }
+
+    public class MouseButtonEventArgs : MouseEventArgs
+    {
+        public bool Handled { get; set; }
+    }
+
+    public delegate void MouseEventHandler(object sender, MouseEventArgs e);
+
+    public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
+
+    public class ManipulationStartedEventArgs : RoutedEventArgs
+    {
+        public bool Handled { get; set; }
+
+        public Point ManipulationOrigin { get; set; }
+
+        public UIElement ManipulationContainer { get; set; }
+
+        public void Complete()
+        {
+        }
+    }
+
+    public class ManipulationDeltaEventArgs : RoutedEventArgs
+    {
+        public bool Handled { get; set; }
+    }
+
+    public class ManipulationCompletedEventArgs : RoutedEventArgs
+    {
+        public bool Handled { get; set; }
+    }
+
+    /// <summary>
+    /// The element that has the keyboard focus; Control.Focus moves it.
+    /// </summary>
+    public static class FocusManager
+    {
+        private static object s_focused;
+
+        public static object GetFocusedElement()
+        {
+            return s_focused;
+        }
+
+        internal static void SetFocusedElement(UIElement element)
+        {
+            var previous = s_focused as UIElement;
+            if (previous == element)
+            {
+                return;
+            }
+            s_focused = element;
+            if (previous != null)
+            {
+                previous.RaiseLostFocus();
+            }
+            element.RaiseGotFocus();
+        }
+    }
+
+    public enum InputScopeNameValue
+    {
+        Default,
+        Url,
+        EmailSmtpAddress,
+        Number,
+        TelephoneNumber,
+        Text,
+        Search,
+    }
+
+    public class InputScopeName
+    {
+        public InputScopeNameValue NameValue { get; set; }
+    }
+
+    public class InputScope
+    {
+        public InputScope()
+        {
+            this.Names = new List<InputScopeName>();
+        }
+
+        public IList<InputScopeName> Names { get; private set; }
+    }
+}

@@ -1,0 +1,303 @@
+// Stand-in for Silverlight's System.Windows.Media (brushes, colours, fonts, transforms and
+// projections, VisualTreeHelper), for this project's phone host: values only, nothing is drawn.
+// Transforms and projections keep their values as dependency properties so storyboards can set
+// them.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+
+namespace System.Windows.Media
+{
+    public struct Color
+    {
+        public byte A { get; set; }
+
+        public byte R { get; set; }
+
+        public byte G { get; set; }
+
+        public byte B { get; set; }
+
+        public static Color FromArgb(byte a, byte r, byte g, byte b)
+        {
+            return new Color { A = a, R = r, G = g, B = b };
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}{3:X2}", A, R, G, B);
+        }
+    }
+
+    public static class Colors
+    {
+        public static Color Black
+        {
+            get { return Color.FromArgb(255, 0, 0, 0); }
+        }
+
+        public static Color White
+        {
+            get { return Color.FromArgb(255, 255, 255, 255); }
+        }
+
+        public static Color Transparent
+        {
+            get { return Color.FromArgb(0, 255, 255, 255); }
+        }
+
+        public static Color Gray
+        {
+            get { return Color.FromArgb(255, 128, 128, 128); }
+        }
+
+        public static Color DarkGray
+        {
+            get { return Color.FromArgb(255, 169, 169, 169); }
+        }
+
+        public static Color LightGray
+        {
+            get { return Color.FromArgb(255, 211, 211, 211); }
+        }
+
+        public static Color Red
+        {
+            get { return Color.FromArgb(255, 255, 0, 0); }
+        }
+
+        public static Color Green
+        {
+            get { return Color.FromArgb(255, 0, 128, 0); }
+        }
+
+        public static Color Blue
+        {
+            get { return Color.FromArgb(255, 0, 0, 255); }
+        }
+
+        public static Color Orange
+        {
+            get { return Color.FromArgb(255, 255, 165, 0); }
+        }
+
+        public static Color Yellow
+        {
+            get { return Color.FromArgb(255, 255, 255, 0); }
+        }
+    }
+
+    public abstract class Brush : DependencyObject
+    {
+        public double Opacity { get; set; }
+    }
+
+    public sealed class SolidColorBrush : Brush
+    {
+        public SolidColorBrush()
+        {
+            this.Opacity = 1.0;
+        }
+
+        public SolidColorBrush(Color color)
+            : this()
+        {
+            this.Color = color;
+        }
+
+        public Color Color { get; set; }
+
+        public override string ToString()
+        {
+            return this.Color.ToString();
+        }
+    }
+
+    public class FontFamily
+    {
+        public FontFamily(string familyName)
+        {
+            this.Source = familyName;
+        }
+
+        public string Source { get; private set; }
+
+        public override string ToString()
+        {
+            return this.Source;
+        }
+    }
+
+    public abstract class ImageSource : DependencyObject
+    {
+    }
+
+    public enum Stretch
+    {
+        None = 0,
+        Fill = 1,
+        Uniform = 2,
+        UniformToFill = 3,
+    }
+
+    public abstract class CacheMode : DependencyObject
+    {
+    }
+
+    public sealed class BitmapCache : CacheMode
+    {
+    }
+
+    public sealed class PointCollection : Collection<Point>
+    {
+    }
+
+    /// <summary>
+    /// With no layout, every transform maps a point onto itself.
+    /// </summary>
+    public abstract class GeneralTransform : DependencyObject
+    {
+        public Point Transform(Point point)
+        {
+            return point;
+        }
+
+        public bool TryTransform(Point inPoint, out Point outPoint)
+        {
+            outPoint = inPoint;
+            return true;
+        }
+    }
+
+    public abstract class Transform : GeneralTransform
+    {
+    }
+
+    public sealed class MatrixTransform : Transform
+    {
+    }
+
+    public sealed class ScaleTransform : Transform
+    {
+        public static readonly DependencyProperty ScaleXProperty = DependencyProperty.Register("ScaleX", typeof(double), typeof(ScaleTransform), new PropertyMetadata(1.0));
+
+        public static readonly DependencyProperty ScaleYProperty = DependencyProperty.Register("ScaleY", typeof(double), typeof(ScaleTransform), new PropertyMetadata(1.0));
+
+        public double ScaleX
+        {
+            get { return (double)GetValue(ScaleXProperty); }
+            set { SetValue(ScaleXProperty, value); }
+        }
+
+        public double ScaleY
+        {
+            get { return (double)GetValue(ScaleYProperty); }
+            set { SetValue(ScaleYProperty, value); }
+        }
+
+        public double CenterX { get; set; }
+
+        public double CenterY { get; set; }
+    }
+
+    public sealed class TranslateTransform : Transform
+    {
+        public double X { get; set; }
+
+        public double Y { get; set; }
+    }
+
+    public abstract class Projection : DependencyObject
+    {
+    }
+
+    public sealed class PlaneProjection : Projection
+    {
+        public static readonly DependencyProperty LocalOffsetXProperty = Register("LocalOffsetX");
+
+        public static readonly DependencyProperty LocalOffsetYProperty = Register("LocalOffsetY");
+
+        public static readonly DependencyProperty LocalOffsetZProperty = Register("LocalOffsetZ");
+
+        public static readonly DependencyProperty RotationXProperty = Register("RotationX");
+
+        public static readonly DependencyProperty RotationYProperty = Register("RotationY");
+
+        public static readonly DependencyProperty RotationZProperty = Register("RotationZ");
+
+        private static DependencyProperty Register(string name)
+        {
+            return DependencyProperty.Register(name, typeof(double), typeof(PlaneProjection), new PropertyMetadata(0.0));
+        }
+
+        public double LocalOffsetX
+        {
+            get { return (double)GetValue(LocalOffsetXProperty); }
+            set { SetValue(LocalOffsetXProperty, value); }
+        }
+
+        public double LocalOffsetY
+        {
+            get { return (double)GetValue(LocalOffsetYProperty); }
+            set { SetValue(LocalOffsetYProperty, value); }
+        }
+
+        public double LocalOffsetZ
+        {
+            get { return (double)GetValue(LocalOffsetZProperty); }
+            set { SetValue(LocalOffsetZProperty, value); }
+        }
+
+        public double RotationX
+        {
+            get { return (double)GetValue(RotationXProperty); }
+            set { SetValue(RotationXProperty, value); }
+        }
+
+        public double RotationY
+        {
+            get { return (double)GetValue(RotationYProperty); }
+            set { SetValue(RotationYProperty, value); }
+        }
+
+        public double RotationZ
+        {
+            get { return (double)GetValue(RotationZProperty); }
+            set { SetValue(RotationZProperty, value); }
+        }
+
+        public double CenterOfRotationX { get; set; }
+
+        public double CenterOfRotationY { get; set; }
+    }
+
+    /// <summary>
+    /// The element tree as the stand-in keeps it: panel children, content, realised items, popup
+    /// child.
+    /// </summary>
+    public static class VisualTreeHelper
+    {
+        public static int GetChildrenCount(DependencyObject reference)
+        {
+            var element = reference as UIElement;
+            return element != null ? element.GetVisualChildren().Count : 0;
+        }
+
+        public static DependencyObject GetChild(DependencyObject reference, int childIndex)
+        {
+            return ((UIElement)reference).GetVisualChildren()[childIndex];
+        }
+
+        public static DependencyObject GetParent(DependencyObject reference)
+        {
+            var element = reference as UIElement;
+            return element != null ? element.m_parent : null;
+        }
+
+        public static IEnumerable<UIElement> FindElementsInHostCoordinates(Point intersectingPoint, UIElement subtree)
+        {
+            return new UIElement[0];
+        }
+    }
+}

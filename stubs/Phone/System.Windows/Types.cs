@@ -1,0 +1,266 @@
+// Stand-in for Silverlight's small System.Windows value types and enums, for this project's phone
+// host: plain values, no layout behind them.
+using System;
+using System.Globalization;
+
+namespace System.Windows
+{
+    public enum Visibility
+    {
+        Visible = 0,
+        Collapsed = 1,
+    }
+
+    public enum HorizontalAlignment
+    {
+        Left = 0,
+        Center = 1,
+        Right = 2,
+        Stretch = 3,
+    }
+
+    public enum VerticalAlignment
+    {
+        Top = 0,
+        Center = 1,
+        Bottom = 2,
+        Stretch = 3,
+    }
+
+    public enum TextWrapping
+    {
+        Wrap = 1,
+        NoWrap = 2,
+    }
+
+    public enum TextAlignment
+    {
+        Center = 0,
+        Left = 1,
+        Right = 2,
+        Justify = 3,
+    }
+
+    public enum GridUnitType
+    {
+        Auto = 0,
+        Pixel = 1,
+        Star = 2,
+    }
+
+    public enum FlowDirection
+    {
+        LeftToRight = 0,
+        RightToLeft = 1,
+    }
+
+    public struct Thickness
+    {
+        public Thickness(double uniformLength)
+            : this(uniformLength, uniformLength, uniformLength, uniformLength)
+        {
+        }
+
+        public Thickness(double left, double top, double right, double bottom)
+            : this()
+        {
+            this.Left = left;
+            this.Top = top;
+            this.Right = right;
+            this.Bottom = bottom;
+        }
+
+        public double Left { get; set; }
+
+        public double Top { get; set; }
+
+        public double Right { get; set; }
+
+        public double Bottom { get; set; }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", Left, Top, Right, Bottom);
+        }
+    }
+
+    public struct CornerRadius
+    {
+        public CornerRadius(double uniformRadius)
+            : this(uniformRadius, uniformRadius, uniformRadius, uniformRadius)
+        {
+        }
+
+        public CornerRadius(double topLeft, double topRight, double bottomRight, double bottomLeft)
+            : this()
+        {
+            this.TopLeft = topLeft;
+            this.TopRight = topRight;
+            this.BottomRight = bottomRight;
+            this.BottomLeft = bottomLeft;
+        }
+
+        public double TopLeft { get; set; }
+
+        public double TopRight { get; set; }
+
+        public double BottomRight { get; set; }
+
+        public double BottomLeft { get; set; }
+    }
+
+    public struct Point
+    {
+        public Point(double x, double y)
+            : this()
+        {
+            this.X = x;
+            this.Y = y;
+        }
+
+        public double X { get; set; }
+
+        public double Y { get; set; }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0},{1}", X, Y);
+        }
+    }
+
+    public struct Size
+    {
+        public Size(double width, double height)
+            : this()
+        {
+            this.Width = width;
+            this.Height = height;
+        }
+
+        public double Width { get; set; }
+
+        public double Height { get; set; }
+    }
+
+    public struct Rect
+    {
+        public Rect(double x, double y, double width, double height)
+            : this()
+        {
+            this.X = x;
+            this.Y = y;
+            this.Width = width;
+            this.Height = height;
+        }
+
+        public Rect(Point location, Size size)
+            : this(location.X, location.Y, size.Width, size.Height)
+        {
+        }
+
+        public double X { get; set; }
+
+        public double Y { get; set; }
+
+        public double Width { get; set; }
+
+        public double Height { get; set; }
+
+        public double Left
+        {
+            get { return X; }
+        }
+
+        public double Top
+        {
+            get { return Y; }
+        }
+
+        public double Right
+        {
+            get { return X + Width; }
+        }
+
+        public double Bottom
+        {
+            get { return Y + Height; }
+        }
+
+        public bool Contains(Point point)
+        {
+            return point.X >= X && point.X <= X + Width && point.Y >= Y && point.Y <= Y + Height;
+        }
+    }
+
+    public struct GridLength
+    {
+        public GridLength(double pixels)
+            : this(pixels, GridUnitType.Pixel)
+        {
+        }
+
+        public GridLength(double value, GridUnitType type)
+            : this()
+        {
+            this.Value = value;
+            this.GridUnitType = type;
+        }
+
+        public static GridLength Auto
+        {
+            get { return new GridLength(1.0, GridUnitType.Auto); }
+        }
+
+        public double Value { get; private set; }
+
+        public GridUnitType GridUnitType { get; private set; }
+
+        public bool IsAuto
+        {
+            get { return GridUnitType == GridUnitType.Auto; }
+        }
+
+        public bool IsStar
+        {
+            get { return GridUnitType == GridUnitType.Star; }
+        }
+
+        public bool IsAbsolute
+        {
+            get { return GridUnitType == GridUnitType.Pixel; }
+        }
+    }
+
+    /// <summary>
+    /// The length of a timeline: a time span, or Automatic.
+    /// </summary>
+    public struct Duration
+    {
+        private readonly TimeSpan? m_timeSpan;
+
+        public Duration(TimeSpan timeSpan)
+        {
+            m_timeSpan = timeSpan;
+        }
+
+        public static Duration Automatic
+        {
+            get { return new Duration(); }
+        }
+
+        public bool HasTimeSpan
+        {
+            get { return m_timeSpan.HasValue; }
+        }
+
+        public TimeSpan TimeSpan
+        {
+            get { return m_timeSpan ?? TimeSpan.Zero; }
+        }
+
+        public static implicit operator Duration(TimeSpan timeSpan)
+        {
+            return new Duration(timeSpan);
+        }
+    }
+}

@@ -1,0 +1,577 @@
+// Stand-in for Silverlight's UIElement and FrameworkElement, for this project's phone host:
+// elements keep their property values, sit in a parent/child tree (DataContext inherited down it,
+// names found up it), raise their events (input events bubble to the parents), and are neither
+// laid out nor drawn. The Perform* methods are the host's input: they raise what a finger or key
+// on the phone would.
+using System;
+using System.Collections.Generic;
+using System.Windows.Data;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace System.Windows
+{
+    public abstract class UIElement : DependencyObject
+    {
+        private Visibility m_visibility;
+
+        internal UIElement m_parent;
+
+        internal bool m_loaded;
+
+        protected UIElement()
+        {
+            this.Opacity = 1.0;
+            this.IsHitTestVisible = true;
+        }
+
+        #region Properties
+        public Visibility Visibility
+        {
+            get { return m_visibility; }
+            set
+            {
+                m_visibility = value;
+                OnTargetPropertyChanged("Visibility");
+            }
+        }
+
+        public double Opacity { get; set; }
+
+        public bool IsHitTestVisible { get; set; }
+
+        public Projection Projection { get; set; }
+
+        public Transform RenderTransform { get; set; }
+
+        public Point RenderTransformOrigin { get; set; }
+
+        public CacheMode CacheMode { get; set; }
+
+        public Size DesiredSize
+        {
+            get { return new Size(); }
+        }
+
+        public Size RenderSize
+        {
+            get { return new Size(); }
+        }
+        #endregion
+
+        #region Events
+        public event EventHandler<GestureEventArgs> Tap;
+
+        public event EventHandler<GestureEventArgs> DoubleTap;
+
+        public event EventHandler<GestureEventArgs> Hold;
+
+        public event KeyEventHandler KeyDown;
+
+        public event KeyEventHandler KeyUp;
+
+        public event RoutedEventHandler GotFocus;
+
+        public event RoutedEventHandler LostFocus;
+
+        public event MouseButtonEventHandler MouseLeftButtonDown;
+
+        public event MouseButtonEventHandler MouseLeftButtonUp;
+
+        public event MouseEventHandler MouseMove;
+
+        public event MouseEventHandler MouseEnter;
+
+        public event MouseEventHandler MouseLeave;
+
+        public event EventHandler<ManipulationStartedEventArgs> ManipulationStarted;
+
+        public event EventHandler<ManipulationDeltaEventArgs> ManipulationDelta;
+
+        public event EventHandler<ManipulationCompletedEventArgs> ManipulationCompleted;
+        #endregion
+
+        public void UpdateLayout()
+        {
+        }
+
+        public void InvalidateMeasure()
+        {
+        }
+
+        public void InvalidateArrange()
+        {
+        }
+
+        /// <summary>
+        /// No layout: every element stands at the origin.
+        /// </summary>
+        public GeneralTransform TransformToVisual(UIElement visual)
+        {
+            return new MatrixTransform();
+        }
+
+        public bool CaptureMouse()
+        {
+            return true;
+        }
+
+        public void ReleaseMouseCapture()
+        {
+        }
+
+        #region Host input
+        /// <summary>
+        /// A tap on this element: MouseLeftButtonDown/Up and Tap bubble from here up the tree
+        /// (a button clicks on the way).
+        /// </summary>
+        public void PerformTap()
+        {
+            var mouse = new MouseButtonEventArgs { OriginalSource = this };
+            Bubble(e => e.MouseLeftButtonDown, mouse, () => mouse.Handled);
+            mouse = new MouseButtonEventArgs { OriginalSource = this };
+            Bubble(e => e.OnMouseLeftButtonUpCore(mouse), () => mouse.Handled);
+            Bubble(e => e.MouseLeftButtonUp, mouse, () => false);
+            var args = new GestureEventArgs { OriginalSource = this };
+            Bubble(e => e.Tap, args, () => args.Handled);
+        }
+
+        public void PerformDoubleTap()
+        {
+            var args = new GestureEventArgs { OriginalSource = this };
+            Bubble(e => e.DoubleTap, args, () => args.Handled);
+        }
+
+        /// <summary>
+        /// A hold on this element; an element with a context menu opens it.
+        /// </summary>
+        public void PerformHold()
+        {
+            var args = new GestureEventArgs { OriginalSource = this };
+            Bubble(e => e.Hold, args, () => args.Handled);
+            Bubble(e => e.OnHoldCore(), () => false);
+        }
+
+        /// <summary>
+        /// A key pressed and released while this element has the focus.
+        /// </summary>
+        public void PerformKey(Key key)
+        {
+            var down = new KeyEventArgs(key) { OriginalSource = this };
+            Bubble(e => e.KeyDown, down, () => down.Handled);
+            var up = new KeyEventArgs(key) { OriginalSource = this };
+            Bubble(e => e.KeyUp, up, () => up.Handled);
+        }
+
+        public void PerformManipulationStarted()
+        {
+            var args = new ManipulationStartedEventArgs { OriginalSource = this };
+            Bubble(e => e.ManipulationStarted, args, () => args.Handled);
+        }
+
+        private void Bubble<T>(Func<UIElement, Delegate> handler, T args, Func<bool> handled)
+        {
+            for (UIElement element = this; element != null && !handled(); element = element.m_parent)
+            {
+                Delegate d = handler(element);
+                if (d != null)
+                {
+                    d.DynamicInvoke(element, args);
+                }
+            }
+        }
+
+        private void Bubble(Func<UIElement, bool> core, Func<bool> handled)
+        {
+            for (UIElement element = this; element != null && !handled(); element = element.m_parent)
+            {
+                if (core(element))
+                {
+                    return;
+                }
+            }
+        }
+
+        internal virtual bool OnMouseLeftButtonUpCore(MouseButtonEventArgs e)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// A hold opens the element's context menu, if it has one.
+        /// </summary>
+        internal virtual bool OnHoldCore()
+        {
+            Microsoft.Phone.Controls.ContextMenu menu = Microsoft.Phone.Controls.ContextMenuService.GetContextMenu(this);
+            if (menu == null)
+            {
+                return false;
+            }
+            menu.IsOpen = true;
+            return true;
+        }
+
+        internal void RaiseGotFocus()
+        {
+            if (GotFocus != null)
+            {
+                GotFocus(this, new RoutedEventArgs { OriginalSource = this });
+            }
+        }
+
+        internal void RaiseLostFocus()
+        {
+            if (LostFocus != null)
+            {
+                LostFocus(this, new RoutedEventArgs { OriginalSource = this });
+            }
+        }
+        #endregion
+
+        #region Tree
+        /// <summary>
+        /// The element's children in the tree (panel children, content, items, popup child).
+        /// </summary>
+        internal virtual IList<UIElement> GetVisualChildren()
+        {
+            return new UIElement[0];
+        }
+
+        /// <summary>
+        /// Joins a child to this element: parent set, inherited DataContext refreshed, Loaded
+        /// raised when this element is loaded.
+        /// </summary>
+        internal void AttachChild(UIElement child)
+        {
+            AttachChild(child, true);
+        }
+
+        internal void AttachChild(UIElement child, bool raiseLoaded)
+        {
+            if (child == null)
+            {
+                return;
+            }
+            child.m_parent = this;
+            child.InvalidateInheritedDataContext();
+            if (m_loaded && raiseLoaded)
+            {
+                RaiseLoaded(child);
+            }
+        }
+
+        internal void DetachChild(UIElement child)
+        {
+            if (child == null || child.m_parent != this)
+            {
+                return;
+            }
+            child.m_parent = null;
+            if (child.m_loaded)
+            {
+                RaiseUnloaded(child);
+            }
+            child.InvalidateInheritedDataContext();
+        }
+
+        internal virtual void InvalidateInheritedDataContext()
+        {
+            foreach (UIElement child in GetVisualChildren())
+            {
+                child.InvalidateInheritedDataContext();
+            }
+        }
+
+        internal static void RaiseLoaded(UIElement element)
+        {
+            if (element.m_loaded)
+            {
+                return;
+            }
+            element.m_loaded = true;
+            var fe = element as FrameworkElement;
+            if (fe != null)
+            {
+                fe.OnLoadedCore();
+            }
+            foreach (UIElement child in element.GetVisualChildren())
+            {
+                RaiseLoaded(child);
+            }
+        }
+
+        internal static void RaiseUnloaded(UIElement element)
+        {
+            if (!element.m_loaded)
+            {
+                return;
+            }
+            element.m_loaded = false;
+            var fe = element as FrameworkElement;
+            if (fe != null)
+            {
+                fe.OnUnloadedCore();
+            }
+            foreach (UIElement child in element.GetVisualChildren())
+            {
+                RaiseUnloaded(child);
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// A property that a two-way binding may push back to its source changed.
+        /// </summary>
+        internal virtual void OnTargetPropertyChanged(string propertyName)
+        {
+        }
+    }
+
+    public class FrameworkElement : UIElement
+    {
+        private object m_dataContext;
+
+        private bool m_hasDataContext;
+
+        private ResourceDictionary m_resources;
+
+        private Style m_style;
+
+        private List<BindingExpression> m_bindings;
+
+        /// <summary>
+        /// Names registered by the XAML (or template) whose root this element is.
+        /// </summary>
+        internal Dictionary<string, object> m_nameScope;
+
+        public FrameworkElement()
+        {
+            this.Width = double.NaN;
+            this.Height = double.NaN;
+            this.MaxWidth = double.PositiveInfinity;
+            this.MaxHeight = double.PositiveInfinity;
+            this.HorizontalAlignment = HorizontalAlignment.Stretch;
+            this.VerticalAlignment = VerticalAlignment.Stretch;
+        }
+
+        #region Properties
+        public string Name { get; set; }
+
+        public object Tag { get; set; }
+
+        public double Width { get; set; }
+
+        public double Height { get; set; }
+
+        public double MinWidth { get; set; }
+
+        public double MinHeight { get; set; }
+
+        public double MaxWidth { get; set; }
+
+        public double MaxHeight { get; set; }
+
+        public double ActualWidth
+        {
+            get { return double.IsNaN(this.Width) ? 0 : this.Width; }
+        }
+
+        public double ActualHeight
+        {
+            get { return double.IsNaN(this.Height) ? 0 : this.Height; }
+        }
+
+        public Thickness Margin { get; set; }
+
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+
+        public VerticalAlignment VerticalAlignment { get; set; }
+
+        public FlowDirection FlowDirection { get; set; }
+
+        public DependencyObject Parent
+        {
+            get { return m_parent; }
+        }
+
+        /// <summary>
+        /// Set here, or inherited from the nearest parent that has it set.
+        /// </summary>
+        public object DataContext
+        {
+            get
+            {
+                if (m_hasDataContext)
+                {
+                    return m_dataContext;
+                }
+                var parent = m_parent as FrameworkElement;
+                return parent != null ? parent.DataContext : null;
+            }
+            set
+            {
+                m_dataContext = value;
+                m_hasDataContext = true;
+                base.InvalidateInheritedDataContext();
+                RefreshBindings();
+            }
+        }
+
+        public ResourceDictionary Resources
+        {
+            get
+            {
+                if (m_resources == null)
+                {
+                    m_resources = new ResourceDictionary();
+                }
+                return m_resources;
+            }
+            set { m_resources = value; }
+        }
+
+        /// <summary>
+        /// Setting a style sets the values of its setters (BasedOn first) on this element.
+        /// </summary>
+        public Style Style
+        {
+            get { return m_style; }
+            set
+            {
+                m_style = value;
+                if (value != null)
+                {
+                    value.ApplyTo(this);
+                }
+            }
+        }
+        #endregion
+
+        #region Events
+        public event RoutedEventHandler Loaded;
+
+        public event RoutedEventHandler Unloaded;
+
+        public event SizeChangedEventHandler SizeChanged;
+
+        public event EventHandler LayoutUpdated;
+        #endregion
+
+        /// <summary>
+        /// The element or object registered under that name in the XAML this element belongs to.
+        /// </summary>
+        public object FindName(string name)
+        {
+            for (UIElement element = this; element != null; element = element.m_parent)
+            {
+                var fe = element as FrameworkElement;
+                object found;
+                if (fe != null && fe.m_nameScope != null && fe.m_nameScope.TryGetValue(name, out found))
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        public BindingExpression SetBinding(DependencyProperty dp, Binding binding)
+        {
+            var expression = new BindingExpression(this, dp, binding);
+            AddBinding(expression);
+            return expression;
+        }
+
+        public BindingExpression GetBindingExpression(DependencyProperty dp)
+        {
+            if (m_bindings != null)
+            {
+                foreach (var expression in m_bindings)
+                {
+                    if (expression.TargetProperty == dp)
+                    {
+                        return expression;
+                    }
+                }
+            }
+            return null;
+        }
+
+        internal void AddBinding(BindingExpression expression)
+        {
+            if (m_bindings == null)
+            {
+                m_bindings = new List<BindingExpression>();
+            }
+            m_bindings.RemoveAll(b => b.TargetProperty == expression.TargetProperty);
+            m_bindings.Add(expression);
+            expression.Refresh(false);
+        }
+
+        private void RefreshBindings()
+        {
+            if (m_bindings != null)
+            {
+                foreach (var expression in m_bindings.ToArray())
+                {
+                    expression.Refresh(false);
+                }
+            }
+        }
+
+        internal override void InvalidateInheritedDataContext()
+        {
+            if (m_hasDataContext)
+            {
+                return;
+            }
+            RefreshBindings();
+            base.InvalidateInheritedDataContext();
+        }
+
+        internal override void OnTargetPropertyChanged(string propertyName)
+        {
+            if (m_bindings != null)
+            {
+                foreach (var expression in m_bindings.ToArray())
+                {
+                    if (expression.TargetProperty.Name == propertyName)
+                    {
+                        expression.UpdateSource();
+                    }
+                }
+            }
+        }
+
+        internal virtual void OnLoadedCore()
+        {
+            if (Loaded != null)
+            {
+                Loaded(this, new RoutedEventArgs { OriginalSource = this });
+            }
+        }
+
+        internal virtual void OnUnloadedCore()
+        {
+            if (Unloaded != null)
+            {
+                Unloaded(this, new RoutedEventArgs { OriginalSource = this });
+            }
+        }
+
+        /// <summary>
+        /// The resource of that key here or in a parent, else in the application's resources.
+        /// </summary>
+        internal object FindResource(object key)
+        {
+            for (UIElement element = this; element != null; element = element.m_parent)
+            {
+                var fe = element as FrameworkElement;
+                if (fe != null && fe.m_resources != null && fe.m_resources.Contains(key))
+                {
+                    return fe.m_resources[key];
+                }
+            }
+            return Application.FindApplicationResource(key);
+        }
+    }
+}
