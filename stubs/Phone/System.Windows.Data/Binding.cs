@@ -156,6 +156,13 @@ namespace System.Windows.Data
             }
         }
 
+        internal void Release()
+        {
+            Unwatch();
+            m_evaluated = false;
+            m_lastSource = null;
+        }
+
         private void Unwatch()
         {
             for (int i = 0; i < m_watched.Length; i++)

@@ -55,6 +55,15 @@ namespace System.Windows.Input
         public bool Handled { get; set; }
     }
 
+    public class TextCompositionEventArgs : RoutedEventArgs
+    {
+        public string Text { get; set; }
+
+        public bool Handled { get; set; }
+    }
+
+    public delegate void TextCompositionEventHandler(object sender, TextCompositionEventArgs e);
+
     public delegate void MouseEventHandler(object sender, MouseEventArgs e);
 
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);

@@ -70,6 +70,8 @@ namespace System.Windows
 
         public event KeyEventHandler KeyUp;
 
+        public event TextCompositionEventHandler TextInput;
+
         public event RoutedEventHandler GotFocus;
 
         public event RoutedEventHandler LostFocus;
@@ -271,14 +273,28 @@ namespace System.Windows
             {
                 RaiseUnloaded(child);
             }
-            child.InvalidateInheritedDataContext();
+            child.ReleaseBindings();
         }
 
+        /// <summary>
+        /// The DataContext may have changed here: bindings whose source changed read it again.
+        /// </summary>
         internal virtual void InvalidateInheritedDataContext()
         {
             foreach (UIElement child in GetVisualChildren())
             {
                 child.InvalidateInheritedDataContext();
+            }
+        }
+
+        /// <summary>
+        /// Out of the tree: bindings stop following their sources until joined again.
+        /// </summary>
+        internal virtual void ReleaseBindings()
+        {
+            foreach (UIElement child in GetVisualChildren())
+            {
+                child.ReleaseBindings();
             }
         }
 
@@ -412,8 +428,7 @@ namespace System.Windows
             {
                 m_dataContext = value;
                 m_hasDataContext = true;
-                base.InvalidateInheritedDataContext();
-                RefreshBindings();
+                InvalidateInheritedDataContext();
             }
         }
 
@@ -520,12 +535,20 @@ namespace System.Windows
 
         internal override void InvalidateInheritedDataContext()
         {
-            if (m_hasDataContext)
-            {
-                return;
-            }
             RefreshBindings();
             base.InvalidateInheritedDataContext();
+        }
+
+        internal override void ReleaseBindings()
+        {
+            if (m_bindings != null)
+            {
+                foreach (var expression in m_bindings)
+                {
+                    expression.Release();
+                }
+            }
+            base.ReleaseBindings();
         }
 
         internal override void OnTargetPropertyChanged(string propertyName)
