@@ -1,0 +1,196 @@
+// Stand-in for the map, search, route and bus server's data, for this project's LbsServer: the one
+// made-up city (CityData.json) that every answer is computed from. Coordinates are the code's unit,
+// int longitude/latitude in 1/2560 arc-second (GCJ-02), as flat x,y arrays.
+using System;
+using System.IO;
+using System.Text.Json;
+
+namespace LbsServer
+{
+    /// <summary>
+    /// The server's data set: a city with its roads, areas, labelled places, POIs and bus lines.
+    /// </summary>
+    public sealed class CityData
+    {
+        #region Units
+
+        /// <summary>
+        /// Units in one degree (3600 x 2560).
+        /// </summary>
+        public const double UNITS_PER_DEGREE = 9216000.0;
+
+        private const double METERS_PER_DEGREE = 111319.49;
+
+        #endregion
+
+        #region Data
+
+        /// <summary>
+        /// Version of the map data served, named in the version answer.
+        /// </summary>
+        public int Version;
+        public City City;
+        public Feature[] Roads;
+        public Feature[] Areas;
+        public Place[] Places;
+        public Poi[] Pois;
+        public Place[] Stations;
+        public Line[] Lines;
+
+        #endregion
+
+        #region Load
+
+        /// <summary>
+        /// Reads the data set from a JSON file, or the one shipped in this assembly when path is null.
+        /// </summary>
+        public static CityData Load(string path)
+        {
+            using (Stream stream = path == null
+                ? typeof(CityData).Assembly.GetManifestResourceStream("LbsServer.CityData.json")
+                : File.OpenRead(path))
+            {
+                var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true, IncludeFields = true };
+                return JsonSerializer.Deserialize<CityData>(stream, options);
+            }
+        }
+
+        #endregion
+
+        #region Geometry
+
+        /// <summary>
+        /// Distance in metres between two points in the code's unit.
+        /// </summary>
+        public static double Meters(int[] a, int[] b)
+        {
+            double dy = (b[1] - a[1]) / UNITS_PER_DEGREE * METERS_PER_DEGREE;
+            double dx = (b[0] - a[0]) / UNITS_PER_DEGREE * METERS_PER_DEGREE
+                * Math.Cos((a[1] + b[1]) / 2.0 / UNITS_PER_DEGREE * Math.PI / 180);
+            return Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        /// <summary>
+        /// True when an admin code asked for covers the city: the same code, or its province
+        /// ("210000") or city ("210100") prefix.
+        /// </summary>
+        public bool InCity(string adminCode)
+        {
+            if (string.IsNullOrEmpty(adminCode))
+            {
+                return true;
+            }
+            string prefix = adminCode;
+            while (prefix.EndsWith("00") && prefix.Length > 2)
+            {
+                prefix = prefix.Substring(0, prefix.Length - 2);
+            }
+            return City.Code.StartsWith(prefix);
+        }
+
+        /// <summary>
+        /// True when the point lies within the area the data covers (50 km of the city's centre).
+        /// </summary>
+        public bool Covers(int[] point)
+        {
+            return Meters(point, City.Pt) < 50000;
+        }
+
+        /// <summary>
+        /// The POI nearest to the point within the given distance, or null.
+        /// </summary>
+        public Poi NearestPoi(int[] point, double withinMeters)
+        {
+            Poi nearest = null;
+            foreach (Poi poi in Pois)
+            {
+                double meters = Meters(point, poi.Pt);
+                if (meters < withinMeters)
+                {
+                    nearest = poi;
+                    withinMeters = meters;
+                }
+            }
+            return nearest;
+        }
+
+        public Place Station(int id)
+        {
+            return Array.Find(Stations, s => s.Id == id);
+        }
+
+        #endregion
+    }
+
+    public sealed class City
+    {
+        public string Name;
+        public string Province;
+        public string Code;
+        public int[] Pt;
+    }
+
+    /// <summary>
+    /// A road (kind highway, main or street; Pts a polyline whose crossings share vertices) or an
+    /// area (kind water, green or building; Pts a polygon).
+    /// </summary>
+    public sealed class Feature
+    {
+        public string Name;
+        public string Kind;
+        public int[] Pts;
+
+        public int Count
+        {
+            get { return Pts.Length / 2; }
+        }
+
+        public int[] Point(int index)
+        {
+            return new int[] { Pts[index * 2], Pts[index * 2 + 1] };
+        }
+    }
+
+    /// <summary>
+    /// A labelled place (kind district or landmark) or a bus station.
+    /// </summary>
+    public sealed class Place
+    {
+        public int Id;
+        public string Name;
+        public string Kind;
+        public int[] Pt;
+    }
+
+    /// <summary>
+    /// A POI: Type is the code's POI type code, Act the activity types it counts under.
+    /// </summary>
+    public sealed class Poi
+    {
+        public int Id;
+        public string Name;
+        public int Type;
+        public int[] Act;
+        public int[] Pt;
+        public string Addr;
+        public string Post;
+        public string Tel;
+    }
+
+    /// <summary>
+    /// A bus (Mode 0, Type BusLineType) or subway (Mode 1, Type SubwayLineType) line running
+    /// through its stations in order; Interval in minutes, Price in tenths of a yuan.
+    /// </summary>
+    public sealed class Line
+    {
+        public int Id;
+        public string Name;
+        public int Mode;
+        public int Type;
+        public string Start;
+        public string End;
+        public int Interval;
+        public int Price;
+        public int[] Stations;
+    }
+}
