@@ -1,0 +1,15 @@
+using Microsoft.Phone.Controls;
+
+namespace Elnodor.WindowsPhone
+{
+    /// <summary>
+    /// 全局的手机状态
+    /// </summary>
+    public static class GlobalPhoneResource
+    {
+        /// <summary>
+        /// 当前页面的方向
+        /// </summary>
+        public static PageOrientation PageOrientation { get; set; }
+    }
+}
