@@ -714,7 +714,7 @@ namespace Elnodor.LBS.Components.GPS
         {
             switch (e.Source)
             {
-                case ActSource.Component:
+                case ActSource.FromGPS:
                     // This is true only when the component stopped positioning while fixed. It
                     // lets OnGPSEnabledChanged restore Fixed.
                     StopWhenReturn = (m_activatedItem == ReturnItem);

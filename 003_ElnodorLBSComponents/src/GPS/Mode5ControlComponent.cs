@@ -525,7 +525,7 @@ namespace Elnodor.LBS.Components.GPS
         {
             switch (e.Source)
             {
-                case ActSource.Active:
+                case ActSource.FromGPS:
                    
                        
                         // This must be read before DefaultItem is activated below, because that

@@ -224,7 +224,7 @@ namespace Elnodor.WindowsPhone.Device.Location
                 }
                 else
                 {
-                    Stop( ActSource.None, LocationServiceUseResult.NoData );
+                    Stop( ActSource.FromGPS, LocationServiceUseResult.NoData );
                     CallResultCallback( LocationServiceUseResult.NoData );
                 }
                 break;
@@ -239,6 +239,9 @@ namespace Elnodor.WindowsPhone.Device.Location
             case GeoPositionStatus.Ready:
                 //位置情報が取れないとき（システム側で位置情報をオフにしている）
                 GeoPositionPermission p = m_watcher.Permission;
+                // A ready watcher with permission is delivering fixes; only a denied one stops.
+                if( p != GeoPositionPermission.Denied )
+                    break;
                 // PermissionDenied is raised only for a Start with denailAlert true, which is a
                 // user start. A resume from AppActivated still stops the service here, but without
                 // the alert.
@@ -247,7 +250,7 @@ namespace Elnodor.WindowsPhone.Device.Location
                 {
                     RaisePermissionDenied();
                 }
-                Stop( ActSource.None, LocationServiceUseResult.SystemDenial );
+                Stop( ActSource.FromGPS, LocationServiceUseResult.SystemDenial );
                 CallResultCallback( LocationServiceUseResult.SystemDenial );
 
                 break;
