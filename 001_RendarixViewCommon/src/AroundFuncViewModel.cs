@@ -126,7 +126,7 @@ namespace Rendarix.View.Common
 
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Timeout, result.ResultType));
                         break;
-                    case ProtocolResultType.Exception:
+                    case ProtocolResultType.NetException:
 
                         FailProcessCore();
 

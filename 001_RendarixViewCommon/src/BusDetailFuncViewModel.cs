@@ -81,10 +81,10 @@ namespace Rendarix.View.Common
                                     failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Timeout, ProtocolResultType.Timeout));
                                 }
                                 break;
-                            case Elnodor.WindowsPhone.Net.ProtocolResultType.Exception:
+                            case Elnodor.WindowsPhone.Net.ProtocolResultType.NetException:
                                 {
                                     
-                                    failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.Exception));
+                                    failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.NetException));
                                 }
                                 break;
                             case Elnodor.WindowsPhone.Net.ProtocolResultType.Canceled:

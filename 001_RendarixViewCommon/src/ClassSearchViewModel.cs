@@ -167,9 +167,9 @@ namespace Rendarix.View.Common
                     case ProtocolResultType.Timeout:
                         this.FailProcessCore();
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Timeout, ProtocolResultType.Timeout)); break;
-                    case ProtocolResultType.Exception:
+                    case ProtocolResultType.NetException:
                         this.FailProcessCore();
-                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.Exception)); break;
+                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.NetException)); break;
                     case ProtocolResultType.Canceled:
                         this.FailProcessCore();
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Canceled, ProtocolResultType.Canceled)); break;

@@ -85,8 +85,8 @@ namespace Rendarix.View.Common
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.NoResult, ProtocolResultType.NoResult)); break;
                     case ProtocolResultType.Timeout:
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Timeout, ProtocolResultType.Timeout)); break;
-                    case ProtocolResultType.Exception:
-                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.Exception)); break;
+                    case ProtocolResultType.NetException:
+                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.NetException)); break;
                     case ProtocolResultType.Canceled:
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Canceled, ProtocolResultType.Canceled)); break;
                 }
@@ -107,8 +107,8 @@ namespace Rendarix.View.Common
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.NoResult, ProtocolResultType.NoResult)); break;
                     case ProtocolResultType.Timeout:
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Timeout, ProtocolResultType.Timeout)); break;
-                    case ProtocolResultType.Exception:
-                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.Exception)); break;
+                    case ProtocolResultType.NetException:
+                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.NetException)); break;
                     case ProtocolResultType.Canceled:
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Canceled, ProtocolResultType.Canceled)); break;
                 }

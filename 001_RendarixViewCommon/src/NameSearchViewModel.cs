@@ -97,7 +97,7 @@ namespace Rendarix.View.Common
             {
                 switch (result.ResultType)
                 {
-                    case ProtocolResultType.OK:
+                    case ProtocolResultType.Success:
                         POICollection poies = (result as CallbackNetProtocol.CallbackResult<POICollection>).Content;
                         Deployment.Current.Dispatcher.BeginInvoke(() =>
                         {
@@ -178,9 +178,9 @@ namespace Rendarix.View.Common
                         FailProcessCore();
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Timeout, ProtocolResultType.Timeout));
                         break;
-                    case ProtocolResultType.Exception:
+                    case ProtocolResultType.NetException:
                         FailProcessCore();
-                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.Exception));
+                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.NetException));
                         break;
                     case ProtocolResultType.Canceled:
                         FailProcessCore();

@@ -128,7 +128,7 @@ namespace Rendarix.View.Common
                 {
                     switch (result.ResultType)
                     {
-                        case ProtocolResultType.Handled:
+                        case ProtocolResultType.Success:
                             PagedCollection<BusLineInfo.Station> stations = result.Content;
                             Deployment.Current.Dispatcher.BeginInvoke(
                                 () =>
@@ -162,9 +162,9 @@ namespace Rendarix.View.Common
                             FailProcessCore();
                             failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.NoResult, ProtocolResultType.NoResult));
                             break;
-                        case ProtocolResultType.Exception:
+                        case ProtocolResultType.NetException:
                             FailProcessCore();
-                            failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.Exception));
+                            failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.NetException));
                             break;
                         case ProtocolResultType.Timeout:
                             FailProcessCore();

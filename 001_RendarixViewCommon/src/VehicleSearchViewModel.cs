@@ -184,7 +184,7 @@ namespace Rendarix.View.Common
                 {
                     switch (result.ResultType)
                     {
-                        case ProtocolResultType.Succeed:
+                        case ProtocolResultType.Success:
                             {
                                 #region 查询成功
                                 // Brief results are appended, so m_tempInfo holds every page
@@ -220,13 +220,13 @@ namespace Rendarix.View.Common
                             }
                             return;
                             #endregion
-                        case ProtocolResultType.Exception:
+                        case ProtocolResultType.NetException:
                             {
                                 #region 网络返回消息产生异常
                                 {
                                     FailProcessCore();
                                     failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception,
-                                                                                ProtocolResultType.Exception));
+                                                                                ProtocolResultType.NetException));
                                 }
                             }
                             return;
@@ -278,7 +278,7 @@ namespace Rendarix.View.Common
                     // Handled exactly like the name reply above; only the request type differs.
                     switch (result.ResultType)
                     {
-                        case ProtocolResultType.Succeed:
+                        case ProtocolResultType.Success:
                             {
                                 #region 查询成功
                                 foreach (BusLineInfo busLine in result.Content)
@@ -305,13 +305,13 @@ namespace Rendarix.View.Common
                             }
                             return;
                             #endregion
-                        case ProtocolResultType.Exception:
+                        case ProtocolResultType.NetException:
                             {
                                 #region 网络返回消息产生异常
                                 {
                                     FailProcessCore();
                                     failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception,
-                                                                                ProtocolResultType.Exception));
+                                                                                ProtocolResultType.NetException));
                                 }
                             }
                             return;
@@ -362,7 +362,7 @@ namespace Rendarix.View.Common
                 {
                     switch (result.ResultType)
                     {
-                        case ProtocolResultType.Succeed:
+                        case ProtocolResultType.Success:
                             {
                                 #region 查询成功
                                 // Begin calls clear m_tempInfo. A detail reply arriving after that
@@ -452,13 +452,13 @@ namespace Rendarix.View.Common
                             }
                             break;
                             #endregion
-                        case ProtocolResultType.Exception:
+                        case ProtocolResultType.NetException:
                             {
                                 #region 网络返回消息产生异常
                                 {
                                     FailProcessCore();
                                     failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception,
-                                                                                ProtocolResultType.Exception));
+                                                                                ProtocolResultType.NetException));
                                 }
                             }
                             break;

@@ -432,11 +432,11 @@ namespace Rendarix.View.ValdeVex
                         
                         break;
 
-                    case ProtocolResultType.Exception:
+                    case ProtocolResultType.NetException:
                         Dispatcher.BeginInvoke(() =>
                         {
                             FailProcessCore(args.RgType);
-                            failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.Exception));
+                            failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.NetException));
                         });
 
                         break;

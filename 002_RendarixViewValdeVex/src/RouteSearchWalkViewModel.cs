@@ -61,8 +61,8 @@ namespace Rendarix.View.ValdeVex
                     case ProtocolResultType.Timeout:
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Timeout, ProtocolResultType.Timeout));
                         break;
-                    case ProtocolResultType.Exception:
-                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.Exception));
+                    case ProtocolResultType.NetException:
+                        failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Exception, ProtocolResultType.NetException));
                         break;
                     case ProtocolResultType.Canceled:
                         failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Canceled, ProtocolResultType.Canceled));

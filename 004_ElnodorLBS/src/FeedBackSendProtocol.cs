@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
-using Elnodor.LBS.View;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.IO;
 using Elnodor.WindowsPhone.Net;
@@ -135,11 +134,11 @@ namespace Elnodor.LBS
 					//判断结果是成功还是失败
 					if (resultString.Contains("true"))
 					{
-						resultType = ProtocolResultType.SUCCESS;
+						resultType = ProtocolResultType.Success;
 					}
 					else
 					{
-						resultType = ProtocolResultType.FAILED;
+						resultType = ProtocolResultType.ServerError;
 					}
 				}
 				else
@@ -149,11 +148,11 @@ namespace Elnodor.LBS
 					// NETWORKERR.
 					if (status == WebExceptionStatus.RequestCanceled)
 					{
-						resultType = ProtocolResultType.NONETWORK;
+						resultType = ProtocolResultType.Canceled;
 					}
 					else
 					{
-						resultType = ProtocolResultType.NETWORKERR;
+						resultType = ProtocolResultType.NetException;
 					}
 				}
 				result.SetValues(value, resultType, exception);

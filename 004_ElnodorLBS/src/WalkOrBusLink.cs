@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Text;
 using Microsoft.Xna.Framework;
-using Elnodor.WindowsPhone.Draw;
 
 namespace Elnodor.LBS
 {

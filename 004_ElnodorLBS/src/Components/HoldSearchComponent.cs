@@ -290,11 +290,11 @@ namespace Elnodor.LBS.Components
 						break;
 					case ProtocolResultType.ServerError:
 					case ProtocolResultType.ClientError:
-					case ProtocolResultType.NetError:
+					case ProtocolResultType.NetException:
 						OnSearchRequestFailure(result, pois, index);
 						break;
 					// No bubble update and no event for this result type.
-					case ProtocolResultType.UserCoalition:
+					case ProtocolResultType.Canceled:
 						break;
 					default:
 						break;
@@ -350,12 +350,12 @@ namespace Elnodor.LBS.Components
 						}
 					}
 					break;
-				case ProtocolResultType.NetError:
+				case ProtocolResultType.NetException:
 				case ProtocolResultType.ClientError:
 				case ProtocolResultType.ServerError:
 					CitySearch(null, -1);
 					break;
-				case ProtocolResultType.UserCoalition:
+				case ProtocolResultType.Canceled:
 					break;
 				default:
 					break;

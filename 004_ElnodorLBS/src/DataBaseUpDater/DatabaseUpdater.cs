@@ -1,7 +1,6 @@
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using Microsoft.Phone.Data.Linq;
-using Microsoft.Phone.Data.Linq.Mapping;
 using Elnodor.LBS.Favorites;
 
 namespace Elnodor.LBS.DataBaseUpDater

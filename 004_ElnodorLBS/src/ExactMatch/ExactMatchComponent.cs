@@ -186,7 +186,7 @@ namespace Elnodor.LBS.ExactMatch
                 {
                     switch (result.ResultType)
                     {
-                        case ProtocolResultType.Succeed:
+                        case ProtocolResultType.Success:
                             var pois = result.Content.SearchPoies;
                             // Only the first result is used; an empty result list counts as
                             // failure.
@@ -200,7 +200,7 @@ namespace Elnodor.LBS.ExactMatch
                                 RaiseExactFailed();
                             }
                             break;
-                        case ProtocolResultType.Cancel:
+                        case ProtocolResultType.Canceled:
                             // The waiting bubble is removed before listeners hear of the cancel.
                             m_bubblator.BreakBubble();
                             RaiseExactCancelled();
@@ -234,7 +234,7 @@ namespace Elnodor.LBS.ExactMatch
             {
                 switch (result.ResultType)
                 {
-                    case ProtocolResultType.Succeed:
+                    case ProtocolResultType.Success:
                         var pois = result.Content.SearchPoies;
                         bool found = false;
                         for(int i =0; i < pois.Length; i ++)
@@ -259,7 +259,7 @@ namespace Elnodor.LBS.ExactMatch
                             CitySearch(poi);
                         }
                         break;
-                    case ProtocolResultType.Cancel:
+                    case ProtocolResultType.Canceled:
                         m_bubblator.BreakBubble(); 
                         RaiseExactCancelled();
                         break;
@@ -285,7 +285,7 @@ namespace Elnodor.LBS.ExactMatch
                 {
                     switch (result.ResultType)
                     {
-                        case ProtocolResultType.Succeed:
+                        case ProtocolResultType.Success:
                             MatchPOI = new POI
                             {
                                 PoiName = poi.PoiName,
@@ -296,9 +296,9 @@ namespace Elnodor.LBS.ExactMatch
                             };
                             RaiseExactSucessed();
                             break;
-                        case ProtocolResultType.Abort:
+                        case ProtocolResultType.Canceled:
                         case ProtocolResultType.NetException:
-                        case ProtocolResultType.TimeOut:
+                        case ProtocolResultType.Timeout:
                             RaiseExactFailed();
                             break;
                     }

@@ -1,8 +1,4 @@
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Data.Linq;
 
 namespace Elnodor.LBS.Favorites

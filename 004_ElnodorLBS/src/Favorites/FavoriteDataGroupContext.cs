@@ -1,6 +1,5 @@
 using System.Data.Linq;
 using Microsoft.Phone.Data.Linq;
-using Microsoft.Phone.Data.Linq.Mapping;
 
 namespace Elnodor.LBS.Favorites
 {

@@ -130,7 +130,7 @@ namespace Elnodor.LBS.FeedBack
             };
             m_feedbackGetProtocol.AsyncRequest(args, (argss, result) =>
             {
-                if (result.ResultType == ProtocolResultType.Ok && result.Content.Length > 0)
+                if (result.ResultType == ProtocolResultType.Success && result.Content.Length > 0)
                 {
                     // Records the SaveTime of the first entry in the reply. An empty or failed
                     // reply leaves the stored time unchanged. The caller's callback runs in every

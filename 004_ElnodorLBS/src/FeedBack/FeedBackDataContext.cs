@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Data.Linq;
-using System.Json;
 using System.Runtime.Serialization.Json;
-using System.ServiceModel.Web;
 using Elnodor.WindowsPhone;
 
 namespace Elnodor.LBS.FeedBack

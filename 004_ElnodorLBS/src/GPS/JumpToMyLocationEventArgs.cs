@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Elnodor.WindowsPhone;
-using Elnodor.WindowsPhone.Component;
 
 namespace Elnodor.LBS.GPS
 {

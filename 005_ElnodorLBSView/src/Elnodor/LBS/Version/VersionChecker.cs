@@ -284,8 +284,8 @@ namespace Elnodor.LBS.Version
 				case ProtocolResultType.Success:
 					ViewSuccessProcess(version);
 					break;
-				case ProtocolResultType.ConnectFailed:
-				case ProtocolResultType.ConnectTimeout:
+				case ProtocolResultType.NetException:
+				case ProtocolResultType.Timeout:
 				case ProtocolResultType.RecvDataFailed:
 					ViewFailProcess(version);
 					break;
@@ -305,8 +305,8 @@ namespace Elnodor.LBS.Version
 				case ProtocolResultType.Success:
 					MMSuccessProcess(version);
 					break;
-				case ProtocolResultType.ConnectFailed:
-				case ProtocolResultType.ConnectTimeout:
+				case ProtocolResultType.NetException:
+				case ProtocolResultType.Timeout:
 				case ProtocolResultType.RecvDataFailed:
 					MMFailProcess(version);
 					break;
@@ -325,8 +325,8 @@ namespace Elnodor.LBS.Version
 				case ProtocolResultType.Success:
 					EeyeSuccessProcess(version);
 					break;
-				case ProtocolResultType.ConnectFailed:
-				case ProtocolResultType.ConnectTimeout:
+				case ProtocolResultType.NetException:
+				case ProtocolResultType.Timeout:
 				case ProtocolResultType.RecvDataFailed:
 					EeyeFailProcess(version);
 					break;
