@@ -9,8 +9,10 @@ using Xunit;
 namespace ValdeVex.Tests
 {
     /// <summary>
-    /// Favourites and history kept in the isolated store through 004's data contexts.
+    /// Favourites and history kept in the isolated store through 004's data contexts (fixed
+    /// file names: keep every test that opens them in this collection).
     /// </summary>
+    [Collection("IsolatedStore")]
     public class LocalDatabaseTests
     {
         [Fact]
