@@ -1,0 +1,183 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Elnodor.LBS;
+using Elnodor.WindowsPhone.Net;
+using LbsServer;
+using Xunit;
+
+namespace ValdeVex.Tests
+{
+    /// <summary>
+    /// The location library's protocols, each job through its own request and parser, against
+    /// LbsServer started in-process on a free port.
+    /// </summary>
+    public class LbsProtocolTests : IClassFixture<LbsProtocolTests.ServerFixture>
+    {
+        public sealed class ServerFixture : IDisposable
+        {
+            public readonly Server Server = new Server(null);
+            public readonly ushort Port;
+
+            public ServerFixture()
+            {
+                Port = (ushort)Server.Start(0);
+            }
+
+            public void Dispose()
+            {
+                Server.Stop();
+            }
+        }
+
+        private const string HOST = "127.0.0.1";
+        private const string CITY = "210100";
+        private readonly ushort m_port;
+        private readonly CityData m_data;
+
+        public LbsProtocolTests(ServerFixture fixture)
+        {
+            m_port = fixture.Port;
+            m_data = fixture.Server.Data;
+        }
+
+        /// <summary>
+        /// Sends one request and waits for its callback.
+        /// </summary>
+        private static TResult Call<TArgs, TResult>(Action<NetProtocolCallback<TArgs, TResult>> request)
+        {
+            var done = new TaskCompletionSource<TResult>();
+            request((args, result) => done.TrySetResult(result));
+            Assert.True(done.Task.Wait(15000), "no callback");
+            return done.Task.Result;
+        }
+
+        private POIProtocol.Result SearchPoi(SearchPoiCondition condition)
+        {
+            return Call<SearchPoiCondition, POIProtocol.Result>(cb => new POIProtocol(HOST, m_port).AsyncRequest(condition, cb));
+        }
+
+        private int[] PoiAt(string name)
+        {
+            return m_data.Pois.First(p => p.Name == name).Pt;
+        }
+
+        private WalkOrBusRouteProtocol.Result WalkOrBus(int[] start, int[] end, bool walk)
+        {
+            var args = new WalkOrBusRouteProtocol.Args
+            {
+                StartLong = start[0], StartLat = start[1], EndLong = end[0], EndLat = end[1], Walk = walk,
+                BusRouteType = BusRouteType.最佳路线
+            };
+            return Call<WalkOrBusRouteProtocol.Args, WalkOrBusRouteProtocol.Result>(cb => new WalkOrBusRouteProtocol(HOST, m_port).AsyncRequest(args, cb));
+        }
+
+        #region POI search
+
+        [Fact]
+        public void NameSearchFindsTheCitysPoisWhoseNameHoldsIt()
+        {
+            var result = SearchPoi(SearchPoiCondition.GenerateCondition(POISearchType.名称搜索, CITY, "银行", 1, 32));
+
+            Assert.Equal(ProtocolResultType.Success, result.ResultType);
+            Assert.Equal(2, result.Content.TotalCount);
+            POI bank = result.Content.SearchPoies.Single(p => p.PoiName == "长河银行长河支行");
+            Poi data = m_data.Pois.Single(p => p.Name == bank.PoiName);
+            Assert.Equal(new[] { data.Pt[0], data.Pt[1], data.Type }, new[] { bank.PoiLong, bank.PoiLat, int.Parse(bank.PoiType) });
+            Assert.Equal("长河路20号", bank.PoiAddress);
+            Assert.Equal("024-23456787", bank.PoiTeleNumber);
+        }
+
+        [Fact]
+        public void AroundSearchPagesThePoisWithinTheRadiusNearestFirst()
+        {
+            int[] centre = m_data.City.Pt;
+            POICollection first = SearchPoi(SearchPoiCondition.GenerateCondition(POISearchType.周边搜索, centre[0], centre[1], 800, 1, 3)).Content;
+            POICollection second = SearchPoi(SearchPoiCondition.GenerateCondition(POISearchType.周边搜索, centre[0], centre[1], 800, 2, 3)).Content;
+
+            Assert.Equal(m_data.Pois.Count(p => CityData.Meters(centre, p.Pt) <= 800), first.TotalCount);
+            Assert.Equal(first.TotalCount, second.TotalCount);
+            Assert.Equal(3, first.SearchPoies.Length);
+            POI[] both = first.SearchPoies.Concat(second.SearchPoies).ToArray();
+            Assert.Equal(both.Length, both.Select(p => p.ID).Distinct().Count());
+            Assert.Equal(both.Select(p => p.PoiDistance).OrderBy(d => d), both.Select(p => p.PoiDistance));
+            Assert.InRange(both.Last().PoiDistance, 1, 800);
+        }
+
+        #endregion
+
+        #region Walk and bus routes
+
+        [Fact]
+        public void WalkRouteLeadsAlongTheRoadsFromStartToTheDestination()
+        {
+            var result = WalkOrBus(PoiAt("长河饭庄"), PoiAt("第一医院"), true);
+
+            Assert.Equal(ProtocolResultType.Success, result.ResultType);
+            Assert.Equal("第一医院", result.Content.DestinationName);
+            WalkOrBusRoute route = result.Content.Routes.Single();
+            Assert.Equal(new[] { "石桥路", "长河路", "云锦路" }, route.Links.Select(l => l.LinkName));
+            Assert.All(route.Links, l => Assert.Equal(LinkType.W, l.LinkType));
+            Assert.Equal(route.Links.Sum(l => (long)l.LinkLength), route.RouteWalkLength);
+            Assert.Equal(new Microsoft.Xna.Framework.Point(PoiAt("长河饭庄")[0], PoiAt("长河饭庄")[1]), route.Links[0].LinkGeom[0]);
+            Assert.Contains("沿长河路向东步行", route.Links[1].LinkInfo);
+        }
+
+        [Fact]
+        public void BusRouteRidesALinePassingNearBothPointsWithWalksAtBothEnds()
+        {
+            var result = WalkOrBus(PoiAt("长河饭庄"), PoiAt("第一医院"), false);
+
+            WalkOrBusRoute route = result.Content.Routes.First();
+            Assert.Equal("1路", route.RouteHeader);
+            Assert.Equal(new[] { LinkType.W, LinkType.B, LinkType.W }, route.Links.Select(l => l.LinkType));
+            var ride = (BLink)route.Links[1];
+            Assert.Equal("1路(西门-东门)", ride.LinkName);
+            Assert.Equal(new[] { "石桥路口", "长河中", "百货大楼", "云锦路口" }, ride.BusStations.Select(s => s.StationName));
+            Assert.Equal(ride.BusStations[0].Position, route.Links[0].LinkGeom.Last());
+            Assert.Equal(ride.BusStations.Last().Position, route.Links[2].LinkGeom[0]);
+            Assert.Equal(route.Links[0].LinkLength + route.Links[2].LinkLength, route.RouteWalkLength);
+        }
+
+        #endregion
+
+        #region Feedback
+
+        [Fact]
+        public void FeedbackSentIsGotBackAfterItsStartTime()
+        {
+            string uuid = Guid.NewGuid().ToString();
+            var sent = Call<FeedbackSendProtocol.Args, FeedbackSendProtocol.Result<bool>>(cb => new FeedbackSendProtocol(HOST, m_port).AsyncRequest(
+                new FeedbackSendProtocol.Args { Appkey = "YOUR_APP_KEY", UUid = uuid, Message = "公交 1路 & 2路", Version = 5 }, cb));
+            Func<double, FeedbackGetProtocol.Result> get = after => Call<FeedbackGetProtocol.Args, FeedbackGetProtocol.Result>(cb => new FeedbackGetProtocol(HOST, m_port).AsyncRequest(
+                new FeedbackGetProtocol.Args { appkey = "YOUR_APP_KEY", uuid = uuid, start_time = after }, cb));
+
+            Assert.Equal(ProtocolResultType.Success, sent.ResultType);
+            var got = get(0);
+            Assert.Equal(ProtocolResultType.Success, got.ResultType);
+            Assert.Equal("公交 1路 & 2路", got.Content.Single().Content);
+            Assert.True(got.Content[0].IsSelf);
+            Assert.Empty(get(got.Content[0].SaveTime).Content);
+        }
+
+        #endregion
+
+        #region No result
+
+        [Fact]
+        public void ServerResultCodesForNothingFoundGiveNoContent()
+        {
+            // POI message 1 (no such name in the city); walk-or-bus result code 1 (no line reaches
+            // a point 60 km away).
+            var poi = SearchPoi(SearchPoiCondition.GenerateCondition(POISearchType.名称搜索, CITY, "不存在", 1, 32));
+            var bus = WalkOrBus(PoiAt("长河饭庄"), new[] { m_data.City.Pt[0] + 6000000, m_data.City.Pt[1] }, false);
+
+            Assert.Equal(ProtocolResultType.NoResult, poi.ResultType);
+            Assert.Null(poi.Content);
+            Assert.Equal(ProtocolResultType.NoResult, bus.ResultType);
+            Assert.Null(bus.Content);
+        }
+
+        #endregion
+    }
+}
