@@ -71,21 +71,18 @@ namespace LbsServer
         }
 
         /// <summary>
-        /// True when an admin code asked for covers the city: the same code, or its province
-        /// ("210000") or city ("210100") prefix.
+        /// True when an admin code asked for and the city's share their province, city and district
+        /// digits, the trailing "00" pairs left out ("110000" and "110101" both match "110000").
         /// </summary>
         public bool InCity(string adminCode)
         {
-            if (string.IsNullOrEmpty(adminCode))
-            {
-                return true;
-            }
-            string prefix = adminCode;
-            while (prefix.EndsWith("00") && prefix.Length > 2)
-            {
-                prefix = prefix.Substring(0, prefix.Length - 2);
-            }
-            return City.Code.StartsWith(prefix);
+            string asked = Significant(adminCode ?? ""), city = Significant(City.Code);
+            return asked.StartsWith(city) || city.StartsWith(asked);
+        }
+
+        private static string Significant(string code)
+        {
+            return code.Length > 2 && code.EndsWith("00") ? Significant(code.Substring(0, code.Length - 2)) : code;
         }
 
         /// <summary>

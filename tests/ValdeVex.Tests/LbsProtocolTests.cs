@@ -31,7 +31,7 @@ namespace ValdeVex.Tests
         }
 
         private const string HOST = "127.0.0.1";
-        private const string CITY = "210100";
+        private const string CITY = "110000";
         private readonly ushort m_port;
         private readonly CityData m_data;
 
