@@ -1,4 +1,5 @@
-// Stand-in for the phone SDK's PageOrientation, for this project's phone host (the phone's values).
+// Stand-in for the phone SDK's Microsoft.Phone.Controls.PageOrientation, for this project's phone
+// host: the orientations a page can take (same values as the SDK's).
 namespace Microsoft.Phone.Controls
 {
     public enum PageOrientation
