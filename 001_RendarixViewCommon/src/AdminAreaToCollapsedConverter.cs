@@ -10,9 +10,9 @@ namespace Rendarix.View.Common
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Only admin_area is collapsed; every other AdminItemType stays visible. A null value
+            // Only District is collapsed; every other AdminItemType stays visible. A null value
             // makes the unboxing cast throw, and bindings must be one way.
-            if ((AdminItemType)value == AdminItemType.admin_area)
+            if ((AdminItemType)value == AdminItemType.District)
             {
                 return System.Windows.Visibility.Collapsed;
             }

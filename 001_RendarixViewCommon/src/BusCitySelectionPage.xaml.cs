@@ -363,7 +363,7 @@ namespace Rendarix.View.Common
                     if (item.Host != null)
                         m_cityInfo.FullName = item.Host.Name;
                     break;
-                case AdminItemType.TownOrVillage:
+                case AdminItemType.District:
                     break;
                 case AdminItemType.Province:
                     break;

@@ -126,8 +126,8 @@ namespace Rendarix.View.Common
         }
         #region Tips
         /// <summary>
-        /// Rebuilds MatchList from text. A Government entry can yield itself and its cities, a
-        /// Greater entry its cities and their districts, and other types yield nothing.
+        /// Rebuilds MatchList from text. A City entry can yield itself and its cities, a
+        /// Province entry its cities and their districts, and other types yield nothing.
         /// </summary>
         public void UpdateHistoryList(string text)
         {
@@ -141,7 +141,7 @@ namespace Rendarix.View.Common
             {
                 switch (pro.AdminItemType)
                 {
-                    case AdminItemType.Government:
+                    case AdminItemType.City:
                         // Name is compared as typed, but FirstLetters is compared with the
                         // lowercased text, so "BJ" and "bj" match the same initials. An entry
                         // matching both ways is still added once.
@@ -158,7 +158,7 @@ namespace Rendarix.View.Common
                             }
                         }
                         break;
-                    case AdminItemType.Greater:
+                    case AdminItemType.Province:
                         //可能匹配城市
                         foreach (CityItem c in pro.Cities)
                         {
@@ -185,7 +185,7 @@ namespace Rendarix.View.Common
 
         #region Bus Tips
         /// <summary>
-        /// Shorter bus variant: Government entries match only themselves and Greater entries only
+        /// Shorter bus variant: City entries match only themselves and Province entries only
         /// their cities. Districts are never offered.
         /// </summary>
         public void UpdateBusHistoryList(string text)
@@ -199,13 +199,13 @@ namespace Rendarix.View.Common
             {
                 switch (pro.AdminItemType)
                 {
-                    case AdminItemType.Government:
+                    case AdminItemType.City:
                         if (pro.Name.StartsWith(text) || pro.FirstLetters.StartsWith(text.ToLower()))
                         {
                             BusMatchList.Add(pro);
                         }
                         break;
-                    case AdminItemType.Greater:
+                    case AdminItemType.Province:
                         //可能匹配城市
                         foreach (CityItem c in pro.Cities)
                         {

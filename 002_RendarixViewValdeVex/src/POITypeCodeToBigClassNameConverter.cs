@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using Rendarix.View.ValdeVex.ViewCommon;
 
 namespace Rendarix.View.ValdeVex
 {
