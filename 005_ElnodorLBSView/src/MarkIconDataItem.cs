@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using Elnodor.WindowsPhone.Collection;
 
 namespace Elnodor.LBS.View
 {

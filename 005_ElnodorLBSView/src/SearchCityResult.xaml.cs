@@ -1,8 +1,5 @@
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Text;
 
 namespace Elnodor.LBS.View

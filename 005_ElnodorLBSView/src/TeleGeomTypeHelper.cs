@@ -1,10 +1,8 @@
 #region Using directives
 
 using System.Windows;
-using System.Windows.Browser;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Elnodor.WindowsPhone;

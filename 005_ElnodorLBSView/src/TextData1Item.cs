@@ -1,8 +1,6 @@
 #region Using directives
 
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
 using Microsoft.Xna.Framework;
 
 #endregion

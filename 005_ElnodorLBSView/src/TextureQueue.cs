@@ -1,4 +1,3 @@
-using Elnodor.LBS.ResourceLoader.TeleView;
 
 namespace Elnodor.LBS.View
 {
