@@ -12,7 +12,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Draw;
-using Elnodor.LBS.View.ColorSchemes;
+using static Elnodor.LBS.View.ColorSchemes;
 
 #endregion
 

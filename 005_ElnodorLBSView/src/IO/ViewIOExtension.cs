@@ -64,14 +64,14 @@ namespace Elnodor.LBS.View.IO
 		/// <summary>
 		/// Only switches the root path; no directory is created.
 		/// </summary>
-		public static void SetVersion(int version)
+		public static void SetVersion(this int version)
 		{
 			ViewRootPath = GenerateFolder(version);
 		}
 		/// <summary>
 		/// Does nothing when the old folder is absent.
 		/// </summary>
-		public static void DeleteOldVersion(int oldVersion)
+		public static void DeleteOldVersion(this int oldVersion)
 		{
 			string oldPath = GenerateFolder(oldVersion);
 			using (IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication())
@@ -82,7 +82,7 @@ namespace Elnodor.LBS.View.IO
 				}
 			}			
 		}
-		public static void CreateNewVersion(int newVersion)
+		public static void CreateNewVersion(this int newVersion)
 		{
 			string newPath = GenerateFolder(newVersion);
 			using (IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication())

@@ -53,7 +53,7 @@ namespace Elnodor.LBS.Version
         /// Every field is readonly and assigned only here, so an instance never changes after
         /// construction. No argument is checked, so null strings and any integer are kept as given.
         /// </summary>
-        public CheckParams(int app, string soft, string appKey, int view, int mm, int eeye, VersionCheckFlags checkFlags)
+        public CheckParams(int app, string soft, string appKey, int view, int mm = 0, int eeye = 0, VersionCheckFlags checkFlags = VersionCheckFlags.All)
         {
             this.AppVersion = app;
             this.SoftVersion = soft;
