@@ -2,15 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Input;
-using System.Windows.Media.Animation;
 using Elnodor.WindowsPhone;
 using System.Diagnostics;
 using Microsoft.Xna.Framework;
-using Elnodor.WindowsPhone.Render.Graph;
 using Point = Microsoft.Xna.Framework.Point;
 
 namespace Elnodor.LBS

@@ -1,7 +1,5 @@
 using System;
 
-using Elnodor.WindowsPhone.Service;
-using System.Windows.Threading;
 
 using System.IO.IsolatedStorage;
 
