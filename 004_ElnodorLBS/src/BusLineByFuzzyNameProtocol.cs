@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Elnodor.WindowsPhone.IO;
 using Elnodor.WindowsPhone.Net;
-using Elnodor.WindowsPhone.Util;
 
 namespace Elnodor.LBS
 {

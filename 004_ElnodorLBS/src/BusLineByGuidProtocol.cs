@@ -3,7 +3,6 @@ using System.IO;
 using Microsoft.Xna.Framework;
 using Elnodor.WindowsPhone.IO;
 using Elnodor.WindowsPhone.Net;
-using Elnodor.WindowsPhone.Util;
 
 namespace Elnodor.LBS
 {

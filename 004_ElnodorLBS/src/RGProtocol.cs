@@ -265,7 +265,7 @@ namespace Elnodor.LBS
                         soundGuidItem.WordCountAhead = routeReader.ReadByte();
                         soundGuidItem.DistanceFromStart = (long)(link.DistanceFromAllRouteStart - soundGuidItem.DistanceAhead);
 
-                        if (soundGuidItem.SoundType != RGEEyeType.RG_EEYE_TYPE_EXIT_FORWARD1 && soundGuidItem.SoundType != RGEEyeType.RG_EEYE_TYPE_REGION_BROADCAST)
+                        if (soundGuidItem.SoundType != RGEEyeType.RG_EEYE_TYPE_EXPRESS_IN_OUT && soundGuidItem.SoundType != RGEEyeType.RG_EEYE_TYPE_REGION_BROADCAST)
                         {
                             //非出口前进1km和区域播报类型所需的属性  
                             soundGuidItem.DistanceFromWarningToGuide = routeReader.Read2Byte() * 5;

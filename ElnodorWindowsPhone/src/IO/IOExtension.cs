@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.IsolatedStorage;
 
 namespace Elnodor.WindowsPhone.IO
 {
@@ -35,6 +36,31 @@ namespace Elnodor.WindowsPhone.IO
                 readAmount += amount;
             } while (amount != 0);
             return readAmount;
+        }
+
+        /// <summary>
+        /// 删除文件夹及其中的全部文件和文件夹。路径按代码的写法以“\”分隔；文件名相对于
+        /// 查找模式所在的文件夹，在把“\”当作普通字符的系统上就是存储根下带前缀的名字
+        /// </summary>
+        /// <param name="store">独立存储</param>
+        /// <param name="path">文件夹</param>
+        public static void DeleteFolders(this IsolatedStorageFile store, string path)
+        {
+            string pattern = path + "\\*";
+            string directory = Path.GetDirectoryName(pattern);
+            foreach (string file in store.GetFileNames(pattern))
+            {
+                store.DeleteFile(Path.Combine(directory, file));
+            }
+            foreach (string folder in store.GetDirectoryNames(pattern))
+            {
+                // 子文件夹可能已随前一个文件夹删除
+                if (store.DirectoryExists(Path.Combine(directory, folder)))
+                {
+                    store.DeleteFolders(Path.Combine(directory, folder));
+                }
+            }
+            store.DeleteDirectory(path);
         }
     }
 }
