@@ -118,6 +118,7 @@ namespace LbsServer
             var bus = new BusService(Data);
             var route = new RouteService(Data);
             var account = new AccountService(Data);
+            var map = new MapService(Data);
 
             // Endpoints by path; a new one is one line here.
             Register("/bottle_app_quavilor/script/cgi/SearchPOI.cgi", search.SearchPoi);
@@ -129,6 +130,7 @@ namespace LbsServer
             Register("/feedbacks/client", account.Feedback);
             Register("/products/api/updater/", account.Version);
             Register("/log/mobile/client", account.Login);
+            Register("/bottle_app_quavilor/map/GetTeleMapDataUnite.cgi", map.TeleMapDataUnite);
         }
 
         public CityData Data { get; private set; }
