@@ -36,7 +36,7 @@ namespace Elnodor.LBS.View
 		/// Keys must come in exactly this order with no whitespace between them, or the match
 		/// fails.
 		/// </summary>
-		private static readonly Regex returnFormat = new Regex(@"{""message"":(?<result>\d+),""admin_code"":""(?<code>\d*)"",""province"":""(?<province>\w*)"",""city"":""(?<city>\w*)""[,""dist"":""(?<dist>\w*)""}|]");
+		private static readonly Regex returnFormat = new Regex(@"{""message"":(?<result>\d+),""admin_code"":""(?<code>\d*)"",""province"":""(?<province>\w*)"",""city"":""(?<city>\w*)""(,""dist"":""(?<dist>\w*)""}|)");
 		
 		public SearchCityProtocol(string domainName, UInt16 port)
 			: base(domainName, port)
