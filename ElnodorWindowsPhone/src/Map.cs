@@ -105,7 +105,7 @@ namespace Elnodor.WindowsPhone
         /// <summary>
         /// The 90-degree perspective the map is seen with, for the given aspect ratio.
         /// </summary>
-        public static Matrix GetProjectionMatrix(float aspectRatio)
+        internal static Matrix GetProjectionMatrix(float aspectRatio)
         {
             return Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver2, aspectRatio, NEAR_PLANE, FAR_PLANE);
         }

@@ -116,7 +116,7 @@ namespace Elnodor.WindowsPhone
         /// <summary>
         /// Pixels per geo unit of longitude at the current scale.
         /// </summary>
-        public double PixelsPerLongUnit
+        internal double PixelsPerLongUnit
         {
             get { return SCALE_PIXELS * METERS_PER_LONG_UNIT / m_mapScale; }
         }
@@ -245,7 +245,7 @@ namespace Elnodor.WindowsPhone
         /// <summary>
         /// The point of the map plane, in 3D coordinates, seen at screen pixel (x, y).
         /// </summary>
-        public void ConvertScreen2DToScreen3D(double x, double y, out double x3D, out double y3D)
+        private void ConvertScreen2DToScreen3D(double x, double y, out double x3D, out double y3D)
         {
             double eye = m_mapScreenHeight / 2.0;
             double px = x - m_mapScreenWidth / 2.0;
