@@ -141,6 +141,79 @@ namespace ValdeVex.Tests
 
         #endregion
 
+        #region Bus lines and stations
+
+        private PagedCollection<BusLineInfo> LinesByName(string name)
+        {
+            return Call<BusLineByFuzzyNameProtocol.Args, BusLineByFuzzyNameProtocol.Result>(cb => new BusLineByFuzzyNameProtocol(HOST, m_port).AsyncRequest(
+                new BusLineByFuzzyNameProtocol.Args { CityCode = CITY, LineName = name, PageStart = 1, PageCount = 10 }, cb)).Content;
+        }
+
+        [Fact]
+        public void BusLineFoundByNameIsThenReadWholeByItsId()
+        {
+            BusLineInfo found = LinesByName("1路").Single();
+            var whole = Call<BusLineByGuidProtocol.Args, BusLineByGuidProtocol.Result>(cb => new BusLineByGuidProtocol(HOST, m_port).AsyncRequest(
+                new BusLineByGuidProtocol.Args { Guid = found.Guid.ToString() }, cb)).Content;
+
+            Line line = m_data.Lines.Single(l => l.Name == "1路");
+            Assert.Equal((uint)line.Id, whole.Guid);
+            Assert.Equal(line.Stations.Length, whole.StationCount);
+            Assert.Equal(line.Stations.Select(id => m_data.Station(id).Name), whole.Stations.Select(s => s.Name));
+            Place last = m_data.Station(line.Stations.Last());
+            Assert.Equal(new Microsoft.Xna.Framework.Point(last.Pt[0], last.Pt[1]), whole.Stations.Last().Location);
+            Assert.Equal(whole.Stations[0].Location, whole.Polyline[0]);
+            // The shape is sent as deltas of 32 units, so its end lies within a step of the stop.
+            Assert.InRange(whole.Polyline.Last().X - whole.Stations.Last().Location.X, -32, 32);
+        }
+
+        [Fact]
+        public void LinesThroughAStopAndStationsByNameComeFromTheData()
+        {
+            var lines = Call<BusLineByStationProtocol.Args, BusLineByStationProtocol.Result>(cb => new BusLineByStationProtocol(HOST, m_port).AsyncRequest(
+                new BusLineByStationProtocol.Args { CityCode = CITY, StationName = "百货大楼", PageStart = 1, PageCount = 10 }, cb)).Content;
+            var stations = Call<StationByFuzzyNameProtocol.Args, StationByFuzzyNameProtocol.Result>(cb => new StationByFuzzyNameProtocol(HOST, m_port).AsyncRequest(
+                new StationByFuzzyNameProtocol.Args { CityCode = CITY, StationName = "路口", PageStart = 1, PageCount = 10 }, cb)).Content;
+
+            Assert.Equal(new[] { "1路", "2路" }, lines.Select(l => l.Name).OrderBy(n => n));
+            Assert.Equal(m_data.Stations.Where(s => s.Name.Contains("路口")).Select(s => s.Name).OrderBy(n => n), stations.Select(s => s.Name).OrderBy(n => n));
+            Assert.Equal(stations.Count, stations.TotalCount);
+            Assert.Null(LinesByName("99路"));
+        }
+
+        #endregion
+
+        #region Car route
+
+        private RGRoute CarRoute(int[] start, int[] end, RGType type)
+        {
+            var args = new RGProtocol.Args { StartLong = start[0], StartLat = start[1], EndLong = end[0], EndLat = end[1], RgType = type };
+            var result = Call<RGProtocol.Args, RGProtocol.Result<RouteData>>(cb => new RGProtocol(HOST, m_port).AsyncRequest<RouteData>(args, cb));
+            Assert.Equal(ProtocolResultType.Success, result.ResultType);
+            return result.Content.RGRoute;
+        }
+
+        [Fact]
+        public void CarRouteJoinsThePointsAlongTheRoadsAndHonoursItsType()
+        {
+            Feature highway = m_data.Roads.Single(r => r.Kind == "highway");
+            // Where 石桥路 and 云锦路 meet the highway: the highway joins them directly, the other
+            // roads only by a detour south.
+            int[] west = highway.Point(1), east = highway.Point(3);
+
+            RGRoute recommended = CarRoute(west, east, RGType.推荐路线);
+            RGRoute avoiding = CarRoute(west, east, RGType.少走高速);
+
+            Assert.Equal(new Microsoft.Xna.Framework.Point(west[0], west[1]), recommended.Links[0].LinkGeom[0]);
+            Assert.InRange(recommended.Links.Last().LinkGeom.Last().X - east[0], -32, 32);
+            Assert.Equal(recommended.Links.Sum(l => (long)l.LinkLength), recommended.LinkLength);
+            Assert.Contains(recommended.Links, l => l.CurrentRoadName == highway.Name);
+            Assert.DoesNotContain(avoiding.Links, l => l.CurrentRoadName == highway.Name);
+            Assert.True(avoiding.LinkLength > recommended.LinkLength);
+        }
+
+        #endregion
+
         #region Feedback
 
         [Fact]
