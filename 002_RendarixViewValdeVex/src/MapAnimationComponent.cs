@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Input;
-using System.Windows.Media.Animation;
-using System.Windows.Shapes;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Location;
 using Elnodor.LBS.View;

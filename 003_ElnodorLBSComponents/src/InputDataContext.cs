@@ -1,10 +1,5 @@
-using Microsoft.Phone.Shell;
 using System.Data.Linq;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 
 
 namespace Elnodor.LBS.Components

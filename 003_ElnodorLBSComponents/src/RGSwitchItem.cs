@@ -4,13 +4,10 @@ using Elnodor.LBS.Components;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Component;
 using Elnodor.WindowsPhone.Constant;
-using Elnodor.WindowsPhone.GraphicKit;
 using Elnodor.WindowsPhone.Text;
-using Elnodor.WindowsPhone.Units;
 using System;
 using System.Linq;
 using System.Windows;
-using System.Windows.Ink;
 
 namespace Elnodor.LBS.Components
 {

@@ -337,7 +337,7 @@ namespace Elnodor.LBS.Components
                 for (int i = 1; i < m_host.m_drawingTrackItem.TrackPoints.Count; ++i)
                 {
                     TrackPoint b = m_host.m_drawingTrackItem.TrackPoints[i];
-                    int distance = TrackPoint.CalculateDistance(a, b);
+                    float distance = TrackPoint.CalculateDistance(a, b);
                     double screendistance = m_screen.GetScreenXDistance(distance);
                     if (screendistance >= TRACK_POINT_DISTANCE)
                     {

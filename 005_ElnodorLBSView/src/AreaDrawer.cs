@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Draw;
-using Elnodor.LBS.View.MapRenderScheme;
 
 namespace Elnodor.LBS.View
 {

@@ -2,11 +2,8 @@
 
 using System;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Draw;
@@ -47,7 +44,7 @@ namespace Elnodor.LBS.View
             GraphicsDevice device = this.GraphicsDevice;
             BlockId[] blocks = m_viewDrawer.m_currentBlockIdArray;
 
-            int p = TeleRule.Levels[m_camerist.Level];
+            LevelInfo p = TeleRule.Levels[m_camerist.Level];
 
             for (int i = 0; i < blocks.Length; i++)
             {

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Elnodor.WindowsPhone;
-using Elnodor.LBS.View.MapRenderScheme;
 
 namespace Elnodor.LBS.View
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Elnodor.WindowsPhone;
-using Elnodor.WindowsPhone.Docking;
 using Elnodor.WindowsPhone.Draw;
 
 namespace Elnodor.LBS.View

@@ -4,9 +4,6 @@ using System.Device.Location;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

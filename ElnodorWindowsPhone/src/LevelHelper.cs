@@ -69,7 +69,7 @@ namespace Elnodor.WindowsPhone
         /// Whether regular position (x, y) of the block whose lower-left corner is (lbLong, lbLat)
         /// lies in the geo rectangle spanned by the two given corners.
         /// </summary>
-        public static bool JudgeInRange(double lbLong, double lbLat, float x, float y, LevelInfo info,
+        public static bool JudgeInRange(double lbLong, double lbLat, double x, double y, LevelInfo info,
             double long1, double lat1, double long2, double lat2)
         {
             double longitude = lbLong + x * info.LongUnit;

@@ -88,6 +88,141 @@ namespace Elnodor.WindowsPhone
 
         #endregion
 
+        #region Moves and zooms
+
+        /// <summary>
+        /// A finger moved by (dx, dy) pixels to (x, y): the map point it held stays under it.
+        /// </summary>
+        public void MoveMap(float dx, float dy, float x, float y)
+        {
+            double fromLong, fromLat, toLong, toLat;
+            Screen.ConvertScreen2DToGeoCoordinate(x - dx, y - dy, out fromLong, out fromLat);
+            Screen.ConvertScreen2DToGeoCoordinate(x, y, out toLong, out toLat);
+            Screen.SetView(Screen.MapCenterLong + fromLong - toLong, Screen.MapCenterLat + fromLat - toLat, Screen.MapScale);
+            Raise(Moved);
+            Raise(ViewChanged);
+        }
+
+        /// <summary>
+        /// Moves the map by (dx, dy) pixels as seen at the screen's centre.
+        /// </summary>
+        public void MoveMap(float dx, float dy)
+        {
+            MoveMap(dx, dy, Screen.Map2DScreenCenterX, Screen.Map2DScreenCenterY);
+        }
+
+        /// <summary>
+        /// Two fingers whose midpoint went from (preX, preY) to (curX, curY) spread by scale: the
+        /// map grows by scale and the point under the old midpoint moves under the new one.
+        /// </summary>
+        public void ZoomMap(double scale, double preX, double preY, double curX, double curY)
+        {
+            double pointLong, pointLat;
+            Screen.ConvertScreen2DToGeoCoordinate(preX, preY, out pointLong, out pointLat);
+            Screen.SetView(Screen.MapCenterLong, Screen.MapCenterLat, LimitScale(Screen.MapScale / scale));
+            KeepPointAt(pointLong, pointLat, curX, curY);
+        }
+
+        /// <summary>
+        /// Sets the map scale, keeping the map point at screen pixel (x, y) where it is.
+        /// </summary>
+        public void ZoomAtPoint(double mapScale, double x, double y)
+        {
+            ZoomMap(Screen.MapScale / LimitScale(mapScale), x, y, x, y);
+        }
+
+        public void LocateAndZoom(double centerLong, double centerLat, double mapScale)
+        {
+            Screen.SetView(centerLong, centerLat, LimitScale(mapScale));
+            Raise(Zoomed);
+            Raise(Moved);
+            Raise(ViewChanged);
+        }
+
+        /// <summary>
+        /// The centre and scale that show the geo box whole on the screen; rolled fits it as the
+        /// screen shows it turned, else north up.
+        /// </summary>
+        public Screen.ScreenInfo CalculateLocateAndZoom(int minLong, int minLat, int maxLong, int maxLat, bool rolled)
+        {
+            return CalculateLocateAndZoom(minLong, minLat, maxLong, maxLat, (minLong + maxLong) / 2.0, (minLat + maxLat) / 2.0, rolled);
+        }
+
+        /// <summary>
+        /// The scale that shows the geo box whole on the screen around the given centre.
+        /// </summary>
+        public Screen.ScreenInfo CalculateLocateAndZoom(int minLong, int minLat, int maxLong, int maxLat, double centerLong, double centerLat, bool rolled)
+        {
+            double halfWidth = 0, halfHeight = 0;
+            double roll = rolled ? Screen.RollAngle : 0;
+            double cos = Math.Cos(roll), sin = Math.Sin(roll);
+            foreach (double longitude in new double[] { minLong, maxLong })
+            {
+                foreach (double latitude in new double[] { minLat, maxLat })
+                {
+                    double dx = longitude - centerLong;
+                    double dy = (latitude - centerLat) * Screen.LAT_STRETCH;
+                    halfWidth = Math.Max(halfWidth, Math.Abs(dx * cos + dy * sin));
+                    halfHeight = Math.Max(halfHeight, Math.Abs(dy * cos - dx * sin));
+                }
+            }
+            Screen.ScreenInfo info;
+            info.CenterLong = centerLong;
+            info.CenterLat = centerLat;
+            // MapScale is the metres that 100 pixels show.
+            info.MapScale = LimitScale(Math.Max(halfWidth * 2 / Screen.MapScreenWidth, halfHeight * 2 / Screen.MapScreenHeight)
+                * Screen.METERS_PER_LONG_UNIT * 100);
+            return info;
+        }
+
+        /// <summary>
+        /// The scale that shows the geo box whole on the screen around its centre.
+        /// </summary>
+        public double CalculateZoom(int minLong, int minLat, int maxLong, int maxLat, bool rolled)
+        {
+            return CalculateLocateAndZoom(minLong, minLat, maxLong, maxLat, rolled).MapScale;
+        }
+
+        /// <summary>
+        /// Where the geo point lies in the 3D coordinates of a camera on the viewport (see
+        /// GraphicsDeviceExtension), whole pixels when round.
+        /// </summary>
+        public void ConvertGeoCoordinateToScreen3DXY(int longitude, int latitude, ref float x, ref float y, Viewport viewport, bool round)
+        {
+            Screen.ConvertGeoCoordinateToScreen3DXY(longitude, latitude, out x, out y);
+            float ratio = (float)viewport.Height / Screen.MapScreenHeight;
+            x *= ratio;
+            y *= ratio;
+            if (round)
+            {
+                x = (float)Math.Round(x);
+                y = (float)Math.Round(y);
+            }
+        }
+
+        /// <summary>
+        /// Moves the map so that the geo point lies at screen pixel (x, y).
+        /// </summary>
+        private void KeepPointAt(double longitude, double latitude, double x, double y)
+        {
+            double atLong, atLat;
+            Screen.ConvertScreen2DToGeoCoordinate(x, y, out atLong, out atLat);
+            Screen.SetView(Screen.MapCenterLong + longitude - atLong, Screen.MapCenterLat + latitude - atLat, Screen.MapScale);
+            Raise(Zoomed);
+            Raise(Moved);
+            Raise(ViewChanged);
+        }
+
+        /// <summary>
+        /// Scales between the finest and the coarsest block level's.
+        /// </summary>
+        private static double LimitScale(double mapScale)
+        {
+            return Math.Max(TeleRule.Levels[0].MinMapScale, Math.Min(TeleRule.Levels[TeleRule.Levels.Length - 1].MaxMapScale, mapScale));
+        }
+
+        #endregion
+
         #region Matrices
 
         /// <summary>

@@ -16,6 +16,16 @@ namespace Elnodor.WindowsPhone
     /// </summary>
     public class Screen
     {
+        /// <summary>
+        /// A view of the map: its centre (geo units) and scale.
+        /// </summary>
+        public struct ScreenInfo
+        {
+            public double CenterLong;
+            public double CenterLat;
+            public double MapScale;
+        }
+
         #region Constants
 
         /// <summary>
@@ -119,6 +129,19 @@ namespace Elnodor.WindowsPhone
         public double PixelsPerLongUnit
         {
             get { return SCALE_PIXELS * METERS_PER_LONG_UNIT / m_mapScale; }
+        }
+
+        /// <summary>
+        /// The screen's centre, in pixels from its top-left corner.
+        /// </summary>
+        public float Map2DScreenCenterX
+        {
+            get { return m_mapScreenWidth / 2f; }
+        }
+
+        public float Map2DScreenCenterY
+        {
+            get { return m_mapScreenHeight / 2f; }
         }
 
         public double MapLBLong { get { return CornerLong(0, m_mapScreenHeight); } }

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Component;
-using Elnodor.WindowsPhone.DirectXKit;
 using System;
 using System.Windows;
 

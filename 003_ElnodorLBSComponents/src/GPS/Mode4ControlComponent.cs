@@ -728,7 +728,7 @@ namespace Elnodor.LBS.Components.GPS
             // Only a timeout requests the failure notice. Any other reason cancels it.
             switch (e.Reason)
             {
-                case LocationServiceUseResult.Timeout:
+                case LocationServiceUseResult.NoData:
                     m_showNoDataFlags = NoDataState.Show;
                     break;
 

@@ -5,7 +5,6 @@ using System.Windows;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Component;
 using Elnodor.WindowsPhone.Text;
-using Elnodor.WindowsPhone.UserInteraction;
 using Point = Microsoft.Xna.Framework.Point;
 
 namespace Elnodor.LBS.Components.ShortcutSetting

@@ -2,7 +2,6 @@ using Elnodor.WindowsPhone.Component;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Device.Location;
 using Microsoft.Xna.Framework;
-using Elnodor.WindowsPhone.Component.Mode6ControlComponentState;
 
 namespace Elnodor.LBS.Components.Trace
 {

@@ -1,16 +1,11 @@
-using Microsoft.Phone.Shell;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Elnodor.LBS.Components;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Component;
 using Elnodor.WindowsPhone.Constant;
-using Elnodor.WindowsPhone.DirectXKit;
 using Elnodor.WindowsPhone.IO;
 using Elnodor.WindowsPhone.Text;
-using Elnodor.WindowsPhone.UI;
-using Elnodor.WindowsPhone.UI.Modal;
-using Elnodor.WindowsPhone.UI.Property;
 using System;
 using System.IO.IsolatedStorage;
 

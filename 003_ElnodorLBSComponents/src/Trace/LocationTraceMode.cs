@@ -9,5 +9,6 @@ namespace Elnodor.LBS.Components.Trace
         Fixed,
         //追踪
         Trace,
+        None,
     }
 }

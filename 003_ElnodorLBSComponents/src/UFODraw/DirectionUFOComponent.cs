@@ -4,6 +4,7 @@ namespace Elnodor.LBS.Components.UFODraw
     using Microsoft.Xna.Framework.Graphics;
     using Elnodor.WindowsPhone;
     using Elnodor.WindowsPhone.Component;
+    using IDrawable = Elnodor.WindowsPhone.Component.IDrawable;
     using Elnodor.WindowsPhone.Draw;
     using Elnodor.WindowsPhone.Location;
     using System;

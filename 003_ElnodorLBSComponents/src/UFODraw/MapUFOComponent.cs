@@ -4,6 +4,7 @@ namespace Elnodor.LBS.Components.UFODraw
     using Microsoft.Xna.Framework.Graphics;
     using Elnodor.WindowsPhone;
     using Elnodor.WindowsPhone.Component;
+    using IDrawable = Elnodor.WindowsPhone.Component.IDrawable;
     using Elnodor.WindowsPhone.Device.Location;
     using Elnodor.WindowsPhone.Draw;
     using Elnodor.WindowsPhone.Location;
@@ -141,7 +142,7 @@ namespace Elnodor.LBS.Components.UFODraw
 
         public void OnPositionChanged(GeoCoordinate coordinate, bool initializing)
         {
-            this.IGPSEncrypter.TryConvertToMarCoordinate(coordinate, ref this.m_location.X, ref this.m_location.Y);
+            this.IGPSEncrypter.TryConvertToMarCoordinate(coordinate, out this.m_location.X, out this.m_location.Y);
             // An out-of-range result leaves the flags unchanged and raises no event.
             if (!CoordinateSystem.JudgeGeoCoordinateWithinRange(this.m_location.X, this.m_location.Y))
             {

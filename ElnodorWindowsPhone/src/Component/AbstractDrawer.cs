@@ -51,7 +51,9 @@ namespace Elnodor.WindowsPhone.Component
         {
         }
 
-        public abstract void OnDraw(GameTimerEventArgs e);
+        public virtual void OnDraw(GameTimerEventArgs e)
+        {
+        }
 
         /// <summary>
         /// Called after content is loaded and whenever the device's back buffer changes (page

@@ -34,5 +34,50 @@ namespace Elnodor.WindowsPhone.Location
         {
             return value * 2560 / 1024;
         }
+    
+        /// <summary>
+        /// Geo units (1/2560 second) the map covers: the box in which positions are shifted to the
+        /// map's coordinates.
+        /// </summary>
+        private const int MIN_LONG = (int)(72.004 * 3600 * 2560);
+        private const int MAX_LONG = (int)(137.8347 * 3600 * 2560);
+        private const int MIN_LAT = (int)(0.8293 * 3600 * 2560);
+        private const int MAX_LAT = (int)(55.8271 * 3600 * 2560);
+
+        /// <summary>
+        /// 坐标是否在地图范围内
+        /// </summary>
+        public static bool JudgeGeoCoordinateWithinRange(int longitude, int latitude)
+        {
+            return longitude >= MIN_LONG && longitude <= MAX_LONG && latitude >= MIN_LAT && latitude <= MAX_LAT;
+        }
+
+        /// <summary>
+        /// 两经度间在比例尺下的屏幕距离（像素）。比例尺为100像素所示的米数
+        /// </summary>
+        public static double GetScreenXDistance(double fromLong, double toLong, double mapScale)
+        {
+            return (toLong - fromLong) * Screen.METERS_PER_LONG_UNIT * 100 / mapScale;
+        }
+
+        /// <summary>
+        /// 两纬度间在比例尺下的屏幕距离（像素）
+        /// </summary>
+        public static double GetScreenYDistance(double fromLat, double toLat, double mapScale)
+        {
+            return (toLat - fromLat) * Screen.LAT_STRETCH * Screen.METERS_PER_LONG_UNIT * 100 / mapScale;
+        }
+
+        /// <summary>
+        /// 使两点在屏幕上相距指定像素的比例尺
+        /// </summary>
+        public static double CalculateMapScale(double fromLong, double fromLat, double toLong, double toLat, float screenDistance)
+        {
+            double x = GetScreenXDistance(fromLong, toLong, 100);
+            double y = GetScreenYDistance(fromLat, toLat, 100);
+            // At scale 100 the points lie Sqrt(x*x + y*y) pixels apart; distances go inversely with
+            // the scale.
+            return System.Math.Sqrt(x * x + y * y) * 100 / screenDistance;
+        }
     }
 }

@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
-namespace Elnodor.WindowsPhone.Component
+namespace Elnodor.WindowsPhone.Draw
 {
     /// <summary>
     /// A part of a drawer that its owner loads and draws itself, on the shared XNA objects.
