@@ -116,13 +116,14 @@ namespace Elnodor.WindowsPhone.Component
                     case TouchLocationState.Released:
                         if (m_positions.ContainsKey(touch.Id))
                         {
+                            m_positions[touch.Id] = touch.Position;
                             released.Add(touch);
                         }
                         break;
                 }
             }
 
-            ProcessMoves(previous, e);
+            ProcessMoves(previous, released.Count == 0, e);
             ProcessHold(e.TotalTime);
 
             foreach (TouchLocation touch in released)
@@ -149,7 +150,10 @@ namespace Elnodor.WindowsPhone.Component
             m_velocity = Vector2.Zero;
         }
 
-        private void ProcessMoves(Dictionary<int, Vector2> previous, GameTimerEventArgs e)
+        /// <summary>
+        /// The fingers' moves since the last frame; a lifting finger's last step gives no speed.
+        /// </summary>
+        private void ProcessMoves(Dictionary<int, Vector2> previous, bool measureSpeed, GameTimerEventArgs e)
         {
             // Only fingers that were down at the last frame have moved.
             foreach (int id in m_ids)
@@ -173,7 +177,7 @@ namespace Elnodor.WindowsPhone.Component
                     if (m_dragging)
                     {
                         Vector2 delta = position - m_dragPosition;
-                        if (e.ElapsedTime > TimeSpan.Zero)
+                        if (measureSpeed && e.ElapsedTime > TimeSpan.Zero)
                         {
                             m_velocity = delta / (float)e.ElapsedTime.TotalSeconds;
                         }
