@@ -2,6 +2,8 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
+using System.Windows.Navigation;
+using Microsoft.Phone.Controls;
 
 namespace Elnodor.WindowsPhone.Component
 {
@@ -19,6 +21,7 @@ namespace Elnodor.WindowsPhone.Component
         private readonly GameTimer m_timer = new GameTimer();
         private bool m_initialized;
         private Action m_stopCallback;
+        private PhoneApplicationPage m_page;
 
         #endregion
 
@@ -55,6 +58,12 @@ namespace Elnodor.WindowsPhone.Component
         public event EventHandler InitializingComponents;
 
         public event EventHandler LoadingContent;
+
+        /// <summary>
+        /// Raised when the page turns, after the device's preferred back buffer follows it and
+        /// before the drawers hear of it.
+        /// </summary>
+        public event EventHandler<OrientationChangedEventArgs> OrientationUpdating;
 
         public event EventHandler Started;
 
@@ -122,6 +131,50 @@ namespace Elnodor.WindowsPhone.Component
                 return;
             }
             m_stopCallback += callback;
+        }
+
+        #endregion
+
+        #region Page
+
+        /// <summary>
+        /// The page shows the map: XNA draws over it and follows its orientation.
+        /// </summary>
+        public void OnNavigatedTo(PhoneApplicationPage page, NavigationEventArgs e)
+        {
+            SharedGraphicsDeviceManager.Current.SetSharingMode(true);
+            m_page = page;
+            m_page.OrientationChanged += OnOrientationChanged;
+            OnOrientationChanged(page, new OrientationChangedEventArgs(page.Orientation));
+        }
+
+        /// <summary>
+        /// The page is left: the framework stops and gives the screen back to the pages.
+        /// </summary>
+        public void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            Stop();
+            m_page.OrientationChanged -= OnOrientationChanged;
+            m_page = null;
+            SharedGraphicsDeviceManager.Current.SetSharingMode(false);
+        }
+
+        private void OnOrientationChanged(object sender, OrientationChangedEventArgs e)
+        {
+            SharedGraphicsDeviceManager manager = SharedGraphicsDeviceManager.Current;
+            bool landscape = (e.Orientation & PageOrientation.Landscape) == PageOrientation.Landscape;
+            manager.PreferredBackBufferWidth = landscape ? 800 : 480;
+            manager.PreferredBackBufferHeight = landscape ? 480 : 800;
+            EventHandler<OrientationChangedEventArgs> handler = OrientationUpdating;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
+            // Drawers have nothing to lay out before their content is loaded.
+            if (m_initialized)
+            {
+                DrawComponent.GetDrawer().ChainDeviceAndRenderTargetUpdated();
+            }
         }
 
         #endregion
