@@ -145,7 +145,7 @@ namespace Elnodor.WindowsPhone
         /// </summary>
         public Screen.ScreenInfo CalculateLocateAndZoom(int minLong, int minLat, int maxLong, int maxLat, bool rolled)
         {
-            return CalculateLocateAndZoom(minLong, minLat, maxLong, maxLat, (minLong + maxLong) / 2.0, (minLat + maxLat) / 2.0, rolled);
+            return CalculateLocateAndZoom(minLong, minLat, maxLong, maxLat, ((double)minLong + maxLong) / 2, ((double)minLat + maxLat) / 2, rolled);
         }
 
         /// <summary>
