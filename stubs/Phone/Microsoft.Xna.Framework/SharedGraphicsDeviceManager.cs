@@ -1,12 +1,14 @@
 // Stand-in for XNA's SharedGraphicsDeviceManager (Microsoft.Xna.Framework, phone only), for this
 // project's phone host: the app's lifetime object through which pages reach the graphics device.
 // The host's MonoGame window owns the device and hands it in; the map is drawn on it whenever a
-// GameTimer draws.
+// GameTimer draws. As XNA's, it is the graphics device service through which a ContentManager
+// loads textures.
+using System;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Microsoft.Xna.Framework
 {
-    public class SharedGraphicsDeviceManager
+    public class SharedGraphicsDeviceManager : IGraphicsDeviceService
     {
         public SharedGraphicsDeviceManager()
         {
@@ -21,6 +23,14 @@ namespace Microsoft.Xna.Framework
         /// The host's device; null until the host's window has one.
         /// </summary>
         public GraphicsDevice GraphicsDevice { get; set; }
+
+        public event EventHandler<EventArgs> DeviceCreated;
+
+        public event EventHandler<EventArgs> DeviceDisposing;
+
+        public event EventHandler<EventArgs> DeviceReset;
+
+        public event EventHandler<EventArgs> DeviceResetting;
 
         public int PreferredBackBufferWidth { get; set; }
 

@@ -1,0 +1,156 @@
+using System;
+using System.Windows;
+using System.Windows.Navigation;
+using Microsoft.Phone.Controls;
+using Microsoft.Phone.Shell;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Elnodor.WindowsPhone;
+
+namespace Rendarix.View.ValdeVex
+{
+    public partial class App : Application
+    {
+        /// <summary>
+        /// 提供对电话应用程序的根框架的轻松访问。
+        /// </summary>
+        /// <returns>电话应用程序的根框架。</returns>
+        public PhoneApplicationFrame RootFrame { get; private set; }
+
+        /// <summary>
+        /// 应用程序的 ContentManager，地图的纹理与字体由此加载。
+        /// </summary>
+        public ContentManager Content { get; private set; }
+
+        /// <summary>
+        /// 应用程序的服务，ContentManager 由此取得图形设备。
+        /// </summary>
+        public GameServiceContainer Services { get; private set; }
+
+        /// <summary>
+        /// Application 对象的构造函数。
+        /// </summary>
+        public App()
+        {
+            // 未捕获的异常的全局处理程序。
+            UnhandledException += Application_UnhandledException;
+
+            // 标准 Silverlight 初始化
+            InitializeComponent();
+
+            // 特定于电话的初始化
+            InitializePhoneApplication();
+
+            // XNA 初始化
+            InitializeXnaApplication();
+        }
+
+        // 应用程序启动(例如，从“开始”菜单启动)时执行的代码
+        // 此代码在重新激活应用程序时不执行
+        private void Application_Launching(object sender, LaunchingEventArgs e)
+        {
+        }
+
+        // 激活应用程序(置于前台)时执行的代码
+        // 此代码在首次启动应用程序时不执行
+        private void Application_Activated(object sender, ActivatedEventArgs e)
+        {
+            // 从墓碑状态恢复时，页面回到主页面
+            if (!e.IsApplicationInstancePreserved)
+            {
+                GlobalPhoneResource.IsTombBack = true;
+            }
+        }
+
+        // 停用应用程序(发送到后台)时执行的代码
+        // 此代码在应用程序关闭时不执行
+        private void Application_Deactivated(object sender, DeactivatedEventArgs e)
+        {
+        }
+
+        // 应用程序关闭(例如，用户点击“后退”)时执行的代码
+        // 此代码在停用应用程序时不执行
+        private void Application_Closing(object sender, ClosingEventArgs e)
+        {
+        }
+
+        // 导航失败时执行的代码
+        private void RootFrame_NavigationFailed(object sender, NavigationFailedEventArgs e)
+        {
+            if (System.Diagnostics.Debugger.IsAttached)
+            {
+                // 导航已失败；强行进入调试器
+                System.Diagnostics.Debugger.Break();
+            }
+        }
+
+        // 出现未处理的异常时执行的代码
+        private void Application_UnhandledException(object sender, ApplicationUnhandledExceptionEventArgs e)
+        {
+            if (System.Diagnostics.Debugger.IsAttached)
+            {
+                // 出现未处理的异常；强行进入调试器
+                System.Diagnostics.Debugger.Break();
+            }
+        }
+
+        #region 电话应用程序初始化
+
+        // 避免双重初始化
+        private bool phoneApplicationInitialized = false;
+
+        // 请勿向此方法中添加任何其他代码
+        private void InitializePhoneApplication()
+        {
+            if (phoneApplicationInitialized)
+                return;
+
+            // 创建框架但先不将它设置为 RootVisual；这允许初始
+            // 屏幕保持活动状态，直到准备呈现应用程序时。
+            RootFrame = new PhoneApplicationFrame();
+            RootFrame.Navigated += CompleteInitializePhoneApplication;
+
+            // 处理导航故障
+            RootFrame.NavigationFailed += RootFrame_NavigationFailed;
+
+            // 确保我们未再次初始化
+            phoneApplicationInitialized = true;
+        }
+
+        // 请勿向此方法中添加任何其他代码
+        private void CompleteInitializePhoneApplication(object sender, NavigationEventArgs e)
+        {
+            // 设置根视觉效果以允许应用程序呈现
+            if (RootVisual != RootFrame)
+                RootVisual = RootFrame;
+
+            // 删除此处理程序，因为不再需要它
+            RootFrame.Navigated -= CompleteInitializePhoneApplication;
+        }
+
+        #endregion
+
+        #region XNA 应用程序初始化
+
+        // 执行 XNA 应用程序所需的初始化
+        private void InitializeXnaApplication()
+        {
+            // 创建服务提供程序
+            Services = new GameServiceContainer();
+
+            // 将 SharedGraphicsDeviceManager 作为 IGraphicsDeviceService 添加到应用程序的服务
+            foreach (object obj in ApplicationLifetimeObjects)
+            {
+                if (obj is IGraphicsDeviceService)
+                    Services.AddService(typeof(IGraphicsDeviceService), obj);
+            }
+
+            // 创建 ContentManager，以便应用程序能够加载预编译的资产
+            Content = new ContentManager(Services, "Content");
+            GlobalXNAResource.Content = Content;
+        }
+
+        #endregion
+    }
+}
