@@ -1,5 +1,4 @@
 using System;
-using System.Windows;
 using System.Text;
 using System.Collections.Generic;
 using System.IO;
