@@ -130,18 +130,18 @@ namespace System.Windows
         public void PerformTap()
         {
             var mouse = new MouseButtonEventArgs { OriginalSource = this };
-            Bubble(e => e.MouseLeftButtonDown, mouse, () => mouse.Handled);
+            Bubble(e => Raise(e.MouseLeftButtonDown, e, mouse), () => mouse.Handled);
             mouse = new MouseButtonEventArgs { OriginalSource = this };
             Bubble(e => e.OnMouseLeftButtonUpCore(mouse), () => mouse.Handled);
-            Bubble(e => e.MouseLeftButtonUp, mouse, () => false);
+            Bubble(e => Raise(e.MouseLeftButtonUp, e, mouse), () => false);
             var args = new GestureEventArgs { OriginalSource = this };
-            Bubble(e => e.Tap, args, () => args.Handled);
+            Bubble(e => Raise(e.Tap, e, args), () => args.Handled);
         }
 
         public void PerformDoubleTap()
         {
             var args = new GestureEventArgs { OriginalSource = this };
-            Bubble(e => e.DoubleTap, args, () => args.Handled);
+            Bubble(e => Raise(e.DoubleTap, e, args), () => args.Handled);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace System.Windows
         public void PerformHold()
         {
             var args = new GestureEventArgs { OriginalSource = this };
-            Bubble(e => e.Hold, args, () => args.Handled);
+            Bubble(e => Raise(e.Hold, e, args), () => args.Handled);
             Bubble(e => e.OnHoldCore(), () => false);
         }
 
@@ -160,34 +160,53 @@ namespace System.Windows
         public void PerformKey(Key key)
         {
             var down = new KeyEventArgs(key) { OriginalSource = this };
-            Bubble(e => e.KeyDown, down, () => down.Handled);
+            Bubble(e => Raise(e.KeyDown, e, down), () => down.Handled);
             var up = new KeyEventArgs(key) { OriginalSource = this };
-            Bubble(e => e.KeyUp, up, () => up.Handled);
+            Bubble(e => Raise(e.KeyUp, e, up), () => up.Handled);
         }
 
         public void PerformManipulationStarted()
         {
             var args = new ManipulationStartedEventArgs { OriginalSource = this };
-            Bubble(e => e.ManipulationStarted, args, () => args.Handled);
+            Bubble(e => Raise(e.ManipulationStarted, e, args), () => args.Handled);
         }
 
-        private void Bubble<T>(Func<UIElement, Delegate> handler, T args, Func<bool> handled)
+        private static bool Raise<T>(EventHandler<T> handler, UIElement sender, T args)
         {
-            for (UIElement element = this; element != null && !handled(); element = element.m_parent)
+            if (handler != null)
             {
-                Delegate d = handler(element);
-                if (d != null)
-                {
-                    d.DynamicInvoke(element, args);
-                }
+                handler(sender, args);
             }
+            return false;
         }
 
-        private void Bubble(Func<UIElement, bool> core, Func<bool> handled)
+        private static bool Raise(KeyEventHandler handler, UIElement sender, KeyEventArgs args)
+        {
+            if (handler != null)
+            {
+                handler(sender, args);
+            }
+            return false;
+        }
+
+        private static bool Raise(MouseButtonEventHandler handler, UIElement sender, MouseButtonEventArgs args)
+        {
+            if (handler != null)
+            {
+                handler(sender, args);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Runs the step on this element and its parents in turn, until one returns true or the
+        /// event is handled.
+        /// </summary>
+        private void Bubble(Func<UIElement, bool> step, Func<bool> handled)
         {
             for (UIElement element = this; element != null && !handled(); element = element.m_parent)
             {
-                if (core(element))
+                if (step(element))
                 {
                     return;
                 }
