@@ -6,7 +6,6 @@ namespace Rendarix.View.Common
     using System.ComponentModel;
 
     using Elnodor.LBS;
-    using Elnodor.Collections.SCGHelper;
 
     /// <summary>
     /// Holds the bus-line search state: the wrapped vehicle search, the typed history in

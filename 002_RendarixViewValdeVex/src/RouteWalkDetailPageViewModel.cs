@@ -3,7 +3,6 @@ namespace Rendarix.View.ValdeVex
     using System;
     using System.Device.Location;
     using Elnodor.LBS;
-    using Elnodor.LBS.Search;
 
     /// <summary>
     /// RouteWalkDetailPage's ViewModel
