@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -9,7 +8,6 @@ using Microsoft.Phone.Controls;
 using System.Windows.Navigation;
 using Microsoft.Phone.Shell;
 using Elnodor.WindowsPhone;
-using Rendarix.Model.Common;
 using Elnodor.LBS.Favorites;
 
 namespace Rendarix.View.Common
