@@ -242,7 +242,7 @@ namespace Rendarix.View.Common
             POIComponent.Abort();
 
             // The search covers a 500 radius around the point, at 32 results per page.
-            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.DetailAround, LongValue, LatValue, AROUND_RADIUS, 1, PER_PAGE_COUNT), GenerateCallback(completeProcess, failProcess));
+            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.周边搜索, LongValue, LatValue, AROUND_RADIUS, 1, PER_PAGE_COUNT), GenerateCallback(completeProcess, failProcess));
         }
 
         /// <summary>
@@ -271,7 +271,7 @@ namespace Rendarix.View.Common
 
             POIComponent.Abort();
 
-            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.DetailAround, LongValue, LatValue, AROUND_RADIUS, 1, PER_PAGE_COUNT), GenerateCallback(completeProcess, failProcess));
+            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.周边搜索, LongValue, LatValue, AROUND_RADIUS, 1, PER_PAGE_COUNT), GenerateCallback(completeProcess, failProcess));
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace Rendarix.View.Common
             Processor.MoreInfoVisibility = Visibility.Collapsed;
             Processor.ProcessVisibility = Visibility.Visible;
 
-            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.DetailAround, LongValue, LatValue, AROUND_RADIUS, m_curPage, PER_PAGE_COUNT), GenerateCallback(completeProcess, failProcess));
+            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.周边搜索, LongValue, LatValue, AROUND_RADIUS, m_curPage, PER_PAGE_COUNT), GenerateCallback(completeProcess, failProcess));
         }
 
         public void Abort()

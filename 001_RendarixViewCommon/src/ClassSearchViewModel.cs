@@ -226,7 +226,7 @@ namespace Rendarix.View.Common
             this.POIComponent.Abort();
             this.POIComponent.AsyncRequest(new SearchPoiCondition()
                 {
-                    SearchType = POISearchType.POI_SEARCH_TYPE_NEARBY,
+                    SearchType = POISearchType.周边搜索,
                     LongValue = m_currentLong,
                     LatValue = m_currentLat,
                     PoiName = this.m_poiName,
@@ -253,7 +253,7 @@ namespace Rendarix.View.Common
             this.POIComponent.Abort();
             this.POIComponent.AsyncRequest(new SearchPoiCondition()
             {
-                SearchType = POISearchType.POI_SEARCH_TYPE_NEARBY,
+                SearchType = POISearchType.周边搜索,
                 LongValue = m_currentLong,
                 LatValue = m_currentLat,
                 ActivityType = this.m_activityType,
@@ -279,7 +279,7 @@ namespace Rendarix.View.Common
             this.m_currentLat = latitude;
 
             this.POIComponent.Abort();
-            this.POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.POI_SEARCH_TYPE_NEARBY
+            this.POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.周边搜索
                 , m_currentLong, m_currentLat, m_poiTypeCode, AROUND_RADIUS, 1, PER_PAGE_COUNT), this.GenerateCallback(completeProcess, failProcess));
         }
 
@@ -303,7 +303,7 @@ namespace Rendarix.View.Common
             this.m_currentLat = (int)this.Screen.MapCenterLat;
 
             this.POIComponent.Abort();
-            this.POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.POI_SEARCH_TYPE_NEARBY
+            this.POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.周边搜索
                 , m_currentLong, m_currentLat, m_poiTypeCode, AROUND_RADIUS, 1, PER_PAGE_COUNT), this.GenerateCallback(completeProcess, failProcess));
             
         }
@@ -336,7 +336,7 @@ namespace Rendarix.View.Common
                 case RequestType.活动:
                     this.POIComponent.AsyncRequest(new SearchPoiCondition()
                     {
-                        SearchType = POISearchType.POI_SEARCH_TYPE_NEARBY,
+                        SearchType = POISearchType.周边搜索,
                         LongValue = m_currentLong,
                         LatValue = m_currentLat,
                         ActivityType = this.m_activityType,
@@ -346,13 +346,13 @@ namespace Rendarix.View.Common
                     }, this.GenerateCallback(completeProcess, failProcess));
                     break;
                 case RequestType.分类:
-                    this.POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.POI_SEARCH_TYPE_NEARBY
+                    this.POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.周边搜索
                         , m_currentLong, m_currentLat, m_poiTypeCode, AROUND_RADIUS, this.m_curPage, PER_PAGE_COUNT), this.GenerateCallback(completeProcess, failProcess));
                     break;
                 case RequestType.名称:
                     this.POIComponent.AsyncRequest(new SearchPoiCondition()
                     {
-                        SearchType = POISearchType.POI_SEARCH_TYPE_NEARBY,
+                        SearchType = POISearchType.周边搜索,
                         LongValue = m_currentLong,
                         LatValue = m_currentLat,
                         PoiName = this.m_poiName,

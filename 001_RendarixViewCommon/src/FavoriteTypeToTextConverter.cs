@@ -28,13 +28,13 @@ namespace Rendarix.View.Common
             {
                 case FavoriteType.Home:
                     return "家";
-                case FavoriteType.Vgui:
+                case FavoriteType.Game:
                     return "游乐场所";
-                case FavoriteType.Restaurants:
+                case FavoriteType.Foods:
                     return "餐饮";
                 case FavoriteType.Friend:
                     return "好友地址";
-                case FavoriteType.Eye:
+                case FavoriteType.TeleEye:
                     return "电子眼";
                 case FavoriteType.Other:
                     return "其他兴趣点";

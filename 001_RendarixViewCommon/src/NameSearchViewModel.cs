@@ -257,7 +257,7 @@ namespace Rendarix.View.Common
             // The component is shared. Any request in flight on it is aborted before the new first
             // page is sent.
             POIComponent.Abort();
-            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.ClassCodeSearch, m_addrCode, m_poiName, m_longitude, m_latitude, m_gpsEnable, 1, PER_PAGE_COUNT), GenerateProcessSearchResult(completeProcess, failProcess));
+            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.名称搜索, m_addrCode, m_poiName, m_longitude, m_latitude, m_gpsEnable, 1, PER_PAGE_COUNT), GenerateProcessSearchResult(completeProcess, failProcess));
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace Rendarix.View.Common
             pui.MoreInfoVisibility = Visibility.Collapsed;
             pui.ProcessVisibility = Visibility.Visible;
             POIComponent.Abort();
-            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.ClassCodeSearch, m_addrCode, m_poiName, m_longitude, m_latitude, m_gpsEnable, m_curPage, PER_PAGE_COUNT), GenerateProcessSearchResult(completeProcess, failProcess));
+            POIComponent.AsyncRequest(SearchPoiCondition.GenerateCondition(POISearchType.名称搜索, m_addrCode, m_poiName, m_longitude, m_latitude, m_gpsEnable, m_curPage, PER_PAGE_COUNT), GenerateProcessSearchResult(completeProcess, failProcess));
         }
 
         /// <summary>

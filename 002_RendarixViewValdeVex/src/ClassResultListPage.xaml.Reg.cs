@@ -55,7 +55,7 @@ namespace Rendarix.View.ValdeVex
                 ViewTextBlock.Visibility = System.Windows.Visibility.Visible;
                 BorderCanvas.Visibility = System.Windows.Visibility.Visible;
                 DisplayButton.IconUri = new Uri("/Images/AppBar/appbar.transform.down.png", UriKind.Relative);
-                m_mapPanel.POIComponent.SetDisplayPOICollection(m_viewModel.Poies, POISearchType.EXLocalType, m_header);
+                m_mapPanel.POIComponent.SetDisplayPOICollection(m_viewModel.Poies, POISearchType.周边搜索, m_header);
                 m_mapPanel.BackForwardComponent.Enabled = m_viewModel.Poies.Count > 1;
                 // The map is fitted to the results only while the flag is set. Clearing it first
                 // means later toggles keep the view the user has panned to.
@@ -219,7 +219,7 @@ namespace Rendarix.View.ValdeVex
                     case NavigationMode.Back:
                         if (m_mapPanel.XNAPageFramework.IsRunning)
                         {
-                            m_mapPanel.POIComponent.SetDisplayPOICollection(m_viewModel.Poies, POISearchType.EXLocalType, m_header);
+                            m_mapPanel.POIComponent.SetDisplayPOICollection(m_viewModel.Poies, POISearchType.周边搜索, m_header);
                             m_mapPanel.BackForwardComponent.Enabled = m_viewModel.Poies.Count > 1;
                         }
                         break;

@@ -796,6 +796,9 @@ namespace Rendarix.View.ValdeVex
 			};
 
 			this.PromptComponent = new PromptComponent(this.Map);
+			// RouteCuspComponent hands out the start point's prompter first, then the destination's.
+			PromptComponent.Register(RouteCuspComponent);
+			PromptComponent.Register(RouteCuspComponent);
 
 			CuspSelectComponent = new CuspSelectComponent(RouteCuspComponent, currentCamerist, m_viewText, BannerComponent);
 

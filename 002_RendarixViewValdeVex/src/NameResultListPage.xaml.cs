@@ -111,7 +111,7 @@ namespace Rendarix.View.ValdeVex
             DisplayButton.IconUri = new Uri("/Images/AppBar/appbar.transform.down.png", UriKind.Relative);
 
             //设置POI
-            m_mapPanel.POIComponent.SetDisplayPOICollection(m_viewModel.Poies, POISearchType.Name, m_header);
+            m_mapPanel.POIComponent.SetDisplayPOICollection(m_viewModel.Poies, POISearchType.名称搜索, m_header);
             // Stepping back and forward through results only makes sense with two or more POIs.
             m_mapPanel.BackForwardComponent.Enabled = m_viewModel.Poies.Count > 1;
 
@@ -300,7 +300,7 @@ namespace Rendarix.View.ValdeVex
                         // returning to a map that is still running.
                         if (m_mapPanel.XNAPageFramework.IsRunning)
                         {
-                            m_mapPanel.POIComponent.SetDisplayPOICollection(m_viewModel.Poies, POISearchType.Name, m_header);
+                            m_mapPanel.POIComponent.SetDisplayPOICollection(m_viewModel.Poies, POISearchType.名称搜索, m_header);
                             m_mapPanel.BackForwardComponent.Enabled = m_viewModel.Poies.Count > 1;
                         }
 

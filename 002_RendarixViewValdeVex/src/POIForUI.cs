@@ -20,15 +20,15 @@ namespace Rendarix.View.ValdeVex
             var favoriteType = (FavoriteType)value;
             switch (favoriteType)
             {
-                case FavoriteType.Food:
+                case FavoriteType.Foods:
                     return "餐饮";
                 case FavoriteType.Friend:
                     return "好友地址";
-                case FavoriteType.Company:
+                case FavoriteType.Game:
                     return "游乐场所";
                 case FavoriteType.Home:
                     return "家";
-                case FavoriteType.Electronic:
+                case FavoriteType.TeleEye:
                     return "电子眼";
                 case FavoriteType.Other:
                     return "其他兴趣点";

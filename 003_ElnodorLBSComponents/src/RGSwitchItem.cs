@@ -31,7 +31,7 @@ namespace Elnodor.LBS.Components
                 Color temp = Color.Black;
                 // Black with alpha 0x80 out of 0xFF, so content behind the item shows through at
                 // about half strength.
-                s_containerColor = new Color(temp.R, Color.Black.G, Color.Black.B, 0x80);
+                s_containerColor = new Color(temp.R, Color.Black.G, Color.Black.B, (byte)0x80);
             }
 
             /// <summary>

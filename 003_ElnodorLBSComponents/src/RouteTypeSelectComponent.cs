@@ -13,7 +13,7 @@ namespace Elnodor.LBS.Components
     /// Groups the three route-type buttons. It draws them together, hit-tests touches against their
     /// rectangles, and lets touches outside them fall through to the base gesture handling.
     /// </summary>
-    public class RouteTypeSelectComponent : IDrawable, IGesturable
+    public class RouteTypeSelectComponent : Elnodor.WindowsPhone.Component.IDrawable, IGesturable
     {
         private RouteTypeSelectComponent._AbstractDrawer m_drawer;
         private List<AbstractDrawer> m_lstDrawer = new List<AbstractDrawer>();

@@ -7,7 +7,6 @@ using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Component;
 using Elnodor.WindowsPhone.Component.Bubbles;
 using Elnodor.WindowsPhone.Component.Bubbles.Advance;
-using Elnodor.WindowsPhone.Interface;
 using Elnodor.WindowsPhone.Net;
 using Elnodor.WindowsPhone.Text;
 using Microsoft.Phone;

@@ -15,7 +15,7 @@ namespace Elnodor.LBS
     public class POIComponent :
         IGesturable,
         IBubblable,
-        IDrawable,
+        Elnodor.WindowsPhone.Component.IDrawable,
         IBannerSource
     {       
         private const Int32 EMPTY_DETAIL = -1;

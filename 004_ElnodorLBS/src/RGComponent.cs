@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Elnodor.LBS.Adapter;
 using Elnodor.WindowsPhone;
-using Elnodor.WindowsPhone.BackgroundTask;
 using Elnodor.WindowsPhone.Component;
 using Elnodor.WindowsPhone.Component.Bubbles;
 using Elnodor.WindowsPhone.Component.Bubbles.Advance;
@@ -318,19 +316,19 @@ namespace Elnodor.LBS
 				m_iTextureWidthLinkEnd = m_textureLinkEnd.Width / 2;
 				m_iTextureHeightLinkEnd = m_textureLinkEnd.Height - 6;
 
-				m_dicDirectionTextureTable.Add(RGGuideCode.直行, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\Forward"));
-				m_dicDirectionTextureTable.Add(RGGuideCode.向左前方转, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\LF"));
-				m_dicDirectionTextureTable.Add(RGGuideCode.向右前方转, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\RF"));
-				m_dicDirectionTextureTable.Add(RGGuideCode.向左转, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\L"));
-				m_dicDirectionTextureTable.Add(RGGuideCode.向右转, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\R"));
-				m_dicDirectionTextureTable.Add(RGGuideCode.向左后方转, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\LB"));
-				m_dicDirectionTextureTable.Add(RGGuideCode.向右后方转, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\RB"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.GoForwardPass, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\Forward"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.LeftGoForwordPass, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\LF"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.RightGoForwordPass, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\RF"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.Left, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\L"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.Right, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\R"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.LeftBehind, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\LB"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.RightBehind, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\RB"));
 
-				m_dicDirectionTextureTable.Add(RGGuideCode.进入环岛路段, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\TurnPlate"));
-				m_dicDirectionTextureTable.Add(RGGuideCode.离开环岛路段, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\OutTP"));
-				m_dicDirectionTextureTable.Add(RGGuideCode.掉头, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\Back"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.环岛, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\TurnPlate"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.出环岛, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\OutTP"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.Uturn, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\Back"));
 				// The start code reuses the straight-ahead icon.
-				m_dicDirectionTextureTable.Add(RGGuideCode.the_begin, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\Forward"));
+				m_dicDirectionTextureTable.Add(RGGuideCode.NoGuide, Content.Load<Texture2D>(@"Route\CenterIcon\Direction\Forward"));
 			}
 		}
 

@@ -23,6 +23,14 @@ namespace Elnodor.WindowsPhone
 
         public Screen Screen { get; private set; }
 
+        /// <summary>
+        /// Whether the map screen is wider than high (the phone held landscape).
+        /// </summary>
+        public bool IsPhoneHorizontal
+        {
+            get { return Screen.MapScreenWidth > Screen.MapScreenHeight; }
+        }
+
         #region Events
 
         public event EventHandler Orientated;

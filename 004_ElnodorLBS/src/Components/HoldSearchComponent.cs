@@ -1,7 +1,6 @@
 using System;
 
 using System.Windows.Controls;
-using System.Windows.Ink;
 
 using System.Windows.Media.Animation;
 
@@ -15,8 +14,6 @@ using Elnodor.WindowsPhone.Net;
 using Microsoft.Xna.Framework.Graphics;
 using Elnodor.WindowsPhone.Component;
 
-using BubbleRange = Elnodor.WindowsPhone.Component.Bubbles.Advance.BubbleRange;
-using ResizeMode = Elnodor.WindowsPhone.Component.Bubbles.Advance.BubblatorBaseConfrim.ResizeMode;
 using SearchCityProtocol = Elnodor.LBS.View.SearchCityProtocol;
 using Elnodor.WindowsPhone.Component.Bubbles;
 using Elnodor.WindowsPhone.Component.Bubbles.Advance;
@@ -322,7 +319,7 @@ namespace Elnodor.LBS.Components
 
 			//发送长按搜索请求
 			m_poiProtocol.AsyncRequest(
-				SearchPoiCondition.GenerateCondition(POISearchType.ReserveGeocoding
+				SearchPoiCondition.GenerateCondition(POISearchType.周边搜索
 				, m_position.X, m_position.Y, m_matchDistance, 1, 32)
 				, ProcessPOI);
 		}

@@ -6,11 +6,8 @@ using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Component;
 using Elnodor.WindowsPhone.Component.Bubbles;
 using Elnodor.WindowsPhone.Component.Bubbles.Advance;
-using Elnodor.WindowsPhone.Graphics;
 using Elnodor.WindowsPhone.Net;
 using Elnodor.WindowsPhone.Text;
-using Elnodor.WindowsPhone.Graphics.Images;
-using Elnodor.WindowsPhone.Framework;
 using Elnodor.LBS.View;
 
 namespace Elnodor.LBS.ExactMatch

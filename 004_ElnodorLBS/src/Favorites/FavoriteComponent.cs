@@ -637,8 +637,8 @@ namespace Elnodor.LBS.Favorites
                 {
                     switch (this.BubbleStatus)
                     {
-                        case BubbleStatus.MetaApper:
-                        case BubbleStatus.AllAppering:
+                        case BubbleStatus.GoingShow:
+                        case BubbleStatus.Shown:
                             {
                                 base.Break();
                                 return true;

@@ -682,8 +682,8 @@ namespace Elnodor.LBS.History
                 {
                     switch (BubbleStatus)
                     {
-                        case BubbleStatus.Popuping:
-                        case BubbleStatus.Popuped:
+                        case BubbleStatus.GoingShow:
+                        case BubbleStatus.Shown:
                             Break();
                             return true;
                         default:

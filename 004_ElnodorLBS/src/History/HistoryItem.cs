@@ -126,9 +126,9 @@ namespace Elnodor.LBS.History
             {
                 if (m_historyLong != value)
                 {
-                    OnPropertyChanging("HistoryLong");
+                    OnPropertyChanging("Longitude");
                     m_historyLong = value;
-                    OnPropertyChanged("HistoryLong");
+                    OnPropertyChanged("Longitude");
                 }
             }
         }
@@ -146,9 +146,9 @@ namespace Elnodor.LBS.History
             {
                 if (m_historyLat != value)
                 {
-                    OnPropertyChanging("HistoryLat");
+                    OnPropertyChanging("Latitude");
                     m_historyLat = value;
-                    OnPropertyChanged("HistoryLat");
+                    OnPropertyChanged("Latitude");
                 }
             }
         }

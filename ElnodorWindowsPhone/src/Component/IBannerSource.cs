@@ -5,5 +5,6 @@ namespace Elnodor.WindowsPhone.Component
     /// </summary>
     public interface IBannerSource
     {
+        IBanner GetBanner();
     }
 }

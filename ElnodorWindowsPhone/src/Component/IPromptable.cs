@@ -5,5 +5,9 @@ namespace Elnodor.WindowsPhone.Component
     /// </summary>
     public interface IPromptable
     {
+        /// <summary>
+        /// A prompter for the PromptComponent to draw and hit-test.
+        /// </summary>
+        AbstractPrompter GetAbstractPrompter();
     }
 }

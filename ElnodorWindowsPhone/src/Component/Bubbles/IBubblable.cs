@@ -5,5 +5,6 @@ namespace Elnodor.WindowsPhone.Component.Bubbles
     /// </summary>
     public interface IBubblable
     {
+        AbstractBubbleSelector GetBubblator();
     }
 }
