@@ -8,7 +8,7 @@ using Microsoft.Phone.Shell;
 using Microsoft.Phone.Tasks;
 using Elnodor.LBS.Version;
 using Rendarix.View.Common;
-using MapPanel;
+using static Rendarix.View.ValdeVex.MapPanel;
 using Elnodor.WindowsPhone;
 
 namespace Rendarix.View.ValdeVex
@@ -21,7 +21,7 @@ namespace Rendarix.View.ValdeVex
         /// </summary>
         private const string ACCEPT_FILENAME = "Accept";
 
-        private MapPanel.MapPanel m_mapPanel;
+        private MapPanel m_mapPanel;
 
         /// <summary>
         /// Re-entrancy guard for OnBackKeyPress. The value is 1 only while the exit dialog is
@@ -196,7 +196,7 @@ namespace Rendarix.View.ValdeVex
 
             // The panel is fetched first because InitializeViewModel and both acceptance branches
             // use it.
-            m_mapPanel = MapPanel.MapPanel.GetInstance();
+            m_mapPanel = MapPanel.GetInstance();
             m_mapPanel.OnNavigatedTo(this, e);
 
             GlobalCount.ClearCount();

@@ -12,7 +12,7 @@ using Microsoft.Phone.Shell;
 using Elnodor.LBS;
 using System.Windows.Navigation;
 using System.ComponentModel;
-using MapPanel;
+using static Rendarix.View.ValdeVex.MapPanel;
 using Elnodor.WindowsPhone;
 
 namespace Rendarix.View.ValdeVex
@@ -27,7 +27,7 @@ namespace Rendarix.View.ValdeVex
         /// Set in OnNavigatedTo from the shared MapPanel instance. Every handler below expects that
         /// call to have run first.
         /// </summary>
-        private MapPanel.MapPanel m_mapPanel;
+        private MapPanel m_mapPanel;
 
         /// <summary>
         /// 透视ViewModel
@@ -260,7 +260,7 @@ namespace Rendarix.View.ValdeVex
                 return;
             }
 
-            m_mapPanel = MapPanel.MapPanel.GetInstance();
+            m_mapPanel = MapPanel.GetInstance();
             m_mapPanel.OnNavigatedTo(this, e);
 
             // The widths match the 480x800 screen. The first action is for portrait, the second

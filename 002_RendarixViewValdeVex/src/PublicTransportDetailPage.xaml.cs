@@ -1,5 +1,5 @@
 using Rendarix.View.Common;
-using MapPanel;
+using static Rendarix.View.ValdeVex.MapPanel;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Elnodor.LBS;
@@ -254,7 +254,7 @@ namespace Rendarix.View.ValdeVex
 			}
 
 			// Fetched on each arrival; MapPanel is shared across pages.
-			m_mapPanel = MapPanel.MapPanel.GetInstance();
+			m_mapPanel = MapPanel.GetInstance();
 
 			if (e.IsNavigationInitiator)
 			{
@@ -317,7 +317,7 @@ namespace Rendarix.View.ValdeVex
 		}
 
 
-		private MapPanel.MapPanel m_mapPanel;
+		private MapPanel m_mapPanel;
 		private PublicTransportDetailPageViewModel m_viewModel;
 
 		private Microsoft.Phone.Shell.ApplicationBarIconButton DisplayButton = new Microsoft.Phone.Shell.ApplicationBarIconButton()

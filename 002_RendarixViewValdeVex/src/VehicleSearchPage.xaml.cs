@@ -328,7 +328,7 @@ namespace Rendarix.View.ValdeVex
 				case System.Windows.Navigation.NavigationMode.Forward:
 
 					SystemTray.ProgressIndicator = Common.GlobalProgressIndicator.Current;
-					var envoy = MapPanel.MapPanel.GetInstance();
+					var envoy = MapPanel.GetInstance();
 					m_viewModel = new VehicleSearchPageViewModel(envoy.BusComponentEx, envoy.BusStationComponent, envoy.InputProvider);
 					DataContext = m_viewModel;
 					m_viewModel.UpdateVehicleHistoryList(BusSearchInfoTextBox.Text);
