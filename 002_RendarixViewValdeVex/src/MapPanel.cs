@@ -1261,7 +1261,7 @@ namespace Rendarix.View.ValdeVex
 			// 停止跟方向跟踪对方向角的影响
 			if (sender is MyLocationBubbleComponent)
 			{
-				Mode5ControlComponent.TraceMode = Elnodor.LBS.Components.Trace.LocationTraceMode.TraceUFO;
+				Mode5ControlComponent.TraceMode = Elnodor.LBS.Components.Trace.LocationTraceMode.Trace;
 			}
 			else if (sender is Elnodor.LBS.Components.Trace.LocationTraceComponent)
 			{

@@ -114,9 +114,9 @@ namespace Elnodor.LBS.View
 			return m_drawer;
 		}
 
-		public void RegisterComponentDrawer(ExtendedAbstractDrawer drawer)
+		public void RegisterComponentDrawer(AbstractDrawer drawer)
 		{
-			m_drawer.RegisterComponentDrawer(drawer);
+			m_drawer.RegisterComponentDrawer((ExtendedAbstractDrawer)drawer);
 		}
 
 		public void BeforeDraw()

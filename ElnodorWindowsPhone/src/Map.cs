@@ -21,6 +21,22 @@ namespace Elnodor.WindowsPhone
             Screen = screen;
         }
 
+        /// <summary>
+        /// A saved state of the map: its view.
+        /// </summary>
+        public struct MapInfo
+        {
+            public Screen.ScreenInfo ScreenInfo;
+        }
+
+        /// <summary>
+        /// The map on the screen; a later start (firstRunning false) restores its view itself.
+        /// </summary>
+        public static Map CreateMap(Screen screen, ref bool firstRunning)
+        {
+            return new Map(screen);
+        }
+
         public Screen Screen { get; private set; }
 
         /// <summary>
@@ -64,6 +80,28 @@ namespace Elnodor.WindowsPhone
             Screen.SetView(centerLong, centerLat, mapScale);
             Raise(Zoomed);
             Raise(Moved);
+            Raise(ViewChanged);
+        }
+
+        /// <summary>
+        /// The map's view, to be saved and restored with InitializeView.
+        /// </summary>
+        public MapInfo GetMapInfo()
+        {
+            MapInfo info;
+            info.ScreenInfo.CenterLong = Screen.MapCenterLong;
+            info.ScreenInfo.CenterLat = Screen.MapCenterLat;
+            info.ScreenInfo.MapScale = Screen.MapScale;
+            return info;
+        }
+
+        /// <summary>
+        /// The page turned: the map screen takes the back buffer's new size.
+        /// </summary>
+        public void OrientateScreen(int width, int height)
+        {
+            Screen.SetMapScreenSize(width, height);
+            Raise(Orientated);
             Raise(ViewChanged);
         }
 

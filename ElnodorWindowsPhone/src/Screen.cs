@@ -1,4 +1,5 @@
 using System;
+using System.IO.IsolatedStorage;
 
 namespace Elnodor.WindowsPhone
 {
@@ -152,6 +153,32 @@ namespace Elnodor.WindowsPhone
         public double MapRBLat { get { return CornerLat(m_mapScreenWidth, m_mapScreenHeight); } }
         public double MapRTLong { get { return CornerLong(m_mapScreenWidth, 0); } }
         public double MapRTLat { get { return CornerLat(m_mapScreenWidth, 0); } }
+
+        /// <summary>
+        /// 表现模式（地图页面按系统设置给出）。
+        /// </summary>
+        public PresentationMode PresentationMode { get; set; }
+
+        #endregion
+
+        #region Creation
+
+        /// <summary>
+        /// The map's screen of that name. firstRunning is true when no screen of that name was made
+        /// on this phone before (the app's first start); the name is then kept in the settings.
+        /// </summary>
+        public static Screen CreateScreen(string name, out bool firstRunning)
+        {
+            IsolatedStorageSettings settings = IsolatedStorageSettings.ApplicationSettings;
+            string key = "Screen." + name;
+            firstRunning = !settings.Contains(key);
+            if (firstRunning)
+            {
+                settings[key] = true;
+                settings.Save();
+            }
+            return new Screen();
+        }
 
         #endregion
 

@@ -1,6 +1,6 @@
 // Stand-in for the phone, for this project's start: a MonoGame window of the phone's 480x800
 // screen. It starts the app as the phone does (App and its lifetime objects, Launching, the start
-// page), then each frame (30 a second, the phone's rate) runs the script's next step, the
+// page its manifest names), then each frame (30 a second, the phone's rate) runs the script's next step, the
 // Dispatcher's queued work and timers and the GameTimers, and shows what they drew; when nothing
 // was drawn the screen keeps the last frame. The back key on the first page, or the script's end,
 // closes the app as the phone does (Closing). Touches go to XNA's TouchPanel as the phone's touch
@@ -8,8 +8,10 @@
 // SDL's finger events), so they are handed to TouchPanel's own event entry.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows;
+using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
@@ -21,11 +23,6 @@ namespace PhoneHost
     {
         public const int Width = 480;
         public const int Height = 800;
-
-        /// <summary>
-        /// The page the app's manifest names as its start.
-        /// </summary>
-        private const string StartPage = "/MainPage.xaml";
 
         private static readonly MethodInfo s_addTouch = typeof(TouchPanel).GetMethod("AddEvent",
             BindingFlags.NonPublic | BindingFlags.Static, null,
@@ -87,7 +84,8 @@ namespace PhoneHost
                     aware.Started();
                 }
             }
-            m_app.RootFrame.Navigate(new Uri(StartPage, UriKind.Relative));
+            XElement task = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "WMAppManifest.xml")).Descendants("DefaultTask").First();
+            m_app.RootFrame.Navigate(new Uri("/" + task.Attribute("NavigationPage").Value, UriKind.Relative));
         }
 
         protected override void Update(GameTime gameTime)

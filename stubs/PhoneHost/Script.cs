@@ -2,7 +2,7 @@
 // run a frame apart (a command that takes time, such as a drag or a wait, spans frames). Commands:
 //   tap X Y | hold X Y | drag X1 Y1 X2 Y2 | pinch X Y FROM TO   touches on the screen (pinch: two
 //       fingers level about X,Y, their distance going FROM to TO)
-//   tap-element NAME | type NAME TEXT | key NAME KEY            the page's elements by x:Name
+//   tap-element NAME | type NAME TEXT | key NAME KEY            the page's elements by x:Name or text
 //   appbar TEXT                                                 app bar button or menu item
 //   back | answer OK|Cancel                                     back key; the next message box's answer
 //   gps LATITUDE LONGITUDE [ACCURACY] | compass DEGREES         the device's fixes and headings
@@ -220,11 +220,13 @@ namespace PhoneHost
         }
 
         /// <summary>
-        /// The page's element of that x:Name (also in popups and list items), the first found.
+        /// The page's element of that x:Name, else of that text (also in popups and list items),
+        /// the first found.
         /// </summary>
         private UIElement Element(string name)
         {
-            UIElement found = Find(m_phone.App.RootFrame, name);
+            UIElement found = Find(m_phone.App.RootFrame, e => e is FrameworkElement && ((FrameworkElement)e).Name == name)
+                ?? Find(m_phone.App.RootFrame, e => Texts(e).Contains(name));
             if (found == null)
             {
                 throw new InvalidOperationException("no element " + name + " on " + Page.GetType().Name);
@@ -232,22 +234,37 @@ namespace PhoneHost
             return found;
         }
 
-        private static UIElement Find(DependencyObject element, string name)
+        private static UIElement Find(DependencyObject element, Func<DependencyObject, bool> match)
         {
-            var framework = element as FrameworkElement;
-            if (framework != null && framework.Name == name)
+            if (match(element))
             {
-                return framework;
+                return (UIElement)element;
             }
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
             {
-                UIElement found = Find(VisualTreeHelper.GetChild(element, i), name);
+                UIElement found = Find(VisualTreeHelper.GetChild(element, i), match);
                 if (found != null)
                 {
                     return found;
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// The texts an element shows: its Text, Content, Header or Hint that is not an element.
+        /// </summary>
+        private static IEnumerable<string> Texts(DependencyObject element)
+        {
+            foreach (string property in new[] { "Text", "Content", "Header", "Hint" })
+            {
+                PropertyInfo info = element.GetType().GetProperty(property);
+                object value = info != null && info.GetIndexParameters().Length == 0 ? info.GetValue(element, null) : null;
+                if (value != null && !(value is UIElement) && value.ToString().Length > 0)
+                {
+                    yield return value.ToString();
+                }
+            }
         }
 
         /// <summary>
@@ -280,14 +297,9 @@ namespace PhoneHost
             {
                 tree.Append(" #").Append(framework.Name);
             }
-            foreach (string property in new[] { "Text", "Content", "Header", "Hint" })
+            foreach (string text in Texts(element))
             {
-                PropertyInfo info = element.GetType().GetProperty(property);
-                object value = info != null && info.GetIndexParameters().Length == 0 ? info.GetValue(element, null) : null;
-                if (value != null && !(value is UIElement) && value.ToString().Length > 0)
-                {
-                    tree.Append(" \"").Append(value).Append('"');
-                }
+                tree.Append(" \"").Append(text).Append('"');
             }
             var ui = element as UIElement;
             if (ui != null && ui.Visibility == Visibility.Collapsed)

@@ -1,6 +1,7 @@
 // Stand-in for the phone SDK's System.IO.IsolatedStorage.IsolatedStorageSettings, for this project's
 // phone host: the app's key/value settings, kept in the file "__ApplicationSettings" of the
-// isolated store (each value with its type name, as JSON) and read back on first use.
+// isolated store (each value with its type name, as JSON of its public properties and fields, as
+// the phone's serializer keeps them) and read back on first use.
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -9,6 +10,8 @@ namespace System.IO.IsolatedStorage
     public sealed class IsolatedStorageSettings
     {
         private const string FILE_NAME = "__ApplicationSettings";
+
+        private static readonly JsonSerializerOptions s_options = new JsonSerializerOptions { IncludeFields = true };
 
         private static IsolatedStorageSettings s_applicationSettings;
 
@@ -76,7 +79,7 @@ namespace System.IO.IsolatedStorage
                 entries[pair.Key] = new Entry
                 {
                     Type = type.AssemblyQualifiedName,
-                    Value = JsonSerializer.SerializeToElement(pair.Value, type),
+                    Value = JsonSerializer.SerializeToElement(pair.Value, type, s_options),
                 };
             }
             using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
@@ -104,7 +107,7 @@ namespace System.IO.IsolatedStorage
                     Type type = Type.GetType(pair.Value.Type) ?? FindType(pair.Value.Type);
                     if (type != null)
                     {
-                        m_settings[pair.Key] = pair.Value.Value.Deserialize(type);
+                        m_settings[pair.Key] = pair.Value.Value.Deserialize(type, s_options);
                     }
                 }
             }
