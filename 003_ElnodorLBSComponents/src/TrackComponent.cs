@@ -23,7 +23,7 @@ namespace Elnodor.LBS.Components
         /// <summary>
         /// 文件搜索模式
         /// </summary>
-        private const string FILE_SEARCH_PATTERN = "\\*";
+        private const string FILE_SEARCH_PATTERN = "/*";
         #endregion
 
         /// <summary>

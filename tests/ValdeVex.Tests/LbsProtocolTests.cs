@@ -12,6 +12,8 @@ namespace ValdeVex.Tests
     /// The location library's protocols, each job through its own request and parser, against
     /// LbsServer started in-process on a free port.
     /// </summary>
+    // The bus protocols share a static buffer per class: tests that use them run one at a time.
+    [Collection("BusProtocols")]
     public class LbsProtocolTests : IClassFixture<LbsProtocolTests.ServerFixture>
     {
         public sealed class ServerFixture : IDisposable

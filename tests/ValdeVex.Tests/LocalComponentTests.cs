@@ -1,0 +1,149 @@
+using System;
+using System.Data.Linq;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Threading.Tasks;
+using Elnodor.LBS;
+using Elnodor.LBS.Components;
+using Elnodor.LBS.FeedBack;
+using Elnodor.LBS.Favorites;
+using Elnodor.LBS.History;
+using Elnodor.WindowsPhone;
+using Elnodor.WindowsPhone.Net;
+using Elnodor.WindowsPhone.Text;
+using Xunit;
+
+namespace ValdeVex.Tests
+{
+    /// <summary>
+    /// The location library's components that keep the user's things in the isolated store:
+    /// favourites and their groups, history, feedback, tracks; each read back by a new component,
+    /// as after a restart.
+    /// </summary>
+    [Collection("IsolatedStore")]
+    public class LocalComponentTests : IClassFixture<LbsProtocolTests.ServerFixture>
+    {
+        private readonly ushort m_port;
+        private readonly Map m_map = new Map(new Screen());
+        private readonly TextBlockTextGenerator m_text = new TextBlockTextGenerator();
+
+        public LocalComponentTests(LbsProtocolTests.ServerFixture fixture)
+        {
+            m_port = fixture.Port;
+        }
+
+        private static void Reset(DataContext context)
+        {
+            if (context.DatabaseExists())
+            {
+                context.DeleteDatabase();
+            }
+        }
+
+        private static TResult Call<TArgs, TResult>(Action<NetProtocolCallback<TArgs, TResult>> request)
+        {
+            var done = new TaskCompletionSource<TResult>();
+            request((args, result) => done.TrySetResult(result));
+            Assert.True(done.Task.Wait(15000), "no callback");
+            return done.Task.Result;
+        }
+
+        [Fact]
+        public void FavouritesAndTheirGroupsAreKeptAddedChangedAndDeleted()
+        {
+            Reset(new FavoriteDataContext(FavoriteDataContext.s_connectString));
+            Reset(new FavoriteDataGroupContext(FavoriteDataGroupContext.s_connectString));
+            new FavoriteComponent(m_map, m_text).Add(new FavoriteItem
+            {
+                Content = "长河饭庄", FavoriteType = FavoriteType.Foods, Longitude = 1137797305, Latitude = 384461580, FavoriteGroupName = "餐饮",
+            });
+
+            // After a restart the favourite is there; it is changed, then deleted.
+            var favorites = new FavoriteComponent(m_map, m_text);
+            FavoriteItem item = favorites.FavoriteItems.Single();
+            Assert.Equal(new object[] { "长河饭庄", FavoriteType.Foods, 1137797305, "餐饮" }, new object[] { item.Content, item.FavoriteType, item.Longitude, item.FavoriteGroupName });
+            item.Content = "长河老饭庄";
+            favorites.Modify(item);
+            Assert.Equal("长河老饭庄", new FavoriteComponent(m_map, m_text).FavoriteItems.Single().Content);
+
+            // The first groups: the fixed three and those of the favourites' types.
+            var groups = new FavoriteGroupComponent(favorites);
+            Assert.Equal(new[] { "家", "公司", "电子眼", "餐饮" }, groups.FavoriteItems.Select(g => g.GroupName));
+            groups.Add(new FavoriteGroupItem { GroupName = "同学" });
+            FavoriteGroupItem renamed = groups.FavoriteItems.Single(g => g.GroupName == "公司");
+            renamed.GroupName = "单位";
+            groups.Update(renamed);
+            groups.Delete(groups.FavoriteItems.Single(g => g.GroupName == "电子眼"));
+            Assert.Equal(new[] { "单位", "同学", "家", "餐饮" }.OrderBy(n => n), new FavoriteGroupComponent(favorites).FavoriteItems.Select(g => g.GroupName).OrderBy(n => n));
+
+            favorites.Delete(item);
+            Assert.Empty(new FavoriteComponent(m_map, m_text).FavoriteItems);
+        }
+
+        [Fact]
+        public void HistoryKeepsOnePlacePerPointNewestFirst()
+        {
+            Reset(new HistoryDataContext(HistoryDataContext.s_connectString));
+            var history = new HistoryComponent(m_map, m_text);
+            var time = new DateTime(2012, 3, 4, 5, 6, 7);
+            history.Add(new HistoryItem { Name = "长河饭庄", Longitude = 1137797305, Latitude = 384461580, HistoryTime = time });
+            history.Add(new HistoryItem { Name = "第一医院", Longitude = 1138063488, Latitude = 384498007, HistoryTime = time.AddHours(1) });
+            // Back at the first place: its older entry is replaced.
+            history.Add(new HistoryItem { Name = "长河饭庄门口", Longitude = 1137797305, Latitude = 384461580, HistoryTime = time.AddHours(2) });
+
+            Assert.Equal(new[] { "长河饭庄门口", "第一医院" }, history.HistoryItems.Select(i => i.Name));
+            Assert.Equal(new[] { "长河饭庄门口", "第一医院" }, new HistoryComponent(m_map, m_text).HistoryItems.Select(i => i.Name));
+        }
+
+        [Fact]
+        public void FeedbackSentIsGotBackAndKeptLocally()
+        {
+            Reset(new FeedBackDataContext(FeedBackDataContext.s_connectString));
+            string uuid = Guid.NewGuid().ToString();
+            var feedback = new FeedBackComponent("127.0.0.1", m_port, "YOUR_APP_KEY", uuid, 5);
+
+            var sent = Call<FeedbackSendProtocol.Args, FeedbackSendProtocol.Result<bool>>(cb => feedback.AsyncSendMessage("地图上缺少镜湖公园的入口", cb));
+            Assert.Equal(ProtocolResultType.Success, sent.ResultType);
+            var got = Call<FeedbackGetProtocol.Args, FeedbackGetProtocol.Result>(cb => feedback.AsyncGetMessage(cb));
+            // Kept as the feedback page keeps what it gets, the last first.
+            for (int i = got.Content.Length - 1; i >= 0; i--)
+            {
+                feedback.Add(got.Content[i]);
+            }
+
+            FeedBackItem kept = new FeedBackComponent("127.0.0.1", m_port, "YOUR_APP_KEY", uuid, 5).FeedBackItems.Single();
+            Assert.Equal("地图上缺少镜湖公园的入口", kept.Content);
+            Assert.True(kept.IsSelf);
+            // The next get asks only for what came after it.
+            Assert.Empty(Call<FeedbackGetProtocol.Args, FeedbackGetProtocol.Result>(cb => feedback.AsyncGetMessage(cb)).Content);
+        }
+
+        [Fact]
+        public void RecordedTrackIsWrittenAndReadBack()
+        {
+            const string DIR = "TrackTests";
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                foreach (string name in store.DirectoryExists(DIR) ? store.GetFileNames(DIR + "/*") : new string[0])
+                {
+                    store.DeleteFile(DIR + "/" + name);
+                }
+            }
+            var track = new TrackComponent(m_map, DIR);
+            var start = new DateTime(2012, 5, 6, 7, 8, 9);
+            track.Begin(start);
+            // Distances from the start as the GPS reports them; the first reading counts nothing.
+            track.Add(1137797305, 384461580, 120);
+            track.Add(1137858305, 384459925, 185);
+            track.Add(1137891578, 384453301, 250);
+            track.End();
+
+            var again = new TrackComponent(m_map, DIR);
+            TrackItem saved = again.TrackItemCollection.Single();
+            Assert.Equal(start, saved.DateTime);
+            Assert.Equal(130, saved.Distance);
+            again.Delete(saved);
+            Assert.Empty(new TrackComponent(m_map, DIR).TrackItemCollection);
+        }
+    }
+}
