@@ -101,6 +101,16 @@ namespace ValdeVex.Tests
                 Framework.Stop();
             }
 
+            /// <summary>
+            /// One frame of the page's timer: the components update and draw.
+            /// </summary>
+            public void DrawFrame()
+            {
+                Framework.Run();
+                GameTimer.Tick(FRAME);
+                Framework.Stop();
+            }
+
             public Vector2 ScreenOf(int longitude, int latitude)
             {
                 float x, y;
@@ -175,6 +185,7 @@ namespace ValdeVex.Tests
                 poi.Popup(found[0], true);
                 Assert.Equal(new[] { "名称搜索: 银行", "结果: 2个" }, BannerTexts(poi));
                 Assert.Equal(new Point(found[0].PoiLong, found[0].PoiLat), page.Jumps.Last());
+                page.DrawFrame();
 
                 // Its text and its right button, once the map is there: the bubble's tip stands 6
                 // px above the point, its 52 px high text 12 px above that; the buttons, as wide as
@@ -363,6 +374,7 @@ namespace ValdeVex.Tests
                 Assert.InRange(page.Hold.HittedPOI.PoiLong - poi[0], 1, 100000);
 
                 // The bubble, now showing the address over the places nearby, takes a tap.
+                page.DrawFrame();
                 page.Touch(held - new Vector2(0, 30));
                 Assert.Equal(1, hits);
             });
