@@ -11,8 +11,8 @@ using Microsoft.Xna.Framework.Graphics;
 namespace ValdeVex.Tests
 {
     /// <summary>
-    /// The phone's UI thread for tests that draw: a MonoGame graphics device (offscreen, no
-    /// window shown) made on one thread, which then runs the tests' actions in turn, as the phone
+    /// The phone's UI thread for tests that draw: a MonoGame graphics device (on SDL's offscreen
+    /// driver where there is no display) made on one thread, which then runs the tests' actions in turn, as the phone
     /// runs the page and its map on one thread. GlobalXNAResource gets the device and a content
     /// manager whose every texture is blank (the app's art is not in the tree).
     /// </summary>
@@ -28,7 +28,6 @@ namespace ValdeVex.Tests
             {
                 try
                 {
-                    Environment.SetEnvironmentVariable("SDL_VIDEODRIVER", "offscreen");
                     var game = new Game();
                     var manager = new GraphicsDeviceManager(game);
                     ((IGraphicsDeviceManager)manager).CreateDevice();
