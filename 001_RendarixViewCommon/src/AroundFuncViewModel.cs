@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows;
 using Elnodor.LBS;
 using Elnodor.LBS.View;
-using Elnodor.LBS.Search;
 using Elnodor.WindowsPhone.Net;
 
 namespace Rendarix.View.Common

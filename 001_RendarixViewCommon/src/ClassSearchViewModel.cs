@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 
 using Elnodor.LBS;
-using Elnodor.LBS.Search;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Net;
 using Elnodor.WindowsPhone.Location;

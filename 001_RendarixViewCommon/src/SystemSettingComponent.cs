@@ -3,13 +3,11 @@ using System.IO.IsolatedStorage;
 using System.Windows;
 using System.ComponentModel;
 
-using Rendarix.Entity.DataSet;
 
 using Elnodor.LBS;
 using Elnodor.LBS.View;
 
 using Elnodor.WindowsPhone;
-using Elnodor.WindowsPhone.Units;
 
 namespace Rendarix.View.Common
 {
@@ -55,9 +53,9 @@ namespace Rendarix.View.Common
                 { 
                     MapControlVisiblity = Visibility.Visible, 
                     PresentationMode = PresentationMode.OnlineDirect, 
-                    RGType = RGType.Walking,
-                    BusRouteType = BusRouteType.LeastTime, 
-                    StyleMode = StyleMode.Normal, 
+                    RGType = RGType.推荐路线,
+                    BusRouteType = BusRouteType.最佳路线, 
+                    StyleMode = StyleMode.Day, 
                     FavoriteVisiblity = Visibility.Visible, 
                     LocationServiceEnabled = false
                 };

@@ -13,10 +13,10 @@ namespace Rendarix.View.Common
 	public sealed class SystemSettingModel : INotifyPropertyChanging, INotifyPropertyChanged
 	{
         /// <summary>
-        /// RGType starts as CarPriority. Every other field starts at its type's default: the
+        /// RGType starts as 推荐路线. Every other field starts at its type's default: the
         /// zero-valued enum member, Visibility.Visible or false.
         /// </summary>
-        private RGType m_rgType = RGType.CarPriority;
+        private RGType m_rgType = RGType.推荐路线;
         private BusRouteType m_busRouteType;
         private Visibility m_mapControlVisiblity;
         private StyleMode m_styleMode;

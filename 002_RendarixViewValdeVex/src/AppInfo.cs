@@ -1,7 +1,7 @@
-using Elnodor.LBS.CityCode;
+using static Elnodor.LBS.CityCode;
 using System.IO.IsolatedStorage;
 using Elnodor.WindowsPhone.Net;
-using Elnodor.WindowsPhone.Map;
+using static Elnodor.WindowsPhone.Map;
 using Elnodor.WindowsPhone;
 using Elnodor.LBS;
 

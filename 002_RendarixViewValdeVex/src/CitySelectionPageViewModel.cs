@@ -12,7 +12,7 @@ namespace Rendarix.View.ValdeVex
         /// </summary>
         public override void NavigationBack(NavigationService navigationService, CityInfo cityInfo)
         {
-            ValdeVex.ViewCommon.NavigationParameter.SearchCityInfo = cityInfo;
+            NavigationParameter.SearchCityInfo = cityInfo;
             navigationService.GoBack();
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Navigation;
 using Elnodor.WindowsPhone;
-using Elnodor.LBS.Search;
 using Rendarix.View.Common;
 
 namespace Rendarix.View.ValdeVex

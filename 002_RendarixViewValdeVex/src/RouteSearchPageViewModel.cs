@@ -2,12 +2,8 @@ using System;
 using System.Windows.Threading;
 using System.Windows;
 
-using Elnodor.LBS.Route;
 using Elnodor.LBS;
 using Rendarix.View.Common;
-using Elnodor.LBS.Service.DataService.Parameter;
-using Elnodor.LBS.Component.WalkOrBus;
-using Elnodor.LBS.Component.RG;
 
 namespace Rendarix.View.ValdeVex
 {

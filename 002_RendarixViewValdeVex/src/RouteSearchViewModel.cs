@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Elnodor.LBS;
 using System.Collections.ObjectModel;
@@ -15,7 +13,6 @@ using Elnodor.WindowsPhone.Device;
 using System.Windows.Threading;
 using System.Windows.Data;
 using Elnodor.WindowsPhone;
-using Elnodor.WindowsPhone.Threading;
 
 namespace Rendarix.View.ValdeVex
 {
@@ -198,15 +195,15 @@ namespace Rendarix.View.ValdeVex
             {                
                 switch (grType)
                 {
-                    case RGType.Commend:                         
+                    case RGType.推荐路线:                         
                         CommendRouteVisibility = Visibility.Visible;                                                
                         CommendRouteBarVisibility = Visibility.Collapsed;                        
                         break;
-                    case RGType.HighWay:
+                    case RGType.少走高速:
                         FreewayRouteVisibility = Visibility.Visible;                                                
                         FreewayRouteBarVisibility = Visibility.Collapsed;
                         break;
-                    case RGType.Distance:
+                    case RGType.距离优先:
                         DistanceRouteVisibility = Visibility.Visible;                        
                         DistanceRouteBarVisibility = Visibility.Collapsed;
                         break;
@@ -253,19 +250,19 @@ namespace Rendarix.View.ValdeVex
             RGComponent.Abort();
             switch (rgType)
             {
-                case RGType.HighWay:                    
+                case RGType.少走高速:                    
 
                     FreewayRouteVisibility = Visibility.Collapsed;                                        
                     FreewayRouteBarVisibility = Visibility.Visible;
 
                     break;
 
-                case RGType.Distance:                    
+                case RGType.距离优先:                    
                     DistanceRouteVisibility = Visibility.Collapsed;                       
                     DistanceRouteBarVisibility = Visibility.Visible;                                       
                     break;
 
-                case RGType.Commend:
+                case RGType.推荐路线:
 
                     CommendRouteVisibility = Visibility.Collapsed;                                        
                     CommendRouteBarVisibility = Visibility.Visible;                    
@@ -362,7 +359,7 @@ namespace Rendarix.View.ValdeVex
                             // have no route yet.
                             switch (args.RgType)
                             {
-                                case RGType.Commend:
+                                case RGType.推荐路线:
                                     m_hasCommendRoute = true;
                                     if (!m_hasDistanceRoute)
                                     {
@@ -376,7 +373,7 @@ namespace Rendarix.View.ValdeVex
                                     CommendRouteBarVisibility = Visibility.Collapsed;
                                     break;
 
-                                case RGType.HighWay:
+                                case RGType.少走高速:
                                     m_hasHighWayRoute = true;
                                     if (!m_hasCommendRoute)
                                     {
@@ -390,7 +387,7 @@ namespace Rendarix.View.ValdeVex
                                     FreewayRouteBarVisibility = Visibility.Collapsed;
                                     break;
 
-                                case RGType.Distance:
+                                case RGType.距离优先:
                                     m_hasDistanceRoute = true;
                                     if (!m_hasCommendRoute)
                                     {

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using Rendarix.View.Common;
 using Elnodor.LBS.View;
 using System.Windows;
-using Elnodor.LBS.Route.UI;
 using Elnodor.LBS;
 using Elnodor.WindowsPhone.Net;
 using System.Windows.Threading;

@@ -30,9 +30,11 @@ namespace PhoneHost
     internal sealed class Script
     {
         /// <summary>
-        /// Frames a drag or pinch takes, and the frames a hold lasts.
+        /// Frames a drag or pinch moves, the frames its fingers then rest before leaving (so it
+        /// ends without a flick), and the frames a hold lasts.
         /// </summary>
         private const int MoveFrames = 10;
+        private const int RestFrames = 3;
         private const int HoldFrames = 45;
 
         private readonly Phone m_phone;
@@ -91,12 +93,12 @@ namespace PhoneHost
                 case "hold":
                     return Touches(new[] { Point(w, 1) }, new[] { Point(w, 1) }, 1, HoldFrames);
                 case "drag":
-                    return Touches(new[] { Point(w, 1) }, new[] { Point(w, 3) }, MoveFrames, 0);
+                    return Touches(new[] { Point(w, 1) }, new[] { Point(w, 3) }, MoveFrames, RestFrames);
                 case "pinch":
                     Vector2 centre = Point(w, 1);
                     float from = Number(w[3]) / 2, to = Number(w[4]) / 2;
                     return Touches(new[] { centre - new Vector2(from, 0), centre + new Vector2(from, 0) },
-                        new[] { centre - new Vector2(to, 0), centre + new Vector2(to, 0) }, MoveFrames, 0);
+                        new[] { centre - new Vector2(to, 0), centre + new Vector2(to, 0) }, MoveFrames, RestFrames);
                 case "tap-element":
                     Element(w[1]).PerformTap();
                     break;

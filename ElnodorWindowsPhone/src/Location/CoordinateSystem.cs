@@ -53,6 +53,25 @@ namespace Elnodor.WindowsPhone.Location
         }
 
         /// <summary>
+        /// 两点间的地面距离（米，按地图的比例）
+        /// </summary>
+        public static double CalcuateDistance(int fromLong, int fromLat, int toLong, int toLat)
+        {
+            double x = (toLong - fromLong) * Screen.METERS_PER_LONG_UNIT;
+            double y = (toLat - fromLat) * Screen.METERS_PER_LONG_UNIT * Screen.LAT_STRETCH;
+            return System.Math.Sqrt(x * x + y * y);
+        }
+
+        /// <summary>
+        /// 终点相对起点的方位（地图上所见，每个方位45度）
+        /// </summary>
+        public static Direction GetDirection(double fromLong, double fromLat, double toLong, double toLat)
+        {
+            double degrees = System.Math.Atan2((toLat - fromLat) * Screen.LAT_STRETCH, toLong - fromLong) * 180 / System.Math.PI;
+            return (Direction)(((int)System.Math.Round(-degrees / 45) + 8) % 8);
+        }
+
+        /// <summary>
         /// 两经度间在比例尺下的屏幕距离（像素）。比例尺为100像素所示的米数
         /// </summary>
         public static double GetScreenXDistance(double fromLong, double toLong, double mapScale)

@@ -1,5 +1,7 @@
 // Stand-in for Silverlight's ResourceDictionary, Style/Setter and DataTemplate, for this project's
-// phone host: resources by key (merged dictionaries searched after the own entries), style setters
+// phone host: resources by key (merged dictionaries searched after the own entries; an element's
+// dictionary then gives the application's resources and the phone's theme, as the phone's
+// Resources[key] does for a page that reads a theme resource), style setters
 // set on the element the style is given to, templates that build a fresh element tree from their
 // XAML each time they are loaded.
 using System;
@@ -15,6 +17,11 @@ namespace System.Windows
 
         private readonly List<ResourceDictionary> m_merged = new List<ResourceDictionary>();
 
+        /// <summary>
+        /// True for an element's own dictionary.
+        /// </summary>
+        internal bool m_ofElement;
+
         public IList<ResourceDictionary> MergedDictionaries
         {
             get { return m_merged; }
@@ -26,7 +33,8 @@ namespace System.Windows
         }
 
         /// <summary>
-        /// The entry of that key (own entries first, then merged dictionaries); null when none.
+        /// The entry of that key (own entries first, then merged dictionaries; for an element's
+        /// dictionary then the application's); null when none.
         /// </summary>
         public object this[object key]
         {
@@ -44,7 +52,7 @@ namespace System.Windows
                         return m_merged[i][key];
                     }
                 }
-                return null;
+                return m_ofElement ? Application.FindApplicationResource(key) : null;
             }
             set { m_entries[key] = value; }
         }

@@ -457,7 +457,7 @@ namespace System.Windows
             {
                 if (m_resources == null)
                 {
-                    m_resources = new ResourceDictionary();
+                    m_resources = new ResourceDictionary { m_ofElement = true };
                 }
                 return m_resources;
             }

@@ -1,0 +1,33 @@
+using Elnodor.LBS;
+using System.Windows.Navigation;
+using Rendarix.View.Common;
+
+namespace Rendarix.View.ValdeVex
+{
+    /// <summary>
+    /// 公交城市选择页面(BusCitySelectionPage)视图模型：选中的城市作为公交查询的城市。
+    /// </summary>
+    public class BusCitySelectionPageViewModel : CitySelectionPageViewModelBase
+    {
+        /// <summary>
+        /// The chosen city is stored in the shared NavigationParameter before GoBack, so it is
+        /// already set when the previous page is shown.
+        /// </summary>
+        public override void NavigationBack(NavigationService navigationService, CityInfo cityInfo)
+        {
+            NavigationParameter.BusCityInfo = cityInfo;
+            navigationService.GoBack();
+        }
+
+        /// <summary>
+        /// Factory that lets the base class create this subtype through ICreator.
+        /// </summary>
+        public class CitySelectionPageViewModelCreator : CitySelectionPageViewModelBase.ICreator
+        {
+            public CitySelectionPageViewModelBase Create()
+            {
+                return new BusCitySelectionPageViewModel();
+            }
+        }
+    }
+}

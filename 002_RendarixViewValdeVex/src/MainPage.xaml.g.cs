@@ -1,0 +1,29 @@
+#pragma warning disable 1591
+
+namespace Rendarix.View.ValdeVex
+{
+    public partial class MainPage : Microsoft.Phone.Controls.PhoneApplicationPage
+    {
+        
+        internal System.Windows.Controls.Grid LayoutRoot;
+        
+        private bool _contentLoaded;
+
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+            {
+                return;
+            }
+            _contentLoaded = true;
+            System.Windows.Application.LoadComponent(this, new System.Uri("/Rendarix.View.ValdeVex;component/MainPage.xaml", System.UriKind.Relative));
+            this.LayoutRoot = ((System.Windows.Controls.Grid)(this.FindName("LayoutRoot")));
+        }
+    }
+}
+
+#pragma warning restore 1591
