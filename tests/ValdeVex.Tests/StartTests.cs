@@ -1,0 +1,135 @@
+using System;
+using System.Buffers.Binary;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using Elnodor.LBS.View;
+using LbsServer;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace ValdeVex.Tests
+{
+    /// <summary>
+    /// The app's start as PhoneHost runs it, its HTTP proxy pointed at LbsServer (in-process, on a
+    /// free port) and its own isolated store, under Xvfb where there is no display.
+    /// </summary>
+    public class StartTests
+    {
+        [Fact]
+        public void FirstStartAcceptsTermsAndDrawsServerRoadsSecondStartSkipsTerms()
+        {
+            var server = new Server(null);
+            int port = server.Start(0);
+            string folder = Directory.CreateTempSubdirectory("valdevex-start").FullName;
+            try
+            {
+                string shot = Path.Combine(folder, "map.png");
+                string first = RunPhone(folder, port, "wait 500", "tree", "tap-element 接受", "wait 4000", "tree", "screenshot " + shot);
+                string[] trees = first.Split("> tree");
+                Assert.Contains("Popup #AcceptPopup (open)", trees[1]);
+                Assert.Contains("ApplicationBar (hidden)", trees[1]);
+                Assert.Contains("Popup #AcceptPopup (closed)", trees[2]);
+                Assert.Contains("ApplicationBar [搜索]", trees[2]);
+
+                // The roads of LbsServer's data (highway, main roads, streets) in draw_day.ini's colours.
+                var roadColours = new[] { TeleLayerType.高速道路, TeleLayerType.城市主干道, TeleLayerType.一般道路 }
+                    .SelectMany(type => ColorSchemes.DaySchemes.GetLineScheme(type).Values).Select(item => item.LineColor).ToList();
+                Assert.True(ReadPng(shot).Count(pixel => roadColours.Contains(pixel)) > 300, "no roads drawn");
+
+                string second = RunPhone(folder, port, "wait 1000", "tree");
+                Assert.Contains("Popup #AcceptPopup (closed)", second);
+                Assert.Contains("ApplicationBar [搜索]", second);
+            }
+            finally
+            {
+                server.Stop();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// Runs PhoneHost on the script with the store in folder; its output.
+        /// </summary>
+        private static string RunPhone(string folder, int port, params string[] script)
+        {
+            string scriptFile = Path.Combine(folder, "start.script");
+            File.WriteAllLines(scriptFile, script);
+            string host = Path.Combine(AppContext.BaseDirectory, "PhoneHost.dll");
+            bool display = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY"));
+            var start = new ProcessStartInfo(display ? "dotnet" : "xvfb-run")
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            foreach (string argument in (display ? new string[0] : new[] { "-a", "-s", "-screen 0 1024x768x24", "dotnet" }).Concat(new[] { host, scriptFile }))
+            {
+                start.ArgumentList.Add(argument);
+            }
+            start.Environment["XDG_DATA_HOME"] = folder;
+            start.Environment["http_proxy"] = "http://127.0.0.1:" + port;
+            start.Environment.Remove("no_proxy");
+            start.Environment.Remove("NO_PROXY");
+            using (Process phone = Process.Start(start))
+            {
+                var error = phone.StandardError.ReadToEndAsync();
+                string output = phone.StandardOutput.ReadToEnd();
+                Assert.True(phone.WaitForExit(120000), "PhoneHost did not end");
+                Assert.True(phone.ExitCode == 0, output + error.Result);
+                return output;
+            }
+        }
+
+        /// <summary>
+        /// The pixels of a PNG as PhoneHost writes it (8-bit RGBA, not interlaced).
+        /// </summary>
+        private static List<Color> ReadPng(string path)
+        {
+            byte[] file = File.ReadAllBytes(path);
+            int width = 0, height = 0;
+            var data = new MemoryStream();
+            for (int at = 8; at < file.Length; at += 12 + BinaryPrimitives.ReadInt32BigEndian(file.AsSpan(at)))
+            {
+                int length = BinaryPrimitives.ReadInt32BigEndian(file.AsSpan(at));
+                string type = Encoding.ASCII.GetString(file, at + 4, 4);
+                if (type == "IHDR")
+                {
+                    width = BinaryPrimitives.ReadInt32BigEndian(file.AsSpan(at + 8));
+                    height = BinaryPrimitives.ReadInt32BigEndian(file.AsSpan(at + 12));
+                }
+                else if (type == "IDAT")
+                {
+                    data.Write(file, at + 8, length);
+                }
+            }
+            data.Position = 0;
+            var raw = new MemoryStream();
+            using (var inflater = new ZLibStream(data, CompressionMode.Decompress))
+            {
+                inflater.CopyTo(raw);
+            }
+            byte[] rows = raw.ToArray();
+            int stride = width * 4;
+            var pixels = new byte[height * stride];
+            for (int y = 0; y < height; y++)
+            {
+                byte filter = rows[y * (stride + 1)];
+                for (int x = 0; x < stride; x++)
+                {
+                    int a = x >= 4 ? pixels[y * stride + x - 4] : 0;
+                    int b = y > 0 ? pixels[(y - 1) * stride + x] : 0;
+                    int c = x >= 4 && y > 0 ? pixels[(y - 1) * stride + x - 4] : 0;
+                    int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
+                    int predictor = filter == 1 ? a : filter == 2 ? b : filter == 3 ? (a + b) / 2
+                        : filter == 4 ? (pa <= pb && pa <= pc ? a : pb <= pc ? b : c) : 0;
+                    pixels[y * stride + x] = (byte)(rows[y * (stride + 1) + 1 + x] + predictor);
+                }
+            }
+            return Enumerable.Range(0, width * height)
+                .Select(i => new Color(pixels[i * 4], pixels[i * 4 + 1], pixels[i * 4 + 2], pixels[i * 4 + 3])).ToList();
+        }
+    }
+}
