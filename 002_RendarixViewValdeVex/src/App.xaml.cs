@@ -1,4 +1,3 @@
-using System;
 using System.Windows;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
@@ -33,9 +32,6 @@ namespace Rendarix.View.ValdeVex
         /// </summary>
         public App()
         {
-            // 未捕获的异常的全局处理程序。
-            UnhandledException += Application_UnhandledException;
-
             // 标准 Silverlight 初始化
             InitializeComponent();
 
@@ -46,12 +42,6 @@ namespace Rendarix.View.ValdeVex
             InitializeXnaApplication();
         }
 
-        // 应用程序启动(例如，从“开始”菜单启动)时执行的代码
-        // 此代码在重新激活应用程序时不执行
-        private void Application_Launching(object sender, LaunchingEventArgs e)
-        {
-        }
-
         // 激活应用程序(置于前台)时执行的代码
         // 此代码在首次启动应用程序时不执行
         private void Application_Activated(object sender, ActivatedEventArgs e)
@@ -60,38 +50,6 @@ namespace Rendarix.View.ValdeVex
             if (!e.IsApplicationInstancePreserved)
             {
                 GlobalPhoneResource.IsTombBack = true;
-            }
-        }
-
-        // 停用应用程序(发送到后台)时执行的代码
-        // 此代码在应用程序关闭时不执行
-        private void Application_Deactivated(object sender, DeactivatedEventArgs e)
-        {
-        }
-
-        // 应用程序关闭(例如，用户点击“后退”)时执行的代码
-        // 此代码在停用应用程序时不执行
-        private void Application_Closing(object sender, ClosingEventArgs e)
-        {
-        }
-
-        // 导航失败时执行的代码
-        private void RootFrame_NavigationFailed(object sender, NavigationFailedEventArgs e)
-        {
-            if (System.Diagnostics.Debugger.IsAttached)
-            {
-                // 导航已失败；强行进入调试器
-                System.Diagnostics.Debugger.Break();
-            }
-        }
-
-        // 出现未处理的异常时执行的代码
-        private void Application_UnhandledException(object sender, ApplicationUnhandledExceptionEventArgs e)
-        {
-            if (System.Diagnostics.Debugger.IsAttached)
-            {
-                // 出现未处理的异常；强行进入调试器
-                System.Diagnostics.Debugger.Break();
             }
         }
 
@@ -110,9 +68,6 @@ namespace Rendarix.View.ValdeVex
             // 屏幕保持活动状态，直到准备呈现应用程序时。
             RootFrame = new PhoneApplicationFrame();
             RootFrame.Navigated += CompleteInitializePhoneApplication;
-
-            // 处理导航故障
-            RootFrame.NavigationFailed += RootFrame_NavigationFailed;
 
             // 确保我们未再次初始化
             phoneApplicationInitialized = true;
