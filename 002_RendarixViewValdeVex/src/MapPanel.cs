@@ -2,8 +2,6 @@ using System;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -20,7 +18,6 @@ using System.Windows.Navigation;
 using Elnodor.WindowsPhone.Device.Location;
 using Microsoft.Phone.Controls;
 using System.Windows.Threading;
-using Elnodor.WindowsPhone.OMF;
 using System.Device.Location;
 using Elnodor.LBS;
 using Elnodor.LBS.GPS;
@@ -39,14 +36,10 @@ using Elnodor.LBS.Components.GPS;
 using Elnodor.WindowsPhone.Debug;
 using Rendarix.View.ValdeVex.Components;
 using Elnodor.WindowsPhone.Text;
-using Elnodor.LBS.Components.Text;
 using Elnodor.WindowsPhone.Component.Bubbles;
 using Microsoft.Phone.Tasks;
 using Elnodor.WindowsPhone.Net;
 using Elnodor.LBS.View.IO;
-using Elnodor.LBS.Version.VersionPacket;
-using Rendarix.View.Common.Model.BusLine;
-using Rendarix.View.ValdeVex.ViewModel;
 using Point = Microsoft.Xna.Framework.Point;
 
 namespace Rendarix.View.ValdeVex
@@ -1268,7 +1261,7 @@ namespace Rendarix.View.ValdeVex
 			// 停止跟方向跟踪对方向角的影响
 			if (sender is MyLocationBubbleComponent)
 			{
-				Mode5ControlComponent.TraceMode = Elnodor.LBS.Components.Trace.LocationTraceMode.TraceUFO;
+				Mode5ControlComponent.TraceMode = Elnodor.LBS.Components.Trace.LocationTraceMode.Trace;
 			}
 			else if (sender is Elnodor.LBS.Components.Trace.LocationTraceComponent)
 			{
