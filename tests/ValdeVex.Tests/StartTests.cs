@@ -1,7 +1,6 @@
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -28,7 +27,7 @@ namespace ValdeVex.Tests
             try
             {
                 string shot = Path.Combine(folder, "map.png");
-                string first = RunPhone(folder, port, "wait 500", "tree", "tap-element 接受", "wait 4000", "tree", "screenshot " + shot);
+                string first = PhoneRun.Run(folder, port, "wait 500", "tree", "tap-element 接受", "wait 4000", "tree", "screenshot " + shot);
                 string[] trees = first.Split("> tree");
                 Assert.Contains("Popup #AcceptPopup (open)", trees[1]);
                 Assert.Contains("ApplicationBar (hidden)", trees[1]);
@@ -40,7 +39,7 @@ namespace ValdeVex.Tests
                     .SelectMany(type => ColorSchemes.DaySchemes.GetLineScheme(type).Values).Select(item => item.LineColor).ToList();
                 Assert.True(ReadPng(shot).Count(pixel => roadColours.Contains(pixel)) > 300, "no roads drawn");
 
-                string second = RunPhone(folder, port, "wait 1000", "tree");
+                string second = PhoneRun.Run(folder, port, "wait 1000", "tree");
                 Assert.Contains("Popup #AcceptPopup (closed)", second);
                 Assert.Contains("ApplicationBar [搜索]", second);
             }
@@ -48,38 +47,6 @@ namespace ValdeVex.Tests
             {
                 server.Stop();
                 Directory.Delete(folder, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs PhoneHost on the script with the store in folder; its output.
-        /// </summary>
-        private static string RunPhone(string folder, int port, params string[] script)
-        {
-            string scriptFile = Path.Combine(folder, "start.script");
-            File.WriteAllLines(scriptFile, script);
-            string host = Path.Combine(AppContext.BaseDirectory, "PhoneHost.dll");
-            bool display = !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY"));
-            var start = new ProcessStartInfo(display ? "dotnet" : "xvfb-run")
-            {
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            };
-            foreach (string argument in (display ? new string[0] : new[] { "-a", "-s", "-screen 0 1024x768x24", "dotnet" }).Concat(new[] { host, scriptFile }))
-            {
-                start.ArgumentList.Add(argument);
-            }
-            start.Environment["XDG_DATA_HOME"] = folder;
-            start.Environment["http_proxy"] = "http://127.0.0.1:" + port;
-            start.Environment.Remove("no_proxy");
-            start.Environment.Remove("NO_PROXY");
-            using (Process phone = Process.Start(start))
-            {
-                var error = phone.StandardError.ReadToEndAsync();
-                string output = phone.StandardOutput.ReadToEnd();
-                Assert.True(phone.WaitForExit(120000), "PhoneHost did not end");
-                Assert.True(phone.ExitCode == 0, output + error.Result);
-                return output;
             }
         }
 
