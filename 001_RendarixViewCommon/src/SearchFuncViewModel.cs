@@ -8,7 +8,6 @@ namespace Rendarix.View.Common
     using Microsoft.Phone.Controls;
     using System.ComponentModel;
     using Elnodor.LBS;
-    using Elnodor.LBS.Search;
     using System.Windows.Media.Animation;
     using System.Windows;
     using Elnodor.LBS.View;

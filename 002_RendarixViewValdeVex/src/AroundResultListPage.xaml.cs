@@ -10,7 +10,6 @@ namespace Rendarix.View.ValdeVex
     using Microsoft.Phone.Controls;
     using Microsoft.Phone.Shell;
     using Elnodor.LBS;
-    using Elnodor.LBS.Search;
     using Elnodor.WindowsPhone;
 
     /// <summary>

@@ -36,42 +36,42 @@ namespace Rendarix.View.ValdeVex
 
         private void OnLavButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ActivityType.LAV);
+            ClickProcess(ActivityType.上厕所);
         }
 
         private void OnEatButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ActivityType.Eat);
+            ClickProcess(ActivityType.吃饭);
         }
 
         private void OnMoneyButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ActivityType.Money);
+            ClickProcess(ActivityType.取钱);
         }
 
         private void OnShoppingButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ActivityType.Shopping);
+            ClickProcess(ActivityType.买东西);
         }
 
         private void OnParkButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ActivityType.Park);
+            ClickProcess(ActivityType.停车);
         }
 
         private void OnHospitalButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ActivityType.Hospital);
+            ClickProcess(ActivityType.看病买药);
         }
 
         private void OnIndoorButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ActivityType.Indoor);
+            ClickProcess(ActivityType.室内休闲);
         }
 
         private void OnOutdoorButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ActivityType.Outdoor);
+            ClickProcess(ActivityType.室外游玩);
         }
 
         /// <summary>
@@ -92,37 +92,37 @@ namespace Rendarix.View.ValdeVex
 
         private void OnClassEatButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ClassType.Eat);
+            ClickProcess(ClassType.餐饮);
         }
 
         private void OnClassShopButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ClassType.Shopping);
+            ClickProcess(ClassType.超市);
         }
 
         private void OnClassPlayButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ClassType.Play);
+            ClickProcess(ClassType.娱乐);
         }
 
         private void OnClassHotelButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ClassType.Hotel);
+            ClickProcess(ClassType.宾馆);
         }
 
         private void OnClassGasButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ClassType.Gas);
+            ClickProcess(ClassType.加油站);
         }
 
         private void OnClassParkButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ClassType.Park);
+            ClickProcess(ClassType.停车场);
         }
 
         private void OnClassBlankButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ClassType.Bank);
+            ClickProcess(ClassType.银行);
         }
 
         private void OnClassATMButtonClick(object sender, RoutedEventArgs e)
@@ -132,17 +132,17 @@ namespace Rendarix.View.ValdeVex
 
         private void OnClassHospitalButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ClassType.Hospital);
+            ClickProcess(ClassType.医疗);
         }
 
         private void OnClassLavButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ClassType.Lav);
+            ClickProcess(ClassType.公厕);
         }
 
         private void OnClassAllButtonClick(object sender, RoutedEventArgs e)
         {
-            ClickProcess(ActivityType.None);
+            ClickProcess(ActivityType.全部);
         }
 
         private void OnClassOtherButtonClick(object sender, RoutedEventArgs e)

@@ -145,7 +145,7 @@ namespace Rendarix.View.ValdeVex
             // duplicate entries.
             if (!InputProvider.AroundSearchInput.Contains(poiName))
             {
-                InputProvider.Add(poiName, InputType.TypeInfo);
+                InputProvider.Add(poiName, InputType.周边检索);
             }
             // Runs after the add so a newly recorded name can appear among the matches.
             this.UpdateHistoryList(poiName);
@@ -178,7 +178,7 @@ namespace Rendarix.View.ValdeVex
             this.ClassResult.BeginRequest(classCode, completeProcess, failProcess);
             if (!InputProvider.AroundSearchInput.Contains(classCode))
             {
-                InputProvider.Add(classCode, InputType.TypeInfo);
+                InputProvider.Add(classCode, InputType.周边检索);
             }
         }
 

@@ -1,11 +1,11 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Elnodor.LBS;
+using Elnodor.WindowsPhone;
 using System.Windows.Navigation;
 using Microsoft.Phone.Shell;
 using Rendarix.View.Common;

@@ -103,7 +103,7 @@ namespace Rendarix.View.ValdeVex
             POIResult.BeginRequest(addrCode,poiName, longitude, latitude, gpsEnable, completeProcess, failProcess);                        
             if (!InputProvider.NameSearchInput.Contains(poiName))
             {
-                InputProvider.Add(poiName, InputType.NameSearch);
+                InputProvider.Add(poiName, InputType.名称检索);
             }            
             UpdateHistoryList(poiName);
         }

@@ -5,7 +5,6 @@ using Microsoft.Phone.Controls;
 using Rendarix.View.Common;
 using Microsoft.Phone.Shell;
 using Microsoft.Phone.Tasks;
-using MapViewModel;
 using System.ComponentModel;
 using Microsoft.Phone.Info;
 using Elnodor.LBS;

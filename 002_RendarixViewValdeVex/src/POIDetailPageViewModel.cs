@@ -5,11 +5,8 @@ using System.ComponentModel;
 
 using Rendarix.View.Common;
 using Elnodor.LBS;
-using Elnodor.LBS.Route;
 using Microsoft.Xna.Framework;
-using Elnodor.LBS.Component.WalkOrBus;
 using System.Device.Location;
-using Elnodor.LBS.Component.RG;
 using Microsoft.Phone.Shell;
 using Elnodor.WindowsPhone;
 

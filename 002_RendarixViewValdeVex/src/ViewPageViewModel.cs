@@ -2,9 +2,6 @@ using System.Windows.Threading;
 
 using Rendarix.View.Common;
 using Elnodor.LBS;
-using Elnodor.LBS.Route;
-using Elnodor.LBS.Component.WalkOrBus;
-using Elnodor.LBS.Component.RG;
 using Microsoft.Xna.Framework;
 using System.Device.Location;
 using Microsoft.Phone.Shell;

@@ -10,7 +10,7 @@ using System.Text;
 namespace LbsServer
 {
     /// <summary>
-    /// The map blocks: areas, roads, subway lines and labelled places that fall in each block.
+    /// The map blocks: areas, roads, subway lines, labelled places and POIs that fall in each block.
     /// </summary>
     public sealed class MapService
     {
@@ -150,22 +150,15 @@ namespace LbsServer
                 {
                     continue;
                 }
-                // A label starts at an even character index (its offset is stored in halves).
-                var mark = new MemoryStream();
-                mark.WriteByte(MARK);
-                mark.Write(at, 0, 2);
-                mark.WriteByte(place.Kind == "district" ? (byte)0 : SHOWN_AT_ALL_SCALES);
-                Write(mark, 2, key);
-                mark.WriteByte(SHOWN_AT_ALL_SCALES);
-                mark.WriteByte(1);
-                Write(mark, 2, words.Length / 2);
-                mark.WriteByte((byte)place.Name.Length);
-                mark.WriteByte(0);
-                marks.Add(mark.ToArray());
-                words.Append(place.Name);
-                if (words.Length % 2 != 0)
+                AddMark(marks, words, at, place.Kind == "district" ? (byte)0 : SHOWN_AT_ALL_SCALES, key, place.Name);
+            }
+            // The POIs: the icon of their type with their name, as a map labels its places.
+            foreach (Poi poi in m_data.Pois)
+            {
+                byte[] at = block.Point(poi.Pt);
+                if (at != null)
                 {
-                    words.Append('\u3000');
+                    AddMark(marks, words, at, SHOWN_AT_ALL_SCALES, (ushort)poi.Type, poi.Name);
                 }
             }
 
@@ -273,6 +266,34 @@ namespace LbsServer
             for (int shift = (size - 1) * 8; shift >= 0; shift -= 8)
             {
                 stream.WriteByte((byte)(value >> shift));
+            }
+        }
+
+        /// <summary>
+        /// One mark: its place in the block, icon scales, type key and label (a label starts at an
+        /// even character index, its offset being stored in halves; two bytes a character, so
+        /// ASCII goes full width).
+        /// </summary>
+        private static void AddMark(List<byte[]> marks, StringBuilder words, byte[] at, byte iconScale, ushort key, string name)
+        {
+            var mark = new MemoryStream();
+            mark.WriteByte(MARK);
+            mark.Write(at, 0, 2);
+            mark.WriteByte(iconScale);
+            Write(mark, 2, key);
+            mark.WriteByte(SHOWN_AT_ALL_SCALES);
+            mark.WriteByte(1);
+            Write(mark, 2, words.Length / 2);
+            mark.WriteByte((byte)name.Length);
+            mark.WriteByte(0);
+            marks.Add(mark.ToArray());
+            foreach (char c in name)
+            {
+                words.Append(c > ' ' && c < 0x7F ? (char)(c + 0xFEE0) : c);
+            }
+            if (words.Length % 2 != 0)
+            {
+                words.Append('\u3000');
             }
         }
 

@@ -7,6 +7,8 @@
 //   back | answer OK|Cancel                                     back key; the next message box's answer
 //   gps LATITUDE LONGITUDE [ACCURACY] | compass DEGREES         the device's fixes and headings
 //   wait MILLISECONDS | screenshot FILE.png | tree              wait; the screen; the page's elements
+//   navigate PAGE          the app's NavigationServiceEx.NavigatedToPAGE from the page shown, for a
+//       page that nothing in the app opens
 // Lines starting with # are comments. A command that can't be done fails the run.
 using System;
 using System.Collections.Generic;
@@ -24,6 +26,7 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
+using Rendarix.View.ValdeVex;
 
 namespace PhoneHost
 {
@@ -143,6 +146,9 @@ namespace PhoneHost
                 case "screenshot":
                     m_phone.SaveScreen(w[1]);
                     break;
+                case "navigate":
+                    typeof(NavigationServiceEx).GetMethod("NavigatedTo" + w[1]).Invoke(null, new object[] { Page.NavigationService });
+                    break;
                 case "tree":
                     var tree = new StringBuilder();
                     Print(tree, m_phone.App.RootFrame, 0);
@@ -223,12 +229,13 @@ namespace PhoneHost
 
         /// <summary>
         /// The page's element of that x:Name, else of that text (also in popups and list items),
-        /// the first found.
+        /// the first found; of a text, the innermost showing it (where a tap on it lands).
         /// </summary>
         private UIElement Element(string name)
         {
             UIElement found = Find(m_phone.App.RootFrame, e => e is FrameworkElement && ((FrameworkElement)e).Name == name)
-                ?? Find(m_phone.App.RootFrame, e => Texts(e).Contains(name));
+                ?? Find(m_phone.App.RootFrame, e => Texts(e).Contains(name) && Enumerable.Range(0, VisualTreeHelper.GetChildrenCount(e))
+                    .All(i => Find(VisualTreeHelper.GetChild(e, i), c => Texts(c).Contains(name)) == null));
             if (found == null)
             {
                 throw new InvalidOperationException("no element " + name + " on " + Page.GetType().Name);
