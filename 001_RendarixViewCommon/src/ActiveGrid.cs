@@ -6,7 +6,6 @@ namespace Rendarix.View.Common
 
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Ink;
     using System.Windows.Media;
     using System.Windows.Media.Animation;
     using System.Windows.Threading;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Elnodor.LBS.CityCode;
+using static Elnodor.LBS.CityCode;
 
 namespace Rendarix.View.Common
 {

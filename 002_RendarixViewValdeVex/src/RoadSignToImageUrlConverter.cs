@@ -6,7 +6,7 @@ using Elnodor.LBS;
 namespace Rendarix.View.ValdeVex
 {
     /// <summary>
-    /// Maps a guide code to a PNG path under Images/RouteSign. For example, TurnLeft gives
+    /// Maps a guide code to a PNG path under Images/RouteSign. For example, Left gives
     /// ".../RouteSign/TurnLeft.png". Unlisted codes fall back to TurnForward.
     /// </summary>
     public class RoadSignToImageUrlConverter : IValueConverter
@@ -24,34 +24,34 @@ namespace Rendarix.View.ValdeVex
 
             switch (code)
             {
-                case RGGuideCode.TurnLeftForward: // Left Forward
+                case RGGuideCode.LeftGoForwordPass: // Left Forward
                         pic = "TurnLeftForward";
                     break;
-                case RGGuideCode.TurnLeft: // Left
+                case RGGuideCode.Left: // Left
                         pic = "TurnLeft";
                     break;
-                case RGGuideCode.TurnLeftBack: // Left Back
+                case RGGuideCode.LeftBehind: // Left Back
                         pic = "TurnLeftBack";
                     break;
-                case RGGuideCode.TurnRightForward: // Right Forward
+                case RGGuideCode.RightGoForwordPass: // Right Forward
                         pic = "TurnRightForward";
                     break;
-                case RGGuideCode.TurnRight: // Right
+                case RGGuideCode.Right: // Right
                         pic = "TurnRight";
                     break;
-                case RGGuideCode.TurnRightBack: // Right Back
+                case RGGuideCode.RightBehind: // Right Back
                         pic = "TurnRightBack";
                     break;
-                case RGGuideCode.TurnBack: //Back
-                // The automatic left and right turns share the turn-back image.
-                case RGGuideCode.AutoTurnLeft:
-                case RGGuideCode.AutoTurnRight:
+                case RGGuideCode.Uturn: //Back
+                // The left and right U-turns share the turn-back image.
+                case RGGuideCode.LeftUturn:
+                case RGGuideCode.RightUturn:
                         pic = "TurnBack";
                     break;
-                case RGGuideCode.InLoop: //In Loop
+                case RGGuideCode.环岛: //In Loop
                         pic = "InLoop";
                     break;
-                case RGGuideCode.OutLoop: // Out Loop
+                case RGGuideCode.出环岛: // Out Loop
                     pic = "OutLoop";
                     break;
                 default:

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using Elnodor.LBS.Navigation.Bus;
 using Elnodor.LBS;
 using Microsoft.Xna.Framework;
 using Elnodor.WindowsPhone;

@@ -1,7 +1,6 @@
 using System;
 using Elnodor.LBS;
 using System.Windows;
-using Elnodor.LBS.Search;
 using System.Windows.Input;
 using Elnodor.WindowsPhone;
 using Microsoft.Phone.Tasks;
@@ -15,8 +14,6 @@ using System.Windows.Navigation;
 using Microsoft.Phone.Shell;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Net.NetworkInformation;
-using NetworkInterfaceType = Microsoft.Phone.Net.NetworkInformation.NetworkInterfaceType;
-using Elnodor.WindowsPhone.Data;
 using Microsoft.Xna.Framework;
 namespace Rendarix.View.ValdeVex
 {
@@ -105,7 +102,7 @@ namespace Rendarix.View.ValdeVex
             // gets the white icon, the others gray. With no mode, all are gray.
             switch (NavigationParameter.VehicleType)
             {
-                case VehicleType.Walk:
+                case VehicleType.Foot:
                     WalkButton.DataContext = "/Rendarix.View.ValdeVex;component/Images/Route/white_walk.png";
                     BusButton.DataContext = "/Rendarix.View.ValdeVex;component/Images/Route/gray_bus.png";
                     CarButton.DataContext = "/Rendarix.View.ValdeVex;component/Images/Route/gray_car.png";
@@ -293,7 +290,7 @@ namespace Rendarix.View.ValdeVex
             m_viewModel = new RouteSearchPageViewModel(m_mapPanel.WalkRouteComponent, m_mapPanel.BusRouteComponent, m_mapPanel.RGComponent, base.Dispatcher);
             // Resetting clears the selected mode as well, so ResetRouteIcon afterwards shows all
             // three icons gray.
-            NavigationParameter.VehicleType = VehicleType.None;
+            NavigationParameter.VehicleType = VehicleType.Invaild;
             base.DataContext = m_viewModel;
             ResultListBox.DataContext = null;
         }
@@ -523,7 +520,7 @@ namespace Rendarix.View.ValdeVex
                 DisplayButton.IconUri = new Uri("/Images/AppBar/appbar.transform.down.png", UriKind.Relative);
                 switch (NavigationParameter.VehicleType)
                 {
-                    case VehicleType.Walk:
+                    case VehicleType.Foot:
                         if (m_viewModel.Walk.RouteCollection != null && m_viewModel.Walk.RouteCollection.Routes != null)
                         {
                             m_mapPanel.WalkRouteComponent.Enabled = true;
@@ -598,7 +595,7 @@ namespace Rendarix.View.ValdeVex
         {
             switch (NavigationParameter.VehicleType)
             {
-                case VehicleType.Walk:
+                case VehicleType.Foot:
                     m_mapPanel.WalkRouteComponent.Enabled = true;
                     break;
                 case VehicleType.Bus:
@@ -702,7 +699,7 @@ namespace Rendarix.View.ValdeVex
                             base.DataContext = m_viewModel;
                             switch (NavigationParameter.VehicleType)
                             {
-                                case VehicleType.Walk:
+                                case VehicleType.Foot:
                                     ResultListBox.DataContext = m_viewModel.Walk.WalkForUICollection;
                                     // Walk and driving lists size to their content (NaN means
                                     // auto). Only the bus list gets a fixed 380 px window with a
@@ -737,7 +734,7 @@ namespace Rendarix.View.ValdeVex
                             NavigationParameter.ReserveRoute = false;
                             switch (NavigationParameter.VehicleType)
                             {
-                                case VehicleType.Walk:
+                                case VehicleType.Foot:
                                     if (m_viewModel.Walk.RouteCollection != null && m_viewModel.Walk.RouteCollection.Routes != null && m_viewModel.Walk.RouteCollection.Routes.Length > 0)
                                     {
                                         m_mapPanel.WalkRouteComponent.SetData(m_viewModel.Walk.RouteCollection);
@@ -814,7 +811,7 @@ namespace Rendarix.View.ValdeVex
                 GlobalProgressIndicator.Decrement();
                 switch (NavigationParameter.VehicleType)
                 {
-                    case VehicleType.Walk:
+                    case VehicleType.Foot:
                         ResultListBox.DataContext = m_viewModel.Walk.WalkForUICollection;
                         break;
                     case VehicleType.Bus:
@@ -850,13 +847,13 @@ namespace Rendarix.View.ValdeVex
                     IsNavigationInitiator = true;
                     if (NavigationParameter.VehicleType != VehicleType.Car || m_viewModel.Car.CarForUICollection.Count == 0)
                     {
-                        NavigationParameter.VehicleType = VehicleType.None;
+                        NavigationParameter.VehicleType = VehicleType.Invaild;
                         ResetRouteIcon();
                     }
                 }
                 switch (NavigationParameter.VehicleType)
                 {
-                    case VehicleType.Walk:
+                    case VehicleType.Foot:
                         ResultListBox.DataContext = m_viewModel.Walk.WalkForUICollection;
                         break;
                     case VehicleType.Bus:
@@ -877,7 +874,7 @@ namespace Rendarix.View.ValdeVex
             {
                 return;
             }
-            NavigationParameter.VehicleType = VehicleType.Walk;
+            NavigationParameter.VehicleType = VehicleType.Foot;
             ResetRouteIcon();
             m_mapPanel.RGComponent.Enabled = false;
             m_mapPanel.BusRouteComponent.Enabled = false;
@@ -957,7 +954,7 @@ namespace Rendarix.View.ValdeVex
             // are then dropped and the drawn routes are cleared from all three route components.
             m_mapPanel.RouteCuspComponent.Exchange();
             SetStartOrEndText();
-            NavigationParameter.VehicleType = VehicleType.None;
+            NavigationParameter.VehicleType = VehicleType.Invaild;
             ResetRouteIcon();
             ResetData();
             m_viewModel.ClearCarUIData();
@@ -977,7 +974,7 @@ namespace Rendarix.View.ValdeVex
             // the current mode, and with no mode selected this throws.
             switch (NavigationParameter.VehicleType)
             {
-                case VehicleType.Walk:
+                case VehicleType.Foot:
                     NavigationParameter.WalkRoute = ((sender as Grid).DataContext as WalkRouteInfoForUI).WalkRoute;
                     NavigationServiceEx.NavigatedToWalkRouteDetailPage(base.NavigationService);
                     break;
@@ -999,19 +996,19 @@ namespace Rendarix.View.ValdeVex
             // Each variant request adds one progress count, which its success or failure callback
             // removes again.
             GlobalProgressIndicator.Increment();
-            m_viewModel.ContinueSearchCarRoute(RGType.Commend, OnLoadingDataCompleted, OnLoadingDataFailed);
+            m_viewModel.ContinueSearchCarRoute(RGType.推荐路线, OnLoadingDataCompleted, OnLoadingDataFailed);
         }
 
         private void OnAvoidHighWayRouteButtonClick(object sender, System.Windows.Input.GestureEventArgs e)
         {
             GlobalProgressIndicator.Increment();
-            m_viewModel.ContinueSearchCarRoute(RGType.AvoidHighWay, OnLoadingDataCompleted, OnLoadingDataFailed);
+            m_viewModel.ContinueSearchCarRoute(RGType.少走高速, OnLoadingDataCompleted, OnLoadingDataFailed);
         }
 
         private void OnDistanceFirstRouteButtonClick(object sender, System.Windows.Input.GestureEventArgs e)
         {
             GlobalProgressIndicator.Increment();
-            m_viewModel.ContinueSearchCarRoute(RGType.DistanceFirst, OnLoadingDataCompleted, OnLoadingDataFailed);
+            m_viewModel.ContinueSearchCarRoute(RGType.距离优先, OnLoadingDataCompleted, OnLoadingDataFailed);
         }
         #endregion
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
@@ -10,10 +9,8 @@ using Elnodor.WindowsPhone;
 
 using Elnodor.LBS;
 
-using LL = Rendarix.View.Common.Lang;
 using Rendarix.View.Common;
 
-using TouchState = Elnodor.WindowsPhone.TouchStateEnum;
 
 namespace Rendarix.View.ValdeVex
 {

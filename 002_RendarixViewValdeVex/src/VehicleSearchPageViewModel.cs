@@ -158,7 +158,7 @@ namespace Rendarix.View.ValdeVex
             this.VehicleResult.BeginRequest(addrCode, lineName, completeProcess, failProcess);
             if (!this.InputProvider.BusSearchInput.Contains(lineName))
             {
-                this.InputProvider.Add(lineName, InputType.BusLine);
+                this.InputProvider.Add(lineName, InputType.公交路线);
             }
             this.UpdateVehicleHistoryList(lineName);
         }
@@ -172,7 +172,7 @@ namespace Rendarix.View.ValdeVex
             this.StationResult.BeginRequest(addrCode, stationName, completeProcess, failProcess);
             if (!this.InputProvider.StationSearchInput.Contains(stationName))
             {
-                this.InputProvider.Add(stationName, InputType.BusStation);
+                this.InputProvider.Add(stationName, InputType.公交站点);
             }
             this.UpdateStationHistoryList(stationName);
         }

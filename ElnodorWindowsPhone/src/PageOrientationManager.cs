@@ -29,7 +29,7 @@ namespace Elnodor.WindowsPhone
         /// </summary>
         public static PageOrientation PreviousOrientation { get; private set; }
 
-        public static void SyncOrientation(PhoneApplicationPage page, Action portrait, Action landscape)
+        public static void SyncOrientation(this PhoneApplicationPage page, Action portrait, Action landscape)
         {
             if (s_page != null)
             {

@@ -236,12 +236,12 @@ namespace PhoneHost
             return found;
         }
 
+        /// <summary>
+        /// The first element that matches, or the innermost match in it (a list item's text block,
+        /// where a finger on the item lands).
+        /// </summary>
         private static UIElement Find(DependencyObject element, Func<DependencyObject, bool> match)
         {
-            if (match(element))
-            {
-                return (UIElement)element;
-            }
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
             {
                 UIElement found = Find(VisualTreeHelper.GetChild(element, i), match);
@@ -250,7 +250,7 @@ namespace PhoneHost
                     return found;
                 }
             }
-            return null;
+            return match(element) ? (UIElement)element : null;
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace System.Data.Linq
 
     public sealed class Table<TEntity> : IQueryable<TEntity>, ITable where TEntity : class
     {
-        private static readonly PropertyInfo[] s_columns = typeof(TEntity).GetProperties()
+        private static readonly PropertyInfo[] s_columns = typeof(TEntity).GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
             .Where(p => p.GetCustomAttribute<ColumnAttribute>() != null).ToArray();
         private static readonly PropertyInfo s_key = s_columns
             .FirstOrDefault(p => p.GetCustomAttribute<ColumnAttribute>().IsPrimaryKey);

@@ -144,7 +144,17 @@ namespace System.Windows.Data
         private void SetTarget(object value)
         {
             Type type = this.TargetProperty.PropertyType;
-            object converted = value == null && type.IsValueType ? Activator.CreateInstance(type) : XamlReader.ConvertValue(value, type);
+            object converted;
+            try
+            {
+                converted = value == null && type.IsValueType ? Activator.CreateInstance(type) : XamlReader.ConvertValue(value, type);
+            }
+            catch (InvalidCastException)
+            {
+                // A value the target can't take fails the binding, as Silverlight's does: the
+                // target gets its default.
+                converted = type.IsValueType ? Activator.CreateInstance(type) : null;
+            }
             m_updating = true;
             try
             {
