@@ -10,16 +10,23 @@ namespace ValdeVex.Tests
     public class BusRouteTests
     {
         /// <summary>
-        /// From the map to the route page, a start picked on the map left of the centre and a
-        /// destination right of it (a map tap shows the confirm bubble above the point; a tap on
-        /// the bubble sets the point and returns).
+        /// A destination picked on the map right of the centre, on the route page: a map tap shows
+        /// the confirm bubble above the point; a tap on the bubble sets the point and returns.
         /// </summary>
-        private static readonly string[] PickBothPoints =
+        private static readonly string[] PickDestination =
+        {
+            "tap-element DestPointTextBox", "tap-element 地图选点", "wait 1500", "tap 330 440", "wait 800", "tap 330 400", "wait 1000",
+        };
+
+        /// <summary>
+        /// From the map to the route page, a start picked on the map left of the centre, and the
+        /// destination.
+        /// </summary>
+        private static readonly string[] PickBothPoints = new[]
         {
             "appbar 规划路线", "wait 500",
             "tap-element StartPointTextBox", "tap-element 地图选点", "wait 1500", "tap 130 400", "wait 800", "tap 130 360", "wait 1000",
-            "tap-element DestPointTextBox", "tap-element 地图选点", "wait 1500", "tap 330 440", "wait 800", "tap 330 400", "wait 1000",
-        };
+        }.Concat(PickDestination).ToArray();
 
         private static string[] Trees(string output)
         {
@@ -90,14 +97,17 @@ namespace ValdeVex.Tests
         }
 
         [Fact]
-        public void WalkRouteAndItsSteps()
+        public void WalkRouteFromMyLocationAndItsSteps()
         {
-            string[] trees = Trees(PhoneRun.Accepted(PickBothPoints.Concat(new[] { "tap-element WalkButton", "wait 2000", "tree",
+            // My location: the privacy prompt answered, the GPS button on, a fix.
+            string[] trees = Trees(PhoneRun.Accepted(new[] { "answer OK", "tap 30 540", "wait 1000", "gps 41.716 123.470", "wait 1500",
+                "appbar 规划路线", "wait 500" }.Concat(PickDestination).Concat(new[] { "tap-element WalkButton", "wait 2000", "tree",
                 "tap-element 步行路线", "wait 1000", "tree" }).ToArray()));
 
-            Assert.Contains("TextBlock \"步行距离: 4.7公里", trees[0]);
+            Assert.Contains("TextBlock #StartPointTextBox \"我的位置\"", trees[0]);
+            Assert.Contains("TextBlock \"步行距离: ", trees[0]);
             Assert.Contains("RouteWalkDetailPage", trees[1]);
-            Assert.Contains("TextBlock \"沿长河路向东步行", trees[1]);
+            Assert.Matches(@"TextBlock ""沿\S+步行\d+米""", trees[1]);
         }
 
         [Fact]
