@@ -229,13 +229,12 @@ namespace PhoneHost
 
         /// <summary>
         /// The page's element of that x:Name, else of that text (also in popups and list items),
-        /// the first found; of a text, the innermost showing it (where a tap on it lands).
+        /// the first found.
         /// </summary>
         private UIElement Element(string name)
         {
             UIElement found = Find(m_phone.App.RootFrame, e => e is FrameworkElement && ((FrameworkElement)e).Name == name)
-                ?? Find(m_phone.App.RootFrame, e => Texts(e).Contains(name) && Enumerable.Range(0, VisualTreeHelper.GetChildrenCount(e))
-                    .All(i => Find(VisualTreeHelper.GetChild(e, i), c => Texts(c).Contains(name)) == null));
+                ?? Find(m_phone.App.RootFrame, e => Texts(e).Contains(name));
             if (found == null)
             {
                 throw new InvalidOperationException("no element " + name + " on " + Page.GetType().Name);
@@ -243,12 +242,12 @@ namespace PhoneHost
             return found;
         }
 
+        /// <summary>
+        /// The first element that matches, or the innermost match in it (a list item's text block,
+        /// where a finger on the item lands).
+        /// </summary>
         private static UIElement Find(DependencyObject element, Func<DependencyObject, bool> match)
         {
-            if (match(element))
-            {
-                return (UIElement)element;
-            }
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
             {
                 UIElement found = Find(VisualTreeHelper.GetChild(element, i), match);
@@ -257,7 +256,7 @@ namespace PhoneHost
                     return found;
                 }
             }
-            return null;
+            return match(element) ? (UIElement)element : null;
         }
 
         /// <summary>

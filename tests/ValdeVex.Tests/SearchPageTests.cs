@@ -22,11 +22,21 @@ namespace ValdeVex.Tests
         }
 
         /// <summary>
-        /// Shown (not collapsed) lines of a tree that hold the text.
+        /// Lines of a tree that hold the text, neither collapsed nor under a collapsed element.
         /// </summary>
         private static int Shown(string tree, string text)
         {
-            return tree.Split('\n').Count(line => line.Contains("\"" + text + "\"") && !line.Contains("(collapsed)"));
+            int shown = 0, collapsedAt = int.MaxValue;
+            foreach (string line in tree.Split('\n'))
+            {
+                int indent = line.Length - line.TrimStart().Length;
+                if (indent <= collapsedAt)
+                {
+                    collapsedAt = line.Contains("(collapsed)") ? indent : int.MaxValue;
+                    shown += collapsedAt == int.MaxValue && line.Contains("\"" + text + "\"") ? 1 : 0;
+                }
+            }
+            return shown;
         }
 
         [Fact]
@@ -80,6 +90,98 @@ namespace ValdeVex.Tests
                 server.Stop();
                 Directory.Delete(folder, true);
             }
+        }
+        [Fact]
+        public void AroundSearchFromAResultsBubbleByActivityAndByClass()
+        {
+            string output = PhoneRun.Accepted("appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 1500",
+                "tap-element 长河饭庄", "wait 2000", "tap 142 355", "wait 500", "tree",
+                "tap-element 美食", "wait 1500", "tree", "back", "wait 300", "tap-element 銀行", "wait 1500", "tree");
+            string[] trees = Trees(output);
+
+            // The bubble's left button searches around the place: eating within 2 km, banks.
+            Assert.Contains("ClassSearchPage", trees[0]);
+            Assert.Contains("ClassResultListPage", trees[1]);
+            Assert.Equal(1, Shown(trees[1], "长河饭庄"));
+            Assert.Equal(1, Shown(trees[1], "望江快餐"));
+            Assert.Equal(0, Shown(trees[1], "青松咖啡馆"));
+            Assert.Equal(1, Shown(trees[2], "长河银行长河支行"));
+            Assert.Equal(0, Shown(trees[2], "长河银行ATM"));
+        }
+
+        [Fact]
+        public void DetailedCategoryOpensOneGroupAtATimeAndSearchesTheTypeTapped()
+        {
+            string output = PhoneRun.Accepted("hold 240 400", "wait 2000", "tap 70 348", "wait 500",
+                "tap-element 其他", "wait 500", "tap-element 餐饮", "tap-element 娱乐", "tree", "tap-element 影剧院", "wait 1500", "tree");
+            string[] trees = Trees(output);
+
+            // Group headers by their big class; 娱乐's types shown, 餐饮's closed again.
+            Assert.Contains("DetailedClassPage", trees[0]);
+            Assert.Equal(1, Shown(trees[0], "餐饮"));
+            Assert.Equal(0, Shown(trees[0], "餐厅"));
+            Assert.Equal(1, Shown(trees[0], "影剧院"));
+            Assert.Contains("ClassResultListPage", trees[1]);
+            Assert.Equal(1, Shown(trees[1], "望江影剧院"));
+            Assert.Equal(2, Regex.Matches(trees[1], "ListBoxItem").Count);
+        }
+
+        [Fact]
+        public void MapLabelDetailGetsMoreInfoThenCallsSharesAndSearchesAround()
+        {
+            // The department store's label, south-east of the map's centre once zoomed in.
+            string output = PhoneRun.Accepted("pinch 240 400 100 300", "wait 2000", "tap 262 411", "wait 1500", "tap 240 355", "wait 1000", "tree",
+                "tap-element MoreInfoButton", "wait 1500", "tree", "tap-element 024-23456784", "tap-element 分享", "tap-element 周边", "wait 500", "tree");
+            string[] trees = Trees(output);
+
+            Assert.Contains("POIDetailPage", trees[0]);
+            Assert.Equal(1, Shown(trees[0], "长河百货大楼"));
+            Assert.Equal(0, Shown(trees[0], "长河路1号"));
+            Assert.Equal(1, Shown(trees[1], "长河路1号"));
+            Assert.Contains("Button #MoreInfoButton \"更多\" (collapsed)", trees[1]);
+            Assert.Contains("phone: PhoneCallTask PhoneNumber=024-23456784 DisplayName=长河百货大楼", output);
+            Assert.Contains("phone: SmsComposeTask To= Body=名称:长河百货大楼", output);
+            Assert.Contains("电话:024-23456784", output);
+            Assert.Contains("ClassSearchPage", trees[2]);
+        }
+
+        [Fact]
+        public void LongPressShowsThePlaceInABubbleThatOpensItsDetail()
+        {
+            string output = PhoneRun.Accepted("hold 240 400", "wait 2000", "tap 240 340", "wait 1000", "tree");
+            string tree = Trees(output)[0];
+
+            // The city and the nearest district of the point held.
+            Assert.Contains("POIDetailPage", tree);
+            Assert.Equal(1, Shown(tree, "北京市老城区"));
+        }
+
+        [Fact]
+        public void BackDoorOpensOnLeftRightThreeTimesOnly()
+        {
+            string output = PhoneRun.Accepted("appbar 搜索", "wait 300",
+                "tap-element BackDoorLeftButton", "tap-element BackDoorLeftButton", "tap-element BackDoorRightButton", "tree",
+                "tap-element BackDoorLeftButton", "tap-element BackDoorRightButton", "tap-element BackDoorLeftButton",
+                "tap-element BackDoorRightButton", "tap-element BackDoorLeftButton", "tap-element BackDoorRightButton", "wait 300", "tree");
+            string[] trees = Trees(output);
+
+            Assert.Contains("NameSearchPage", trees[0]);
+            Assert.Contains("BackDoorPage", trees[1]);
+        }
+
+        [Fact]
+        public void PagesNothingOpensShowTheDetailAndTheAroundListHandedOn()
+        {
+            string output = PhoneRun.Accepted("appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 1500",
+                "tap-element 长河饭庄", "wait 2000", "tap 240 355", "wait 1000",
+                "navigate WithoutGuidPOIDetailPage", "wait 500", "tree", "tap-element 分享", "back", "wait 300",
+                "navigate AroundResultListPage", "wait 500", "tree", "appbar 切换显示", "wait 300", "tree");
+            string[] trees = Trees(output);
+
+            Assert.Contains("TextBlock #HeaderText \"长河饭庄\"", trees[0]);
+            Assert.Contains("phone: SmsComposeTask To= Body=名称:长河饭庄", output);
+            Assert.Contains("AroundResultListPage", trees[1]);
+            Assert.Contains("Pivot #DetailPivot (collapsed)", trees[2]);
         }
     }
 }
