@@ -131,7 +131,8 @@ namespace ValdeVex.Tests
         {
             // The department store's label, south-east of the map's centre once zoomed in.
             string output = PhoneRun.Accepted("pinch 240 400 100 300", "wait 2000", "tap 262 411", "wait 1500", "tap 240 355", "wait 1000", "tree",
-                "tap-element MoreInfoButton", "wait 1500", "tree", "tap-element 024-23456784", "tap-element 分享", "tap-element 周边", "wait 500", "tree");
+                "tap-element MoreInfoButton", "wait 1500", "tree", "tap-element 024-23456784", "tap-element 分享", "tap-element 周边", "wait 500", "tree",
+                "back", "wait 300", "tap-element 设为目的地", "wait 1000", "tree");
             string[] trees = Trees(output);
 
             Assert.Contains("POIDetailPage", trees[0]);
@@ -143,17 +144,22 @@ namespace ValdeVex.Tests
             Assert.Contains("phone: SmsComposeTask To= Body=名称:长河百货大楼", output);
             Assert.Contains("电话:024-23456784", output);
             Assert.Contains("ClassSearchPage", trees[2]);
+            // The destination handed to the route page.
+            Assert.Contains("TextBlock #DestPointTextBox \"长河百货大楼\"", trees[3]);
         }
 
         [Fact]
-        public void LongPressShowsThePlaceInABubbleThatOpensItsDetail()
+        public void LongPressBubbleOpensThePlacesDetailWhichSetsTheStart()
         {
-            string output = PhoneRun.Accepted("hold 240 400", "wait 2000", "tap 240 340", "wait 1000", "tree");
-            string tree = Trees(output)[0];
+            string output = PhoneRun.Accepted("hold 240 400", "wait 2000", "tap 240 340", "wait 1000", "tree",
+                "tap-element 设为起始点", "wait 500", "tree");
+            string[] trees = Trees(output);
 
-            // The city and the nearest district of the point held.
-            Assert.Contains("POIDetailPage", tree);
-            Assert.Equal(1, Shown(tree, "北京市老城区"));
+            // The city and the nearest district of the point held; as the start, with no
+            // destination yet, back to the map.
+            Assert.Contains("POIDetailPage", trees[0]);
+            Assert.Equal(1, Shown(trees[0], "北京市老城区"));
+            Assert.Contains("MainMapPage", trees[1]);
         }
 
         [Fact]
