@@ -6,6 +6,44 @@ namespace Rendarix.View.Common
     /// </summary>
     public static class AppStrings
     {
+        #region 详情页面的文字
+        /// <summary>
+        /// 详情透视页面标题
+        /// </summary>
+        public static string DetailHeader
+        {
+            get { return "详情"; }
+        }
+        /// <summary>
+        /// 地址文本
+        /// </summary>
+        public static string DetailAddressText
+        {
+            get { return "地址"; }
+        }
+        /// <summary>
+        /// 电话文本
+        /// </summary>
+        public static string DetailTelephoneText
+        {
+            get { return "电话"; }
+        }
+        /// <summary>
+        /// 周边透视页面标题
+        /// </summary>
+        public static string AroundHeader
+        {
+            get { return "周边"; }
+        }
+        /// <summary>
+        /// 更多详情按钮文本
+        /// </summary>
+        public static string MoreInfoText
+        {
+            get { return "更多"; }
+        }
+        #endregion
+
         public static string MustUpgrade
         {
             get { return "版本与数据不兼容，请升级后使用。"; }
@@ -57,44 +95,6 @@ namespace Rendarix.View.Common
         public static string GPSFixing
         {
             get { return "GPS定位中,请耐心等待..."; }
-        }
-        #endregion
-
-        #region 详情页面的文字
-        /// <summary>
-        /// 详情透视页面标题
-        /// </summary>
-        public static string DetailHeader
-        {
-            get { return "详情"; }
-        }
-        /// <summary>
-        /// 地址文本
-        /// </summary>
-        public static string DetailAddressText
-        {
-            get { return "地址"; }
-        }
-        /// <summary>
-        /// 电话文本
-        /// </summary>
-        public static string DetailTelephoneText
-        {
-            get { return "电话"; }
-        }
-        /// <summary>
-        /// 周边透视页面标题
-        /// </summary>
-        public static string AroundHeader
-        {
-            get { return "周边"; }
-        }
-        /// <summary>
-        /// 更多详情按钮文本
-        /// </summary>
-        public static string MoreInfoText
-        {
-            get { return "更多"; }
         }
         #endregion
     }
