@@ -6,11 +6,9 @@ namespace Rendarix.View.Common
     using System.Windows.Media;
     using System.Windows.Media.Animation;
 
-    using Elnodor.LBS.Search;
     using Microsoft.Phone.Controls;
     using System.Windows.Input;
     using Elnodor.LBS.View;
-    using Elnodor.WindowsPhone.CoreComponent;
 
 	public partial class FavoriteMenu : UserControl
 	{

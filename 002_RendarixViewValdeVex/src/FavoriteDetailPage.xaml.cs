@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
@@ -16,7 +14,6 @@ using Rendarix.View.Common;
 using Microsoft.Phone.Tasks;
 using DIK = Microsoft.Xna.Framework.Input.Keys;
 
-using TouchState = Elnodor.WindowsPhone.TouchStateEnum;
 
 namespace Rendarix.View.ValdeVex
 {
@@ -211,7 +208,7 @@ namespace Rendarix.View.ValdeVex
                 }
 
                 // The favorite bubble goes off on every in-app departure, forward or back.
-                m_mapPanel.FavoriteComponent.BubbleMode = Elnodor.LBS.Favorites.FavoriteComponent.Mode.Off;
+                m_mapPanel.FavoriteComponent.BubbleMode = Elnodor.LBS.Favorites.FavoriteComponent.Mode.Anyone;
 
                 NavigateFromComponentUnregister(); 
             }
@@ -281,7 +278,7 @@ namespace Rendarix.View.ValdeVex
             if (m_mapPanel.XNAPageFramework.IsRunning)
             {
                 // OnPortraitDisplayButtonClick
-                m_mapPanel.FavoriteComponent.BubbleMode = Elnodor.LBS.Favorites.FavoriteComponent.Mode.Off;
+                m_mapPanel.FavoriteComponent.BubbleMode = Elnodor.LBS.Favorites.FavoriteComponent.Mode.Anyone;
                 SwitchSilverlight();
             }
             else
@@ -293,7 +290,7 @@ namespace Rendarix.View.ValdeVex
 
                 DisplayButton.IconUri = new Uri("/Images/AppBar/appbar.transform.down.png", UriKind.Relative);
 
-                m_mapPanel.FavoriteComponent.BubbleMode = Elnodor.LBS.Favorites.FavoriteComponent.Mode.On;
+                m_mapPanel.FavoriteComponent.BubbleMode = Elnodor.LBS.Favorites.FavoriteComponent.Mode.Onlyone;
                 m_mapPanel.FavoriteComponent.SetOnlyFavorite(m_viewModel.FavoriteItem);
 
                 m_mapPanel.XNAPageFramework.Run();

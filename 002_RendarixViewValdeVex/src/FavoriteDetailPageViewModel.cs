@@ -5,7 +5,6 @@ namespace Rendarix.View.ValdeVex
     using Rendarix.View.Common;
     using Elnodor.LBS;
     using Elnodor.LBS.Favorites;
-    using Elnodor.LBS.Search;
 
     /// <summary>
     /// FavoriteDetailPage's ViewModel

@@ -1,4 +1,5 @@
 using Elnodor.LBS.Favorites;
+using Elnodor.LBS.History;
 using System.Collections.Generic;
 using Rendarix.View.Common;
 
@@ -137,6 +138,14 @@ namespace Rendarix.View.ValdeVex
         public FavoriteGroupComponent FavoriteGroupComponent { get; private set; }
 
         public FavoriteFuncViewModel Favorite { get; set; }
+
+        /// <summary>
+        /// 历史记录（按时间分组），列在收藏夹页的历史枢轴项
+        /// </summary>
+        public HistoryByCategory HistoryByCategory
+        {
+            get { return new HistoryByCategory(MapPanel.GetInstance().HistoryComponent); }
+        }
 
         public void Dispose()
         {

@@ -731,6 +731,15 @@ namespace Rendarix.View.ValdeVex
 			FavoriteGroupComponent
 				= new FavoriteGroupComponent(FavoriteComponent);
 
+			HistoryComponent
+				= new HistoryComponent(Map, m_viewText)
+                {
+                    HitEnabled = true,
+                    BubbleButtonStyle = AroundSearchRCButtonStyle.Instance
+                };
+			HistoryComponent.LocatedAndZoomed
+				+= OnLocateAndZoom;
+
 			// Copies the theme accent colour channel by channel into an XNA colour. Bubbles and
 			// the shared XNA resources both use it.
 			GlobalXamlTheme theme = new GlobalXamlTheme();
@@ -809,6 +818,7 @@ namespace Rendarix.View.ValdeVex
 			BubbleComponent.Register(ViewComponent);
             BubbleComponent.Register(HoldSearchComponent);
             BubbleComponent.Register(FavoriteComponent);
+            BubbleComponent.Register(HistoryComponent);
 			BubbleComponent.Register(POIComponent);
 			BubbleComponent.Register(BusComponentEx);
 			BubbleComponent.Register(RouteCuspComponent);
@@ -854,6 +864,7 @@ namespace Rendarix.View.ValdeVex
 			// 绘制 LayerAlways
 			ComponentLinker.Connect(XNAPageFramework.DrawComponent, ViewComponent);
 			ComponentLinker.Connect(ViewComponent, FavoriteComponent);
+			ComponentLinker.Connect(ViewComponent, HistoryComponent);
 			ViewComponent.RegisterComponentDrawer(BusComponentEx.GetDrawer());
 			ViewComponent.RegisterComponentDrawer(RGComponent.GetDrawer());
 			ViewComponent.RegisterComponentDrawer(WalkRouteComponent.GetDrawer());

@@ -94,27 +94,27 @@ namespace Rendarix.View.ValdeVex
                 }
                 switch (systemSetting.RGType)
                 {
-                    case RGType.Car:
+                    case RGType.推荐路线:
                         RGPicker.SelectedIndex = 0;
                         break;
-                    case RGType.Bus:
+                    case RGType.距离优先:
                         RGPicker.SelectedIndex = 1;
                         break;
-                    case RGType.Walk:
+                    case RGType.少走高速:
                         RGPicker.SelectedIndex = 2;
                         break;
                 }
                 switch (systemSetting.BusRouteType)
                 {
-                    // The XAML lists NoSubway, LessWalk, LessTransfer, so the indices run 0, 1, 2
+                    // The XAML lists 最佳路线, 最少步行, 最少换乘, so the indices run 0, 1, 2
                     // in that order, not in the order of these cases.
-                    case BusRouteType.LessTransfer:
+                    case BusRouteType.最少换乘:
                         BusRGTypePicker.SelectedIndex = 2;
                         break;
-                    case BusRouteType.LessWalk:
+                    case BusRouteType.最少步行:
                         BusRGTypePicker.SelectedIndex = 1;
                         break;
-                    case BusRouteType.NoSubway:
+                    case BusRouteType.最佳路线:
                         BusRGTypePicker.SelectedIndex = 0;
                         break;
                 }
@@ -184,26 +184,26 @@ namespace Rendarix.View.ValdeVex
                 switch (RGPicker.SelectedIndex)
                 {
                     case 0:
-                        systemSetting.RGType = RGType.Car;
+                        systemSetting.RGType = RGType.推荐路线;
                         break;
                     case 1:
-                        systemSetting.RGType = RGType.Bus;
+                        systemSetting.RGType = RGType.距离优先;
                         break;
                     case 2:
-                        systemSetting.RGType = RGType.Walk;
+                        systemSetting.RGType = RGType.少走高速;
                         break;
                 }
                 switch (BusRGTypePicker.SelectedIndex)
                 {
                     // Mirror of the mapping in OnNavigatedTo; both must change together.
                     case 2:
-                        systemSetting.BusRouteType = BusRouteType.LessTransfer;
+                        systemSetting.BusRouteType = BusRouteType.最少换乘;
                         break;
                     case 1:
-                        systemSetting.BusRouteType = BusRouteType.LessWalk;
+                        systemSetting.BusRouteType = BusRouteType.最少步行;
                         break;
                     case 0:
-                        systemSetting.BusRouteType = BusRouteType.NoSubway;
+                        systemSetting.BusRouteType = BusRouteType.最佳路线;
                         break;
                 }
                 // Enabled is a const true so it can be a case label. A null IsChecked matches no

@@ -84,7 +84,8 @@ namespace Elnodor.WindowsPhone.Component
         #region Run and stop
 
         /// <summary>
-        /// Starts the page's timer; the first run needs GlobalXNAResource's device and content.
+        /// Starts the page's timer; the first run (or page) needs GlobalXNAResource's device and
+        /// content.
         /// </summary>
         public void Run()
         {
@@ -92,18 +93,7 @@ namespace Elnodor.WindowsPhone.Component
             {
                 return;
             }
-            if (!m_initialized)
-            {
-                m_initialized = true;
-                if (GlobalXNAResource.SpriteBatch == null)
-                {
-                    GlobalXNAResource.SpriteBatch = new SpriteBatch(GlobalXNAResource.GraphicsDevice);
-                }
-                Raise(InitializingComponents);
-                Raise(LoadingContent);
-                DrawComponent.GetDrawer().ChainLoadContent(EventArgs.Empty);
-                DrawComponent.GetDrawer().ChainDeviceAndRenderTargetUpdated();
-            }
+            Initialize();
             IsRunning = true;
             m_timer.Start();
             Raise(Started);
@@ -133,12 +123,34 @@ namespace Elnodor.WindowsPhone.Component
             m_stopCallback += callback;
         }
 
+        /// <summary>
+        /// Once, on the first page or run: the components are made, linked and loaded, so a page
+        /// finds them as soon as it has come to the map.
+        /// </summary>
+        private void Initialize()
+        {
+            if (m_initialized)
+            {
+                return;
+            }
+            m_initialized = true;
+            if (GlobalXNAResource.SpriteBatch == null)
+            {
+                GlobalXNAResource.SpriteBatch = new SpriteBatch(GlobalXNAResource.GraphicsDevice);
+            }
+            Raise(InitializingComponents);
+            Raise(LoadingContent);
+            DrawComponent.GetDrawer().ChainLoadContent(EventArgs.Empty);
+            DrawComponent.GetDrawer().ChainDeviceAndRenderTargetUpdated();
+        }
+
         #endregion
 
         #region Page
 
         /// <summary>
-        /// The page shows the map: XNA draws over it and follows its orientation.
+        /// The page shows the map: XNA draws over it and follows its orientation; the components
+        /// are made on the first page.
         /// </summary>
         public void OnNavigatedTo(PhoneApplicationPage page, NavigationEventArgs e)
         {
@@ -146,6 +158,7 @@ namespace Elnodor.WindowsPhone.Component
             m_page = page;
             m_page.OrientationChanged += OnOrientationChanged;
             OnOrientationChanged(page, new OrientationChangedEventArgs(page.Orientation));
+            Initialize();
         }
 
         /// <summary>

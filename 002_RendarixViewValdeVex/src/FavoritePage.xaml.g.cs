@@ -1,0 +1,59 @@
+#pragma warning disable 1591
+
+namespace Rendarix.View.ValdeVex
+{
+    public partial class FavoritePage : Microsoft.Phone.Controls.PhoneApplicationPage
+    {
+        
+        internal System.Windows.Controls.Grid LayoutRoot;
+        
+        internal System.Windows.Controls.TextBlock ViewTextBlock;
+        
+        internal System.Windows.Controls.Canvas BorderCanvas;
+        
+        internal System.Windows.Controls.Border OutsideBorder;
+        
+        internal System.Windows.Controls.Border InsideBorder;
+        
+        internal System.Windows.Controls.TextBlock BorderTextBlock;
+        
+        internal Microsoft.Phone.Controls.Pivot FavoritePivot;
+        
+        internal System.Windows.Controls.Primitives.Popup screenPopup;
+        
+        internal System.Windows.Controls.Primitives.Popup groupNamePopup;
+        
+        internal System.Windows.Controls.TextBox groupTextBox;
+        
+        internal System.Windows.Controls.Button addGroupButton;
+        
+        private bool _contentLoaded;
+
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+            {
+                return;
+            }
+            _contentLoaded = true;
+            System.Windows.Application.LoadComponent(this, new System.Uri("/Rendarix.View.ValdeVex;component/View/FavoritePage.xaml", System.UriKind.Relative));
+            this.LayoutRoot = ((System.Windows.Controls.Grid)(this.FindName("LayoutRoot")));
+            this.ViewTextBlock = ((System.Windows.Controls.TextBlock)(this.FindName("ViewTextBlock")));
+            this.BorderCanvas = ((System.Windows.Controls.Canvas)(this.FindName("BorderCanvas")));
+            this.OutsideBorder = ((System.Windows.Controls.Border)(this.FindName("OutsideBorder")));
+            this.InsideBorder = ((System.Windows.Controls.Border)(this.FindName("InsideBorder")));
+            this.BorderTextBlock = ((System.Windows.Controls.TextBlock)(this.FindName("BorderTextBlock")));
+            this.FavoritePivot = ((Microsoft.Phone.Controls.Pivot)(this.FindName("FavoritePivot")));
+            this.screenPopup = ((System.Windows.Controls.Primitives.Popup)(this.FindName("screenPopup")));
+            this.groupNamePopup = ((System.Windows.Controls.Primitives.Popup)(this.FindName("groupNamePopup")));
+            this.groupTextBox = ((System.Windows.Controls.TextBox)(this.FindName("groupTextBox")));
+            this.addGroupButton = ((System.Windows.Controls.Button)(this.FindName("addGroupButton")));
+        }
+    }
+}
+
+#pragma warning restore 1591
