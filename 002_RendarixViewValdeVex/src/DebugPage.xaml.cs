@@ -7,7 +7,7 @@ using Elnodor.WindowsPhone;
 using Elnodor.LBS.View;
 using Elnodor.WindowsPhone.Net;
 using Elnodor.WindowsPhone.Device.Location;
-using Elnodor.WindowsPhone.Component.XNAPageFramework;
+using Elnodor.WindowsPhone.Component;
 using Elnodor.WindowsPhone.Debug;
 using Elnodor.WindowsPhone.Location;
 
@@ -49,7 +49,7 @@ namespace Rendarix.View.ValdeVex
             // The scale is shown rounded to a whole number, so 1234.6 shows as 1235. It is written
             // back only when m_scaleChanged is set, so a plain visit does not replace the scale
             // with the rounded value.
-            ScaleTextBox.Text = Screen.Screens["ellevel"].MapScale.ToString("0");
+            ScaleTextBox.Text = Screen.Screens["defaultscreen"].MapScale.ToString("0");
             DomainNameTextBox.Text = NetSetting.DomainName;
             PortTextBox.Text = NetSetting.Port.ToString();
             renderTargetCheckBox.IsChecked = DebugStatus.IsSimulator;
@@ -86,7 +86,7 @@ namespace Rendarix.View.ValdeVex
                 // Text that does not parse is ignored, and the current scale is kept.
                 if (double.TryParse(ScaleTextBox.Text, out value))
                 {
-                    Map.Maps["ellevel"].SetScale(value);
+                    Map.Maps["defaultscreen"].SetScale(value);
                 }
             }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -34,8 +36,15 @@ namespace Elnodor.WindowsPhone
         /// </summary>
         public static Map CreateMap(Screen screen, ref bool firstRunning)
         {
-            return new Map(screen);
+            Map map = new Map(screen);
+            Maps[Screen.Screens.First(pair => pair.Value == screen).Key] = map;
+            return map;
         }
+
+        /// <summary>
+        /// The maps made, by the name of their screen.
+        /// </summary>
+        public static readonly Dictionary<string, Map> Maps = new Dictionary<string, Map>();
 
         public Screen Screen { get; private set; }
 
@@ -175,6 +184,14 @@ namespace Elnodor.WindowsPhone
         public void ZoomAtPoint(double mapScale, double x, double y)
         {
             ZoomMap(Screen.MapScale / LimitScale(mapScale), x, y, x, y);
+        }
+
+        /// <summary>
+        /// Sets the map scale about the screen's centre.
+        /// </summary>
+        public void SetScale(double mapScale)
+        {
+            LocateAndZoom(Screen.MapCenterLong, Screen.MapCenterLat, mapScale);
         }
 
         public void LocateAndZoom(double centerLong, double centerLat, double mapScale)

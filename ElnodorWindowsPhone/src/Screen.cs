@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO.IsolatedStorage;
 
 namespace Elnodor.WindowsPhone
@@ -164,6 +165,11 @@ namespace Elnodor.WindowsPhone
         #region Creation
 
         /// <summary>
+        /// The screens made, by name.
+        /// </summary>
+        public static readonly Dictionary<string, Screen> Screens = new Dictionary<string, Screen>();
+
+        /// <summary>
         /// The map's screen of that name. firstRunning is true when no screen of that name was made
         /// on this phone before (the app's first start); the name is then kept in the settings.
         /// </summary>
@@ -177,7 +183,8 @@ namespace Elnodor.WindowsPhone
                 settings[key] = true;
                 settings.Save();
             }
-            return new Screen();
+            Screens[name] = new Screen();
+            return Screens[name];
         }
 
         #endregion

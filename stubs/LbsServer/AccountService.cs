@@ -60,10 +60,21 @@ namespace LbsServer
         #region /products/api/updater/{appKey}/{version}
 
         /// <summary>
-        /// The map data version served (component "view"); no app target, so no upgrade is offered.
+        /// The map data version served (component "view"); the data's release of the app as the
+        /// target when the version asked about is another, else no target, so no upgrade is offered.
         /// </summary>
         public Reply Version(Request request)
         {
+            Release app = m_data.App;
+            if (app != null && app.Version != request.Path.Substring(request.Path.LastIndexOf('/') + 1))
+            {
+                return Reply.Raw(JsonSerializer.Serialize(new Dictionary<string, object>
+                {
+                    { "updater", new Dictionary<string, object> { { "description", app.Description }, { "level", app.Level }, { "tip_frequency", app.TipFrequency }, { "title", app.Title } } },
+                    { "target", new Dictionary<string, object> { { "url", app.Url }, { "code", app.Code }, { "name", app.Name } } },
+                    { "components", new[] { new Dictionary<string, object> { { "code", m_data.Version }, { "name", "view" } } } },
+                }), Encoding.UTF8);
+            }
             string text = string.Format(
                 "{{\"updater\":{{\"description\":\"\",\"level\":{0},\"tip_frequency\":-1,\"title\":\"\"}},\"components\":[{{\"code\":{1},\"name\":\"view\"}}]}}",
                 2, m_data.Version);

@@ -37,6 +37,11 @@ namespace LbsServer
         public Place[] Stations;
         public Line[] Lines;
 
+        /// <summary>
+        /// The app's newest release the updater offers; the shipped data names none.
+        /// </summary>
+        public Release App;
+
         #endregion
 
         #region Load
@@ -117,6 +122,22 @@ namespace LbsServer
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// A release of the app: its software version and code, where to get it, and how the update is
+    /// urged (Level 2 asks, 7 forces; TipFrequency hours between reminders, below 0 none).
+    /// </summary>
+    public sealed class Release
+    {
+        public string Version;
+        public int Code;
+        public string Name;
+        public string Url;
+        public int Level;
+        public int TipFrequency;
+        public string Title;
+        public string Description;
     }
 
     public sealed class City

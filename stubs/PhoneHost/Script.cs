@@ -3,6 +3,8 @@
 //   tap X Y | hold X Y | drag X1 Y1 X2 Y2 | pinch X Y FROM TO   touches on the screen (pinch: two
 //       fingers level about X,Y, their distance going FROM to TO)
 //   tap-element NAME | type NAME TEXT | key NAME KEY            the page's elements by x:Name or text
+//   select NAME INDEX                                           a list's, picker's or pivot's item
+//   hold-element NAME [MENU-ITEM]                               a hold; the item of the menu it opens
 //   appbar TEXT                                                 app bar button or menu item
 //   back | answer OK|Cancel                                     back key; the next message box's answer
 //   gps LATITUDE LONGITUDE [ACCURACY] | compass DEGREES         the device's fixes and headings
@@ -109,6 +111,22 @@ namespace PhoneHost
                     foreach (char c in text)
                     {
                         box.Text += c;
+                    }
+                    break;
+                case "select":
+                    ((System.Windows.Controls.Primitives.Selector)Element(w[1])).SelectedIndex = int.Parse(w[2]);
+                    break;
+                case "hold-element":
+                    UIElement held = Element(w[1]);
+                    held.PerformHold();
+                    ContextMenu menu = null;
+                    for (DependencyObject e = held; w.Length > 2 && menu == null; e = VisualTreeHelper.GetParent(e))
+                    {
+                        menu = ContextMenuService.GetContextMenu(e);
+                    }
+                    if (menu != null)
+                    {
+                        menu.Items.OfType<MenuItem>().First(i => i.Header as string == w[2]).PerformTap();
                     }
                     break;
                 case "key":
@@ -307,6 +325,11 @@ namespace PhoneHost
             if (ui != null && ui.Visibility == Visibility.Collapsed)
             {
                 tree.Append(" (collapsed)");
+            }
+            var selector = element as System.Windows.Controls.Primitives.Selector;
+            if (selector != null && selector.SelectedIndex >= 0)
+            {
+                tree.Append(" (selected ").Append(selector.SelectedIndex).Append(')');
             }
             var popup = element as System.Windows.Controls.Primitives.Popup;
             if (popup != null)

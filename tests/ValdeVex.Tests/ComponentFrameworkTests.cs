@@ -126,6 +126,7 @@ namespace ValdeVex.Tests
             // The GPS button starts location; the GPS coming on turns the compass to heading up.
             Assert.Equal(TraceCompassMode.None, gpsButton.TraceAngleMode);
             fingers.Tap(40, 630);
+            System.Windows.Deployment.Current.Dispatcher.Pump();
             Assert.True(gps.GPSEnabled);
             Assert.Equal(TraceCompassMode.Head, gpsButton.TraceAngleMode);
             gps.UnuseLocationService();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Device.Location;
+using System.Windows;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Device.Compass;
 using Elnodor.WindowsPhone.Device.Location;
@@ -12,7 +13,8 @@ namespace ValdeVex.Tests
 {
     /// <summary>
     /// GPS and compass jobs of 006, fed through the phone stand-in's watcher and compass (which are
-    /// static, shared devices: keep every test that feeds them in this collection).
+    /// static, shared devices, and the watcher reports through the dispatcher: keep every test that
+    /// feeds them or pumps the dispatcher in this collection).
     /// </summary>
     [Collection("Device")]
     public class DeviceTests
@@ -39,6 +41,8 @@ namespace ValdeVex.Tests
             Assert.False(service.UseLocationService(results.Add));
             service.LocationServiceApplyAlert += (o, e) => e.Apply = true;
             Assert.True(service.UseLocationService(results.Add));
+            // The watcher's first status comes after Start, through the dispatcher.
+            Deployment.Current.Dispatcher.Pump();
             Assert.Equal(new[] { LocationServiceUseResult.UserDenail, LocationServiceUseResult.Success }, results);
             Assert.Equal(new[] { ActSource.User }, starts);
             Assert.True(service.LocationServiceEnabled);
@@ -78,6 +82,9 @@ namespace ValdeVex.Tests
 
             GeoCoordinateWatcher.FeedStatus(GeoPositionStatus.Disabled);
             service.UseLocationService(results.Add);
+            while (Deployment.Current.Dispatcher.Pump() > 0)
+            {
+            }
 
             Assert.Equal(3, disabledReports);
             Assert.Equal(new[] { LocationServiceUseResult.NoData }, results);

@@ -9,10 +9,10 @@ using Xunit;
 namespace ValdeVex.Tests
 {
     /// <summary>
-    /// Pages and controls of 001/002 through their own XAML on the phone stand-in. One collection:
-    /// they share the host's dispatcher.
+    /// Pages and controls of 001/002 through their own XAML on the phone stand-in. In the devices'
+    /// collection: they share the host's dispatcher.
     /// </summary>
-    [Collection("Phone")]
+    [Collection("Device")]
     public class PhonePageTests
     {
         /// <summary>

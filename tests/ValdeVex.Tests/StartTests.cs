@@ -53,7 +53,7 @@ namespace ValdeVex.Tests
         /// <summary>
         /// The pixels of a PNG as PhoneHost writes it (8-bit RGBA, not interlaced).
         /// </summary>
-        private static List<Color> ReadPng(string path)
+        internal static List<Color> ReadPng(string path)
         {
             byte[] file = File.ReadAllBytes(path);
             int width = 0, height = 0;

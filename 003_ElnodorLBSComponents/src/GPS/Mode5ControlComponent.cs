@@ -417,12 +417,12 @@ namespace Elnodor.LBS.Components.GPS
         void HeadModeItem_Activated(object sender, EventArgs e)
         {
 
-            RaiseSwitchedHeadMode();
+            RaiseSwitchedOtherMode();
         }
 
         void NorthModeItem_Activated(object sender, EventArgs e)
         {
-            RaiseSwitchedOtherMode();
+            RaiseSwitchedHeadMode();
         }
 
         void LocatingItem_Activated(object sender, EventArgs e)
@@ -432,19 +432,19 @@ namespace Elnodor.LBS.Components.GPS
 
         void ReturnItem_Activated(object sender, EventArgs e)
         {
-            // This mirrors the mode items. In North mode it raises SwitchedHeadMode, as the
-            // HeadModeItem shown in that mode does. In Head mode it raises SwitchedOtherMode, as
-            // NorthModeItem does.
+            // This mirrors the mode items. In Head mode it raises SwitchedHeadMode, as the
+            // NorthModeItem shown in that mode does. In North mode it raises SwitchedOtherMode, as
+            // HeadModeItem does.
             switch (TraceAngleMode)
             {
                 case TraceCompassMode.Head:
-                    RaiseSwitchedOtherMode();
+                    RaiseSwitchedHeadMode();
 
                     break;
                 case TraceCompassMode.North:
 
 
-                    RaiseSwitchedHeadMode();
+                    RaiseSwitchedOtherMode();
                   break;
             }
         }

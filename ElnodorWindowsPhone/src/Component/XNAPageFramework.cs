@@ -149,11 +149,13 @@ namespace Elnodor.WindowsPhone.Component
         #region Page
 
         /// <summary>
-        /// The page shows the map: XNA draws over it and follows its orientation; the components
-        /// are made on the first page.
+        /// The page shows the map: XNA draws over it, in the back buffer PresentationParameters
+        /// asks for, and follows its orientation; the components are made on the first page.
         /// </summary>
         public void OnNavigatedTo(PhoneApplicationPage page, NavigationEventArgs e)
         {
+            SharedGraphicsDeviceManager.Current.PreferredBackBufferFormat = PresentationParameters.BackBufferFormat;
+            SharedGraphicsDeviceManager.Current.MultiSampleCount = PresentationParameters.MultiSampleCount;
             SharedGraphicsDeviceManager.Current.SetSharingMode(true);
             m_page = page;
             m_page.OrientationChanged += OnOrientationChanged;

@@ -37,6 +37,13 @@ namespace Microsoft.Xna.Framework
         public int PreferredBackBufferHeight { get; set; }
 
         /// <summary>
+        /// Kept as asked; the host's window keeps its own back buffer.
+        /// </summary>
+        public SurfaceFormat PreferredBackBufferFormat { get; set; }
+
+        public int MultiSampleCount { get; set; }
+
+        /// <summary>
         /// On the phone, true lets XNA draw over the page. Here the host's window shows whatever
         /// the page's timer draws, so nothing needs switching.
         /// </summary>

@@ -1,9 +1,10 @@
 // Stand-in for the phone SDK's System.Device.Location.GeoCoordinateWatcher, for this project's phone
 // host: there is no GPS here, so the host plays the device. It reports the device's state with
 // FeedStatus and its fixes with FeedPosition; every started watcher hears them. Start reports
-// Initializing (Disabled while the host has reported the device disabled), a fix makes a watcher
-// Ready, and positions closer than MovementThreshold to the last one reported are dropped.
-// Events are raised synchronously on the caller's thread.
+// Initializing (Disabled while the host has reported the device disabled) after it has returned,
+// as the phone's watcher does: through the dispatcher, unless the device reported first. A fix
+// makes a watcher Ready, and positions closer than MovementThreshold to the last one reported are
+// dropped. The host's reports are raised synchronously on its thread.
 using System.Collections.Generic;
 
 namespace System.Device.Location
@@ -52,6 +53,8 @@ namespace System.Device.Location
 
         private bool m_started;
 
+        private int m_starts;
+
         public GeoPositionAccuracy DesiredAccuracy { get; private set; }
         public double MovementThreshold { get; set; }
         public GeoPositionStatus Status { get; private set; }
@@ -85,7 +88,15 @@ namespace System.Device.Location
             {
                 s_started.Add(this);
             }
-            SetStatus(s_deviceDisabled ? GeoPositionStatus.Disabled : GeoPositionStatus.Initializing);
+            GeoPositionStatus status = s_deviceDisabled ? GeoPositionStatus.Disabled : GeoPositionStatus.Initializing;
+            int start = ++m_starts;
+            System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                if (start == m_starts && Status == GeoPositionStatus.Disabled)
+                {
+                    SetStatus(status);
+                }
+            });
         }
 
         /// <summary>Stops without an event, as the phone's watcher does.</summary>
