@@ -22,7 +22,7 @@ namespace ValdeVex.Tests
         /// From the map to the route page, a start picked on the map left of the centre, and the
         /// destination.
         /// </summary>
-        private static readonly string[] PickBothPoints = new[]
+        internal static readonly string[] PickBothPoints = new[]
         {
             "appbar 规划路线", "wait 500",
             "tap-element StartPointTextBox", "tap-element 地图选点", "wait 1500", "tap 130 400", "wait 800", "tap 130 360", "wait 1000",

@@ -114,21 +114,27 @@ namespace ValdeVex.Tests
         }
 
         [Fact]
-        public void SettingsTurnTheMapDarkAndKeepTheRouteChoices()
+        public void SettingsTurnTheMapDarkAndSetTheRouteTypes()
         {
             string shot = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
             try
             {
-                string output = PhoneRun.Accepted(
+                string output = PhoneRun.Accepted(new[]
+                {
                     "appbar 设置", "wait 300", "select StylePicker 1", "select RGPicker 2", "select BusRGTypePicker 2", "back", "wait 2000",
-                    "screenshot " + shot, "appbar 设置", "wait 300", "tree");
+                    "screenshot " + shot, "appbar 设置", "wait 300", "tree", "back", "wait 500",
+                }.Concat(BusRouteTests.PickBothPoints).Concat(new[] { "tap-element CarButton", "wait 2000", "tree" }).ToArray());
+                string[] trees = output.Split("> tree");
 
                 var roadColours = new[] { TeleLayerType.高速道路, TeleLayerType.城市主干道, TeleLayerType.一般道路 }
                     .SelectMany(type => ColorSchemes.NightSchemes.GetLineScheme(type).Values).Select(item => item.LineColor).ToList();
                 Assert.True(StartTests.ReadPng(shot).Count(pixel => roadColours.Contains(pixel)) > 300, "no night roads drawn");
-                Assert.Contains("ListPicker #StylePicker \"地图色\" (selected 1)", output);
-                Assert.Contains("ListPicker #RGPicker \"路线计算条件\" (selected 2)", output);
-                Assert.Contains("ListPicker #BusRGTypePicker \"公交计算条件\" (selected 2)", output);
+                Assert.Contains("ListPicker #StylePicker \"地图色\" (selected 1)", trees[1]);
+                Assert.Contains("ListPicker #RGPicker \"路线计算条件\" (selected 2)", trees[1]);
+                Assert.Contains("ListPicker #BusRGTypePicker \"公交计算条件\" (selected 2)", trees[1]);
+                // The car route is first worked out avoiding highways, as set.
+                Assert.Contains("Button #AvoidHighWayRouteButton \"避开高速\" (collapsed)", trees[2]);
+                Assert.Contains("Button #CommendCarRouteButton \"推荐路线\"\n", trees[2]);
             }
             finally
             {
