@@ -14,7 +14,6 @@ using Rendarix.View.Common;
 using Microsoft.Phone.Tasks;
 using DIK = Microsoft.Xna.Framework.Input.Keys;
 
-
 namespace Rendarix.View.ValdeVex
 {
     public partial class FavoriteDetailPage : PhoneApplicationPage, MapPanel.IMapPanelPage
