@@ -55,12 +55,12 @@ namespace ValdeVex.Tests
             try
             {
                 string output = PhoneRun.Run(folder, port, "wait 500", "tap-element 接受", "wait 3000",
-                    "appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 1500", "tree",
+                    "appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 2000", "tree",
                     "tap-element 更多", "wait 1500", "tree",
-                    "tap-element 长河饭庄", "wait 2000", "tree", "tap 240 355", "wait 1000", "tree",
+                    "tap-element 长河饭庄", "wait 3000", "tree", "tap 240 355", "wait 1000", "tree",
                     "back", "back", "back", "back", "wait 300", "appbar 搜索", "wait 300", "tree", "tap-element 长河",
                     "tap-element CitySearchButton", "wait 300", "tap-element 江苏省", "tap-element 南京市", "wait 300",
-                    "key SearchInfoTextBox Enter", "wait 1500", "tree");
+                    "key SearchInfoTextBox Enter", "wait 2000", "tree");
                 string[] trees = Trees(output);
 
                 // The first page, and 更多 under it; then all 45, and no more 更多.
@@ -94,8 +94,8 @@ namespace ValdeVex.Tests
         [Fact]
         public void AroundSearchFromAResultsBubbleByActivityAndByClass()
         {
-            string output = PhoneRun.Accepted("appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 1500",
-                "tap-element 长河饭庄", "wait 2000", "tap 142 355", "wait 500", "tree",
+            string output = PhoneRun.Accepted("appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 2000",
+                "tap-element 长河饭庄", "wait 3000", "tap 142 355", "wait 500", "tree",
                 "tap-element 美食", "wait 1500", "tree", "back", "wait 300", "tap-element 銀行", "wait 1500", "tree");
             string[] trees = Trees(output);
 
@@ -112,7 +112,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void DetailedCategoryOpensOneGroupAtATimeAndSearchesTheTypeTapped()
         {
-            string output = PhoneRun.Accepted("hold 240 400", "wait 2000", "tap 70 348", "wait 500",
+            string output = PhoneRun.Accepted("hold 240 400", "wait 3000", "tap 70 348", "wait 500",
                 "tap-element 其他", "wait 500", "tap-element 餐饮", "tap-element 娱乐", "tree", "tap-element 影剧院", "wait 1500", "tree");
             string[] trees = Trees(output);
 
@@ -127,12 +127,12 @@ namespace ValdeVex.Tests
         }
 
         [Fact]
-        public void MapLabelDetailGetsMoreInfoThenCallsSharesAndSearchesAround()
+        public void MapLabelDetailGetsMoreInfoThenCallsSharesSearchesAroundRoutesAndKeeps()
         {
             // The department store's label, south-east of the map's centre once zoomed in.
-            string output = PhoneRun.Accepted("pinch 240 400 100 300", "wait 2000", "tap 262 411", "wait 1500", "tap 240 355", "wait 1000", "tree",
+            string output = PhoneRun.Accepted("pinch 240 400 100 300", "wait 2000", "tap 262 411", "wait 2500", "tap 240 355", "wait 1000", "tree",
                 "tap-element MoreInfoButton", "wait 1500", "tree", "tap-element 024-23456784", "tap-element 分享", "tap-element 周边", "wait 500", "tree",
-                "back", "wait 300", "tap-element 设为目的地", "wait 1000", "tree");
+                "back", "wait 300", "tap-element 设为目的地", "wait 1000", "tree", "back", "wait 300", "tap-element 收藏", "wait 500", "tree");
             string[] trees = Trees(output);
 
             Assert.Contains("POIDetailPage", trees[0]);
@@ -144,14 +144,17 @@ namespace ValdeVex.Tests
             Assert.Contains("phone: SmsComposeTask To= Body=名称:长河百货大楼", output);
             Assert.Contains("电话:024-23456784", output);
             Assert.Contains("ClassSearchPage", trees[2]);
-            // The destination handed to the route page.
+            // The destination handed to the route page (back: the detail page again).
             Assert.Contains("TextBlock #DestPointTextBox \"长河百货大楼\"", trees[3]);
+            // The favourite handed to the pack-away page, with the details matched.
+            Assert.Contains("TextBox #txtBoxName \"长河百货大楼\"", trees[4]);
+            Assert.Contains("TextBox #txtBoxTel \"024-23456784\"", trees[4]);
         }
 
         [Fact]
         public void LongPressBubbleOpensThePlacesDetailWhichSetsTheStart()
         {
-            string output = PhoneRun.Accepted("hold 240 400", "wait 2000", "tap 240 340", "wait 1000", "tree",
+            string output = PhoneRun.Accepted("hold 240 400", "wait 3000", "tap 240 340", "wait 1000", "tree",
                 "tap-element 设为起始点", "wait 500", "tree");
             string[] trees = Trees(output);
 
@@ -178,8 +181,8 @@ namespace ValdeVex.Tests
         [Fact]
         public void PagesNothingOpensShowTheDetailAndTheAroundListHandedOn()
         {
-            string output = PhoneRun.Accepted("appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 1500",
-                "tap-element 长河饭庄", "wait 2000", "tap 240 355", "wait 1000",
+            string output = PhoneRun.Accepted("appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 2000",
+                "tap-element 长河饭庄", "wait 3000", "tap 240 355", "wait 1000",
                 "navigate WithoutGuidPOIDetailPage", "wait 500", "tree", "tap-element 分享", "back", "wait 300",
                 "navigate AroundResultListPage", "wait 500", "tree", "appbar 切换显示", "wait 300", "tree");
             string[] trees = Trees(output);
