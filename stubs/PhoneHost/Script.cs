@@ -9,6 +9,8 @@
 //   back | answer OK|Cancel                                     back key; the next message box's answer
 //   gps LATITUDE LONGITUDE [ACCURACY] | compass DEGREES         the device's fixes and headings
 //   wait MILLISECONDS | screenshot FILE.png | tree              wait; the screen; the page's elements
+//   navigate PAGE          the app's NavigationServiceEx.NavigatedToPAGE from the page shown, for a
+//       page that nothing in the app opens
 // Lines starting with # are comments. A command that can't be done fails the run.
 using System;
 using System.Collections.Generic;
@@ -26,6 +28,7 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
+using Rendarix.View.ValdeVex;
 
 namespace PhoneHost
 {
@@ -160,6 +163,9 @@ namespace PhoneHost
                     return Wait(TimeSpan.FromMilliseconds(Number(w[1])));
                 case "screenshot":
                     m_phone.SaveScreen(w[1]);
+                    break;
+                case "navigate":
+                    typeof(NavigationServiceEx).GetMethod("NavigatedTo" + w[1]).Invoke(null, new object[] { Page.NavigationService });
                     break;
                 case "tree":
                     var tree = new StringBuilder();
