@@ -57,12 +57,15 @@ namespace ValdeVex.Tests
             using (Process phone = Process.Start(start))
             {
                 var error = phone.StandardError.ReadToEndAsync();
-                string output = phone.StandardOutput.ReadToEnd();
-                Assert.True(phone.WaitForExit(120000), "PhoneHost did not end");
-                Assert.True(phone.ExitCode == 0, output + error.Result);
-                return output;
+                var output = phone.StandardOutput.ReadToEndAsync();
+                if (!phone.WaitForExit(120000))
+                {
+                    phone.Kill(true);
+                    Assert.Fail("PhoneHost did not end: " + output.Result + error.Result);
+                }
+                Assert.True(phone.ExitCode == 0, output.Result + error.Result);
+                return output.Result;
             }
         }
-
     }
 }
