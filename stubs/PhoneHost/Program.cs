@@ -11,11 +11,11 @@ namespace PhoneHost
         public static int Main(string[] args)
         {
             string[] script = args.Length > 0 ? File.ReadAllLines(args[0]) : null;
-            using (var phone = new Phone(script))
-            {
-                phone.Run();
-                return phone.Failed ? 1 : 0;
-            }
+            // Not disposed: SDL's shutdown at times hangs under Xvfb, and the process's end frees
+            // the window anyway.
+            var phone = new Phone(script);
+            phone.Run();
+            return phone.Failed ? 1 : 0;
         }
     }
 }
