@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Elnodor.WindowsPhone;
 using Elnodor.LBS.View;
-using Elnodor.LBS.View.IO;
 using Elnodor.LBS.View.Bubble;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
