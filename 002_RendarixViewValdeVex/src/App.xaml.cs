@@ -18,16 +18,6 @@ namespace Rendarix.View.ValdeVex
         public PhoneApplicationFrame RootFrame { get; private set; }
 
         /// <summary>
-        /// 应用程序的 ContentManager，地图的纹理与字体由此加载。
-        /// </summary>
-        public ContentManager Content { get; private set; }
-
-        /// <summary>
-        /// 应用程序的服务，ContentManager 由此取得图形设备。
-        /// </summary>
-        public GameServiceContainer Services { get; private set; }
-
-        /// <summary>
         /// Application 对象的构造函数。
         /// </summary>
         public App()
@@ -55,22 +45,13 @@ namespace Rendarix.View.ValdeVex
 
         #region 电话应用程序初始化
 
-        // 避免双重初始化
-        private bool phoneApplicationInitialized = false;
-
         // 请勿向此方法中添加任何其他代码
         private void InitializePhoneApplication()
         {
-            if (phoneApplicationInitialized)
-                return;
-
             // 创建框架但先不将它设置为 RootVisual；这允许初始
             // 屏幕保持活动状态，直到准备呈现应用程序时。
             RootFrame = new PhoneApplicationFrame();
             RootFrame.Navigated += CompleteInitializePhoneApplication;
-
-            // 确保我们未再次初始化
-            phoneApplicationInitialized = true;
         }
 
         // 请勿向此方法中添加任何其他代码
@@ -92,18 +73,17 @@ namespace Rendarix.View.ValdeVex
         private void InitializeXnaApplication()
         {
             // 创建服务提供程序
-            Services = new GameServiceContainer();
+            GameServiceContainer services = new GameServiceContainer();
 
             // 将 SharedGraphicsDeviceManager 作为 IGraphicsDeviceService 添加到应用程序的服务
             foreach (object obj in ApplicationLifetimeObjects)
             {
                 if (obj is IGraphicsDeviceService)
-                    Services.AddService(typeof(IGraphicsDeviceService), obj);
+                    services.AddService(typeof(IGraphicsDeviceService), obj);
             }
 
             // 创建 ContentManager，以便应用程序能够加载预编译的资产
-            Content = new ContentManager(Services, "Content");
-            GlobalXNAResource.Content = Content;
+            GlobalXNAResource.Content = new ContentManager(services, "Content");
         }
 
         #endregion
