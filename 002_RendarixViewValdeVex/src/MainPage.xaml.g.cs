@@ -5,8 +5,6 @@ namespace Rendarix.View.ValdeVex
     public partial class MainPage : Microsoft.Phone.Controls.PhoneApplicationPage
     {
         
-        internal System.Windows.Controls.Grid LayoutRoot;
-        
         private bool _contentLoaded;
 
         /// <summary>
@@ -21,7 +19,6 @@ namespace Rendarix.View.ValdeVex
             }
             _contentLoaded = true;
             System.Windows.Application.LoadComponent(this, new System.Uri("/Rendarix.View.ValdeVex;component/MainPage.xaml", System.UriKind.Relative));
-            this.LayoutRoot = ((System.Windows.Controls.Grid)(this.FindName("LayoutRoot")));
         }
     }
 }

@@ -5,8 +5,6 @@ namespace Rendarix.View.ValdeVex
     public partial class RouteCalculator : System.Windows.Controls.UserControl
     {
         
-        internal System.Windows.Controls.StackPanel LayoutRoot;
-        
         internal System.Windows.Controls.Button StartPointButton;
         
         internal System.Windows.Controls.Button DestinationPointButton;
@@ -25,7 +23,6 @@ namespace Rendarix.View.ValdeVex
             }
             _contentLoaded = true;
             System.Windows.Application.LoadComponent(this, new System.Uri("/Rendarix.View.ValdeVex;component/View/RouteCalculator.xaml", System.UriKind.Relative));
-            this.LayoutRoot = ((System.Windows.Controls.StackPanel)(this.FindName("LayoutRoot")));
             this.StartPointButton = ((System.Windows.Controls.Button)(this.FindName("StartPointButton")));
             this.DestinationPointButton = ((System.Windows.Controls.Button)(this.FindName("DestinationPointButton")));
         }
