@@ -40,8 +40,7 @@ namespace LbsServer
         private static readonly Dictionary<string, byte> s_layerTypes = new Dictionary<string, byte>
         {
             { "water", 7 }, { "green", 6 },
-            { "highway", 59 }, { "main", 55 }, { "street", 53 }, { "railway", 41 }, { "subway", 70 },
-            { "district", 0 }, { "landmark", 0 },
+            { "highway", 59 }, { "main", 55 }, { "street", 53 }, { "subway", 70 },
         };
 
         /// <summary>
@@ -53,17 +52,9 @@ namespace LbsServer
             { "district", 49030 }, { "landmark", 0xBF80 },
         };
 
-        private static readonly Encoding s_gb2312;
-
         #endregion
 
         private readonly CityData m_data;
-
-        static MapService()
-        {
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            s_gb2312 = Encoding.GetEncoding("gb2312");
-        }
 
         public MapService(CityData data)
         {
@@ -190,7 +181,7 @@ namespace LbsServer
             {
                 body.WriteByte(0);
             }
-            byte[] text = s_gb2312.GetBytes(words.ToString() + (s_gb2312.GetByteCount(words.ToString()) % 2 != 0 ? " " : ""));
+            byte[] text = Server.GBK.GetBytes(words.ToString() + (Server.GBK.GetByteCount(words.ToString()) % 2 != 0 ? " " : ""));
             Write(body, 2, text.Length / 2);
             body.Write(text, 0, text.Length);
             foreach (var layer in layers)
