@@ -61,24 +61,20 @@ namespace LbsServer
 
         /// <summary>
         /// The map data version served (component "view"); the data's release of the app as the
-        /// target when the version asked about is another, else no target, so no upgrade is offered.
+        /// target when the version asked about is another, else no updater or target, so no upgrade
+        /// is offered.
         /// </summary>
         public Reply Version(Request request)
         {
+            var reply = new Dictionary<string, object>();
             Release app = m_data.App;
             if (app != null && app.Version != request.Path.Substring(request.Path.LastIndexOf('/') + 1))
             {
-                return Reply.Raw(JsonSerializer.Serialize(new Dictionary<string, object>
-                {
-                    { "updater", new Dictionary<string, object> { { "description", app.Description }, { "level", app.Level }, { "tip_frequency", app.TipFrequency }, { "title", app.Title } } },
-                    { "target", new Dictionary<string, object> { { "url", app.Url }, { "code", app.Code }, { "name", app.Name } } },
-                    { "components", new[] { new Dictionary<string, object> { { "code", m_data.Version }, { "name", "view" } } } },
-                }), Encoding.UTF8);
+                reply.Add("updater", new Dictionary<string, object> { { "description", app.Description }, { "level", app.Level }, { "tip_frequency", app.TipFrequency }, { "title", app.Title } });
+                reply.Add("target", new Dictionary<string, object> { { "url", app.Url }, { "code", app.Code }, { "name", app.Name } });
             }
-            string text = string.Format(
-                "{{\"updater\":{{\"description\":\"\",\"level\":{0},\"tip_frequency\":-1,\"title\":\"\"}},\"components\":[{{\"code\":{1},\"name\":\"view\"}}]}}",
-                2, m_data.Version);
-            return Reply.Raw(text, Encoding.UTF8);
+            reply.Add("components", new[] { new Dictionary<string, object> { { "code", m_data.Version }, { "name", "view" } } });
+            return Reply.Raw(JsonSerializer.Serialize(reply), Encoding.UTF8);
         }
 
         #endregion
