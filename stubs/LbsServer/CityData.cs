@@ -150,7 +150,7 @@ namespace LbsServer
 
     /// <summary>
     /// A road (kind highway, main or street; Pts a polyline whose crossings share vertices) or an
-    /// area (kind water, green or building; Pts a polygon).
+    /// area (kind water or green; Pts a polygon).
     /// </summary>
     public sealed class Feature
     {

@@ -103,11 +103,7 @@ namespace LbsServer
             var marks = new List<byte[]>();
             foreach (Feature area in m_data.Areas)
             {
-                byte type;
-                if (s_layerTypes.TryGetValue(area.Kind, out type))
-                {
-                    Add(areas, type, block.Polygon(area.Pts));
-                }
+                Add(areas, s_layerTypes[area.Kind], block.Polygon(area.Pts));
             }
             foreach (Feature road in m_data.Roads)
             {
