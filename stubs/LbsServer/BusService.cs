@@ -69,7 +69,7 @@ namespace LbsServer
                 WriteLineInfo(writer, line);
                 if (id != null)
                 {
-                    writer.Point(Points(line)[0]).Steps(Points(line), false);
+                    writer.Point(m_data.Points(line)[0]).Steps(m_data.Points(line), false);
                     foreach (Place station in line.Stations.Select(m_data.Station))
                     {
                         WriteStation(writer, station, true);
@@ -107,7 +107,7 @@ namespace LbsServer
         private void WriteLineInfo(BinaryWriter writer, Line line)
         {
             byte[] name = Server.GBK.GetBytes(line.Name);
-            int meters = Length(Points(line));
+            int meters = Length(m_data.Points(line));
             writer.Put((byte)line.Mode, (byte)line.Type, (uint)line.Id, (byte)0, (uint)meters, (byte)name.Length,
                 (ushort)line.Stations.Length, Encoding.ASCII.GetBytes(line.Start + line.End),
                 (ushort)Minutes(line, meters, line.Stations.Length), (ushort)line.Interval,
@@ -126,14 +126,6 @@ namespace LbsServer
         #endregion
 
         #region Shared with the route service
-
-        /// <summary>
-        /// The line's shape: its stations' points in order.
-        /// </summary>
-        public List<int[]> Points(Line line)
-        {
-            return line.Stations.Select(id => m_data.Station(id).Pt).ToList();
-        }
 
         public static int Length(List<int[]> points)
         {

@@ -2,7 +2,9 @@
 // made-up city (CityData.json) that every answer is computed from. Coordinates are the code's unit,
 // int longitude/latitude in 1/2560 arc-second (GCJ-02), as flat x,y arrays.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace LbsServer
@@ -119,6 +121,14 @@ namespace LbsServer
         public Place Station(int id)
         {
             return Array.Find(Stations, s => s.Id == id);
+        }
+
+        /// <summary>
+        /// The line's shape: its stations' points in order.
+        /// </summary>
+        public List<int[]> Points(Line line)
+        {
+            return line.Stations.Select(id => Station(id).Pt).ToList();
         }
 
         #endregion

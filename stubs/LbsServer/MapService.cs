@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace LbsServer
@@ -118,12 +119,7 @@ namespace LbsServer
                 {
                     continue;
                 }
-                var pts = new List<int>();
-                foreach (int station in line.Stations)
-                {
-                    pts.AddRange(m_data.Station(station).Pt);
-                }
-                foreach (byte[] piece in block.Polyline(pts.ToArray()))
+                foreach (byte[] piece in block.Polyline(m_data.Points(line).SelectMany(p => p).ToArray()))
                 {
                     Add(roads, s_layerTypes["subway"], piece);
                 }
