@@ -258,11 +258,6 @@ namespace LbsServer
                 }
             }
             string value;
-            if (headers.TryGetValue("Expect", out value) && value.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
-            {
-                byte[] proceed = Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n");
-                stream.Write(proceed, 0, proceed.Length);
-            }
             request.Body = new byte[headers.TryGetValue("Content-Length", out value) ? int.Parse(value) : 0];
             for (int read = 0, count = 1; read < request.Body.Length && count > 0; read += count)
             {
