@@ -2,7 +2,9 @@
 // made-up city (CityData.json) that every answer is computed from. Coordinates are the code's unit,
 // int longitude/latitude in 1/2560 arc-second (GCJ-02), as flat x,y arrays.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace LbsServer
@@ -121,6 +123,14 @@ namespace LbsServer
             return Array.Find(Stations, s => s.Id == id);
         }
 
+        /// <summary>
+        /// The line's shape: its stations' points in order.
+        /// </summary>
+        public List<int[]> Points(Line line)
+        {
+            return line.Stations.Select(id => Station(id).Pt).ToList();
+        }
+
         #endregion
     }
 
@@ -150,7 +160,7 @@ namespace LbsServer
 
     /// <summary>
     /// A road (kind highway, main or street; Pts a polyline whose crossings share vertices) or an
-    /// area (kind water, green or building; Pts a polygon).
+    /// area (kind water or green; Pts a polygon).
     /// </summary>
     public sealed class Feature
     {

@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace LbsServer
@@ -40,8 +41,7 @@ namespace LbsServer
         private static readonly Dictionary<string, byte> s_layerTypes = new Dictionary<string, byte>
         {
             { "water", 7 }, { "green", 6 },
-            { "highway", 59 }, { "main", 55 }, { "street", 53 }, { "railway", 41 }, { "subway", 70 },
-            { "district", 0 }, { "landmark", 0 },
+            { "highway", 59 }, { "main", 55 }, { "street", 53 }, { "subway", 70 },
         };
 
         /// <summary>
@@ -53,17 +53,9 @@ namespace LbsServer
             { "district", 49030 }, { "landmark", 0xBF80 },
         };
 
-        private static readonly Encoding s_gb2312;
-
         #endregion
 
         private readonly CityData m_data;
-
-        static MapService()
-        {
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            s_gb2312 = Encoding.GetEncoding("gb2312");
-        }
 
         public MapService(CityData data)
         {
@@ -112,11 +104,7 @@ namespace LbsServer
             var marks = new List<byte[]>();
             foreach (Feature area in m_data.Areas)
             {
-                byte type;
-                if (s_layerTypes.TryGetValue(area.Kind, out type))
-                {
-                    Add(areas, type, block.Polygon(area.Pts));
-                }
+                Add(areas, s_layerTypes[area.Kind], block.Polygon(area.Pts));
             }
             foreach (Feature road in m_data.Roads)
             {
@@ -131,12 +119,7 @@ namespace LbsServer
                 {
                     continue;
                 }
-                var pts = new List<int>();
-                foreach (int station in line.Stations)
-                {
-                    pts.AddRange(m_data.Station(station).Pt);
-                }
-                foreach (byte[] piece in block.Polyline(pts.ToArray()))
+                foreach (byte[] piece in block.Polyline(m_data.Points(line).SelectMany(p => p).ToArray()))
                 {
                     Add(roads, s_layerTypes["subway"], piece);
                 }
@@ -190,7 +173,7 @@ namespace LbsServer
             {
                 body.WriteByte(0);
             }
-            byte[] text = s_gb2312.GetBytes(words.ToString() + (s_gb2312.GetByteCount(words.ToString()) % 2 != 0 ? " " : ""));
+            byte[] text = Server.GBK.GetBytes(words.ToString() + (Server.GBK.GetByteCount(words.ToString()) % 2 != 0 ? " " : ""));
             Write(body, 2, text.Length / 2);
             body.Write(text, 0, text.Length);
             foreach (var layer in layers)
