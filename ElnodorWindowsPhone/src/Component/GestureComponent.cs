@@ -221,7 +221,7 @@ namespace Elnodor.WindowsPhone.Component
                     }
                     if (centre != preCentre)
                     {
-                        m_root.OfferThreeFingersDrag(this, new ThreeFingersDragEventArgs(centre - preCentre, centre));
+                        m_root.OfferThreeFingersDrag(this, new ThreeFingersDragEventArgs(centre));
                     }
                     break;
             }

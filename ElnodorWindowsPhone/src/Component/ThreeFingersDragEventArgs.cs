@@ -8,16 +8,10 @@ namespace Elnodor.WindowsPhone.Component
     /// </summary>
     public class ThreeFingersDragEventArgs : EventArgs
     {
-        public ThreeFingersDragEventArgs(Vector2 delta, Vector2 position)
+        public ThreeFingersDragEventArgs(Vector2 position)
         {
-            Delta = delta;
             Position = position;
         }
-
-        /// <summary>
-        /// The move of their centre since the last event.
-        /// </summary>
-        public Vector2 Delta { get; private set; }
 
         /// <summary>
         /// Their centre now.
