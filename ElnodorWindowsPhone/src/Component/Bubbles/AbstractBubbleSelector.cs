@@ -115,7 +115,7 @@ namespace Elnodor.WindowsPhone.Component.Bubbles
             EventHandler<BubbleEventArgs> handler = BubbleBroken;
             if (handler != null)
             {
-                handler(this, new BubbleEventArgs(bubble));
+                handler(this, new BubbleEventArgs());
             }
         }
 

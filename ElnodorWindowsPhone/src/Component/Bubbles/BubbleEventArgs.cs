@@ -7,14 +7,5 @@ namespace Elnodor.WindowsPhone.Component.Bubbles
     /// </summary>
     public class BubbleEventArgs : EventArgs
     {
-        public BubbleEventArgs(BubbleBase bubble)
-        {
-            Bubble = bubble;
-        }
-
-        /// <summary>
-        /// 事件所涉及的气泡
-        /// </summary>
-        public BubbleBase Bubble { get; private set; }
     }
 }
