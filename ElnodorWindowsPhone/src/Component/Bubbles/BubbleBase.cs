@@ -33,7 +33,8 @@ namespace Elnodor.WindowsPhone.Component.Bubbles
         protected Texture2D TextImage;
 
         /// <summary>
-        /// Set when the bubble's picture changed.
+        /// Set by a bubble whose picture changed. The BubbleComponent redraws every frame while a
+        /// bubble is up, so it needs no flag.
         /// </summary>
         protected bool NeedRedrawFlag;
 
@@ -167,7 +168,6 @@ namespace Elnodor.WindowsPhone.Component.Bubbles
                 BubbleRange.X += delta.X;
                 BubbleRange.Y += delta.Y;
                 m_rangePosition = position;
-                NeedRedrawFlag = true;
             }
         }
 
@@ -216,7 +216,6 @@ namespace Elnodor.WindowsPhone.Component.Bubbles
             LeftButtonPresssing = onBubble && ButtonBubbleShape.HitLeftButton(position, ContentRange);
             RightButtonPresssing = onBubble && !LeftButtonPresssing && ButtonBubbleShape.HitRightButton(position, ContentRange);
             ContentPresssing = onBubble && !LeftButtonPresssing && !RightButtonPresssing;
-            NeedRedrawFlag = true;
         }
 
         #endregion
@@ -285,7 +284,6 @@ namespace Elnodor.WindowsPhone.Component.Bubbles
         {
             ButtonBubbleShape.BubbleColor = bubbleColor;
             DrawContentCore(ContentRange, BubbleText, Color.White, e);
-            NeedRedrawFlag = false;
         }
 
         /// <summary>

@@ -41,12 +41,7 @@ namespace Elnodor.WindowsPhone.Component.Bubbles.Advance
         public void UpdateDetail(string detail)
         {
             Detail = detail;
-            TextGenerateAction = () =>
-            {
-                OriginPosition = GeneratePosition();
-                ButtonBubbleShape.CalcNormalRange(OriginPosition, GenerateWidthAndHeight(), ref ContentRange, ref BubbleRange);
-                NeedRedrawFlag = true;
-            };
+            TextGenerateAction = Layout;
             HasAsyncText = true;
         }
 
