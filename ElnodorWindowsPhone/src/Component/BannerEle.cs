@@ -9,11 +9,8 @@ namespace Elnodor.WindowsPhone.Component
     {
         protected BannerEle(BannerItem bannerItem)
         {
-            BannerItem = bannerItem;
             PosType = BannerElePosType.Left;
         }
-
-        public BannerItem BannerItem { get; private set; }
 
         public BannerElePosType PosType { get; set; }
 

@@ -12,13 +12,10 @@ namespace Elnodor.WindowsPhone.Component
         public BannerItem(float margin, BannerLine bannerLine)
         {
             Margin = margin;
-            BannerLine = bannerLine;
             BannerEleCollection = new List<BannerEle>();
         }
 
         public float Margin { get; private set; }
-
-        public BannerLine BannerLine { get; private set; }
 
         public List<BannerEle> BannerEleCollection { get; private set; }
 

@@ -11,13 +11,10 @@ namespace Elnodor.WindowsPhone.Component
         public BannerLine(float heightScale, BannerComponent bannerComponent)
         {
             HeightScale = heightScale;
-            BannerComponent = bannerComponent;
             BannerItemCollection = new List<BannerItem>();
         }
 
         public float HeightScale { get; private set; }
-
-        public BannerComponent BannerComponent { get; private set; }
 
         public List<BannerItem> BannerItemCollection { get; private set; }
 

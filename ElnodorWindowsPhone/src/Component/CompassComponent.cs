@@ -1,15 +1,13 @@
 namespace Elnodor.WindowsPhone.Component
 {
     /// <summary>
-    /// The compass of a map, turned with it.
+    /// The compass of a map, that a TraceCompassComponent is made with. Nothing asks it for its map
+    /// again, so it holds nothing.
     /// </summary>
     public class CompassComponent
     {
         public CompassComponent(Map map)
         {
-            Map = map;
         }
-
-        public Map Map { get; private set; }
     }
 }

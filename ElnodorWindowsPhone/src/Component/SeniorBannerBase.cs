@@ -13,11 +13,8 @@ namespace Elnodor.WindowsPhone.Component
 
         protected SeniorBannerBase(BannerComponent bannerComponent)
         {
-            BannerComponent = bannerComponent;
             BannerLineCollection = new List<BannerLine>();
         }
-
-        public BannerComponent BannerComponent { get; private set; }
 
         public List<BannerLine> BannerLineCollection { get; private set; }
 

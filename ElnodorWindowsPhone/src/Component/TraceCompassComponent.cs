@@ -14,17 +14,11 @@ namespace Elnodor.WindowsPhone.Component
         private float m_angle;
 
         /// <summary>
-        /// The compass shown at position turns with the map.
+        /// The compass and its screen position are the maker's; the map's yaw is all that is turned.
         /// </summary>
         public TraceCompassComponent(CompassComponent compass, Vector2 position)
         {
-            Compass = compass;
-            Position = position;
         }
-
-        public CompassComponent Compass { get; private set; }
-
-        public Vector2 Position { get; private set; }
 
         /// <summary>
         /// Setting a mode raises TraceModeSetting, then TraceModeChanged if it differs, and turns
