@@ -38,10 +38,6 @@ namespace Elnodor.WindowsPhone.Component
                 }
             }
 
-            public override void OnDraw(GameTimerEventArgs e)
-            {
-            }
-
             protected override bool NeedRedraw()
             {
                 return false;
