@@ -67,12 +67,11 @@ namespace Elnodor.WindowsPhone.Component.Bubbles.Advance
 
             protected override void DrawContentCore(RectangleF contentRange, string text, Color fontColor, GameTimerEventArgs e)
             {
-                // The shape draws the bubble with the text moved right past the icon.
-                RectangleF shifted = new RectangleF(contentRange.X + IconWidth, contentRange.Y, contentRange.Width - IconWidth, contentRange.Height);
+                // The shape draws the bubble; the text is moved right past the icon.
                 ButtonBubbleShape.DrawContent(contentRange, fontColor, null, ContentPresssing, LeftButtonPresssing, RightButtonPresssing);
                 if (TextImage != null)
                 {
-                    GlobalXNAResource.SpriteBatch.Draw(TextImage, new Vector2(shifted.X + 10, shifted.Y + 10), fontColor);
+                    GlobalXNAResource.SpriteBatch.Draw(TextImage, new Vector2(contentRange.X + IconWidth + 10, contentRange.Y + 10), fontColor);
                 }
                 if (IconTexture != null)
                 {
