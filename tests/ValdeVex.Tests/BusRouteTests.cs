@@ -28,15 +28,10 @@ namespace ValdeVex.Tests
             "tap-element StartPointTextBox", "tap-element 地图选点", "wait 1500", "tap 130 400", "wait 800", "tap 130 360", "wait 1000",
         }.Concat(PickDestination).ToArray();
 
-        private static string[] Trees(string output)
-        {
-            return output.Split("> tree").Skip(1).ToArray();
-        }
-
         [Fact]
         public void BusLineByNameListsTheLineThenItsStationsAndShowsItOnTheMap()
         {
-            string[] trees = Trees(PhoneRun.Accepted("appbar 查公交", "wait 500", "type BusSearchInfoTextBox 1路", "key BusSearchInfoTextBox Enter",
+            string[] trees = PhoneRun.Trees(PhoneRun.Accepted("appbar 查公交", "wait 500", "type BusSearchInfoTextBox 1路", "key BusSearchInfoTextBox Enter",
                 "wait 2000", "tree", "tap-element 1路", "wait 1000", "tree", "appbar 切换显示", "wait 1000", "tree"));
 
             Assert.Contains("VehicleResultListPage", trees[0]);
@@ -54,7 +49,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void StationSearchThenTheLinesThroughTheStation()
         {
-            string[] trees = Trees(PhoneRun.Accepted("appbar 查公交", "wait 500", "type StationSearchInfoTextBox 百货", "key StationSearchInfoTextBox Enter",
+            string[] trees = PhoneRun.Trees(PhoneRun.Accepted("appbar 查公交", "wait 500", "type StationSearchInfoTextBox 百货", "key StationSearchInfoTextBox Enter",
                 "wait 2000", "tree", "tap-element 百货大楼", "wait 2000", "tree"));
 
             Assert.Contains("StationResultListPage", trees[0]);
@@ -68,7 +63,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void BusCityPageFiltersItsListAsTextIsTypedAndHandsTheCityBack()
         {
-            string[] trees = Trees(PhoneRun.Accepted("appbar 查公交", "wait 500", "tap-element BusCitySearchButton", "wait 500",
+            string[] trees = PhoneRun.Trees(PhoneRun.Accepted("appbar 查公交", "wait 500", "tap-element BusCitySearchButton", "wait 500",
                 "type SearchInfoTextBox s", "tree", "type SearchInfoTextBox z", "tree", "tap-element 苏州市", "wait 500", "tree"));
 
             string matches = trees[0].Substring(trees[0].IndexOf("#MatchListBox"));
@@ -84,7 +79,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void CarRouteOfEachTypeAndItsSteps()
         {
-            string[] trees = Trees(PhoneRun.Accepted(PickBothPoints.Concat(new[] { "tap-element CarButton", "wait 2000",
+            string[] trees = PhoneRun.Trees(PhoneRun.Accepted(PickBothPoints.Concat(new[] { "tap-element CarButton", "wait 2000",
                 "tap-element 避开高速", "wait 2000", "tree", "tap-element 少走高速", "wait 1000", "tree", "appbar 切换显示", "wait 1000", "tree" }).ToArray()));
 
             Assert.Contains("TextBlock \"推荐路线\"", trees[0]);
@@ -100,7 +95,7 @@ namespace ValdeVex.Tests
         public void WalkRouteFromMyLocationAndItsSteps()
         {
             // My location: the privacy prompt answered, the GPS button on, a fix.
-            string[] trees = Trees(PhoneRun.Accepted(new[] { "answer OK", "tap 30 540", "wait 1000", "gps 41.716 123.470", "wait 1500",
+            string[] trees = PhoneRun.Trees(PhoneRun.Accepted(new[] { "answer OK", "tap 30 540", "wait 1000", "gps 41.716 123.470", "wait 1500",
                 "appbar 规划路线", "wait 500" }.Concat(PickDestination).Concat(new[] { "tap-element WalkButton", "wait 2000", "tree",
                 "tap-element 步行路线", "wait 1000", "tree" }).ToArray()));
 
@@ -113,7 +108,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void BusRouteAndItsLegs()
         {
-            string[] trees = Trees(PhoneRun.Accepted(PickBothPoints.Concat(new[] { "tap-element BusButton", "wait 2000", "tree",
+            string[] trees = PhoneRun.Trees(PhoneRun.Accepted(PickBothPoints.Concat(new[] { "tap-element BusButton", "wait 2000", "tree",
                 "tap-element 1路", "wait 1000", "tree", "appbar 切换显示", "wait 1000", "tree" }).ToArray()));
 
             Assert.Contains("TextBlock \"1路\"", trees[0]);
@@ -125,7 +120,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void PointPickedOnTheMapThenSwapped()
         {
-            string[] trees = Trees(PhoneRun.Accepted("appbar 规划路线", "wait 500", "tree", "tap-element StartPointTextBox", "tap-element 地图选点", "wait 1500",
+            string[] trees = PhoneRun.Trees(PhoneRun.Accepted("appbar 规划路线", "wait 500", "tree", "tap-element StartPointTextBox", "tap-element 地图选点", "wait 1500",
                 "tree", "tap 130 400", "wait 800", "tap 130 360", "wait 1000", "tree", "tap-element ExchangedButton", "tree"));
 
             Assert.Contains("TextBlock #StartPointTextBox \"设置起始点\"", trees[0]);

@@ -126,9 +126,7 @@ namespace ValdeVex.Tests
                 }.Concat(BusRouteTests.PickBothPoints).Concat(new[] { "tap-element CarButton", "wait 2000", "tree" }).ToArray());
                 string[] trees = output.Split("> tree");
 
-                var roadColours = new[] { TeleLayerType.高速道路, TeleLayerType.城市主干道, TeleLayerType.一般道路 }
-                    .SelectMany(type => ColorSchemes.NightSchemes.GetLineScheme(type).Values).Select(item => item.LineColor).ToList();
-                Assert.True(StartTests.ReadPng(shot).Count(pixel => roadColours.Contains(pixel)) > 300, "no night roads drawn");
+                Assert.True(StartTests.RoadPixels(shot, ColorSchemes.NightSchemes) > 300, "no night roads drawn");
                 Assert.Contains("ListPicker #StylePicker \"地图色\" (selected 1)", trees[1]);
                 Assert.Contains("ListPicker #RGPicker \"路线计算条件\" (selected 2)", trees[1]);
                 Assert.Contains("ListPicker #BusRGTypePicker \"公交计算条件\" (selected 2)", trees[1]);
@@ -164,24 +162,14 @@ namespace ValdeVex.Tests
                 Version = "2.0.0.0", Code = 6, Name = "悠悠地图", Url = "http://www.mapapp.example/download?type=map", Level = 7, TipFrequency = 0,
                 Title = "发现新版本", Description = "新版本更新了地图数据格式，请升级后使用。",
             };
-            int port = server.Start(0);
-            string folder = Directory.CreateTempSubdirectory("valdevex-update").FullName;
-            try
-            {
-                string output = PhoneRun.Run(folder, port, "wait 1500", "tree", "tap-element 进入卖场", "back", "tree");
+            string output = PhoneRun.Fresh(server, "wait 1500", "tree", "tap-element 进入卖场", "back", "tree");
 
-                Assert.Contains("UpdatePage", output);
-                Assert.Contains("TextBlock \"新版本更新了地图数据格式，请升级后使用。\"", output);
-                Assert.Contains("phone: WebBrowserTask Uri=http://www.mapapp.example/download?type=map", output);
-                // The back key left the app: the script's last line never ran.
-                Assert.Single(output.Split("> tree"), part => part.Contains("UpdatePage"));
-                Assert.EndsWith("> back", output.TrimEnd());
-            }
-            finally
-            {
-                server.Stop();
-                Directory.Delete(folder, true);
-            }
+            Assert.Contains("UpdatePage", output);
+            Assert.Contains("TextBlock \"新版本更新了地图数据格式，请升级后使用。\"", output);
+            Assert.Contains("phone: WebBrowserTask Uri=http://www.mapapp.example/download?type=map", output);
+            // The back key left the app: the script's last line never ran.
+            Assert.Single(output.Split("> tree"), part => part.Contains("UpdatePage"));
+            Assert.EndsWith("> back", output.TrimEnd());
         }
 
         [Fact]

@@ -18,18 +18,34 @@ namespace ValdeVex.Tests
         /// </summary>
         public static string Accepted(params string[] script)
         {
-            var server = new Server(null);
+            return Fresh(new Server(null), new[] { "wait 500", "tap-element 接受", "wait 3000" }.Concat(script).ToArray());
+        }
+
+        /// <summary>
+        /// A first start on a fresh store against the server (started on a free port, stopped at the
+        /// end), then the script; PhoneHost's output.
+        /// </summary>
+        public static string Fresh(Server server, params string[] script)
+        {
             int port = server.Start(0);
             string folder = Directory.CreateTempSubdirectory("valdevex-phone").FullName;
             try
             {
-                return Run(folder, port, new[] { "wait 500", "tap-element 接受", "wait 3000" }.Concat(script).ToArray());
+                return Run(folder, port, script);
             }
             finally
             {
                 server.Stop();
                 Directory.Delete(folder, true);
             }
+        }
+
+        /// <summary>
+        /// The element trees the script printed, in order.
+        /// </summary>
+        public static string[] Trees(string output)
+        {
+            return output.Split("> tree").Skip(1).ToArray();
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using LbsServer;
@@ -13,14 +12,6 @@ namespace ValdeVex.Tests
     /// </summary>
     public class SearchPageTests
     {
-        /// <summary>
-        /// The element trees the script printed, in order.
-        /// </summary>
-        private static string[] Trees(string output)
-        {
-            return output.Split("> tree").Skip(1).ToArray();
-        }
-
         /// <summary>
         /// Lines of a tree that hold the text, neither collapsed nor under a collapsed element.
         /// </summary>
@@ -50,46 +41,36 @@ namespace ValdeVex.Tests
                 Id = 2000 + i, Name = "长河分店" + i, Type = model.Type, Act = model.Act,
                 Pt = new[] { model.Pt[0] + i * 100, model.Pt[1] }, Addr = model.Addr, Post = model.Post, Tel = model.Tel,
             })).ToArray();
-            int port = server.Start(0);
-            string folder = Directory.CreateTempSubdirectory("valdevex-search").FullName;
-            try
-            {
-                string output = PhoneRun.Run(folder, port, "wait 500", "tap-element 接受", "wait 3000",
-                    "appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 2000", "tree",
-                    "tap-element 更多", "wait 1500", "tree",
-                    "tap-element 长河饭庄", "wait 3000", "tree", "tap 240 355", "wait 1000", "tree",
-                    "back", "back", "back", "back", "wait 300", "appbar 搜索", "wait 300", "tree", "tap-element 长河",
-                    "tap-element CitySearchButton", "wait 300", "tap-element 江苏省", "tap-element 南京市", "wait 300",
-                    "key SearchInfoTextBox Enter", "wait 2000", "tree");
-                string[] trees = Trees(output);
+            string output = PhoneRun.Fresh(server, "wait 500", "tap-element 接受", "wait 3000",
+                "appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 2000", "tree",
+                "tap-element 更多", "wait 1500", "tree",
+                "tap-element 长河饭庄", "wait 3000", "tree", "tap 240 355", "wait 1000", "tree",
+                "back", "back", "back", "back", "wait 300", "appbar 搜索", "wait 300", "tree", "tap-element 长河",
+                "tap-element CitySearchButton", "wait 300", "tap-element 江苏省", "tap-element 南京市", "wait 300",
+                "key SearchInfoTextBox Enter", "wait 2000", "tree");
+            string[] trees = PhoneRun.Trees(output);
 
-                // The first page, and 更多 under it; then all 45, and no more 更多.
-                Assert.Contains("NameResultListPage", trees[0]);
-                Assert.Equal(32 + 1, Regex.Matches(trees[0], "ListBoxItem").Count);
-                Assert.Equal(1, Shown(trees[0], "长河饭庄"));
-                Assert.Equal(1, Shown(trees[0], "更多"));
-                Assert.Equal(45 + 1, Regex.Matches(trees[1], "ListBoxItem").Count);
-                Assert.Equal(1, Shown(trees[1], "长河分店40"));
-                Assert.Equal(0, Shown(trees[1], "更多"));
+            // The first page, and 更多 under it; then all 45, and no more 更多.
+            Assert.Contains("NameResultListPage", trees[0]);
+            Assert.Equal(32 + 1, Regex.Matches(trees[0], "ListBoxItem").Count);
+            Assert.Equal(1, Shown(trees[0], "长河饭庄"));
+            Assert.Equal(1, Shown(trees[0], "更多"));
+            Assert.Equal(45 + 1, Regex.Matches(trees[1], "ListBoxItem").Count);
+            Assert.Equal(1, Shown(trees[1], "长河分店40"));
+            Assert.Equal(0, Shown(trees[1], "更多"));
 
-                // A result shown on the map (the list hidden), its bubble opens its detail.
-                Assert.Contains("Pivot #SearchPivot (collapsed)", trees[2]);
-                Assert.Contains("POIDetailPage", trees[3]);
-                Assert.Equal(1, Shown(trees[3], "长河路12号"));
+            // A result shown on the map (the list hidden), its bubble opens its detail.
+            Assert.Contains("Pivot #SearchPivot (collapsed)", trees[2]);
+            Assert.Contains("POIDetailPage", trees[3]);
+            Assert.Equal(1, Shown(trees[3], "长河路12号"));
 
-                // A new search page lists the name searched before; a tap puts it in the box.
-                Assert.Contains("ListBoxItem \"长河\"", trees[4]);
+            // A new search page lists the name searched before; a tap puts it in the box.
+            Assert.Contains("ListBoxItem \"长河\"", trees[4]);
 
-                // The city chosen is the search's: 长河 is not in 南京.
-                Assert.Contains("TextBlock #CurrentCity \"南京市(江苏省)\"", trees[5]);
-                Assert.Contains("PhoneTextBox #SearchInfoTextBox \"长河\"", trees[5]);
-                Assert.Contains("MessageTextBlock \"没有搜索到符合要求的信息\"", trees[5]);
-            }
-            finally
-            {
-                server.Stop();
-                Directory.Delete(folder, true);
-            }
+            // The city chosen is the search's: 长河 is not in 南京.
+            Assert.Contains("TextBlock #CurrentCity \"南京市(江苏省)\"", trees[5]);
+            Assert.Contains("PhoneTextBox #SearchInfoTextBox \"长河\"", trees[5]);
+            Assert.Contains("MessageTextBlock \"没有搜索到符合要求的信息\"", trees[5]);
         }
         [Fact]
         public void AroundSearchFromAResultsBubbleByActivityAndByClass()
@@ -97,7 +78,7 @@ namespace ValdeVex.Tests
             string output = PhoneRun.Accepted("appbar 搜索", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 2000",
                 "tap-element 长河饭庄", "wait 3000", "tap 142 355", "wait 500", "tree",
                 "tap-element 美食", "wait 1500", "tree", "back", "wait 300", "tap-element 銀行", "wait 1500", "tree");
-            string[] trees = Trees(output);
+            string[] trees = PhoneRun.Trees(output);
 
             // The bubble's left button searches around the place: eating within 2 km, banks.
             Assert.Contains("ClassSearchPage", trees[0]);
@@ -114,7 +95,7 @@ namespace ValdeVex.Tests
         {
             string output = PhoneRun.Accepted("hold 240 400", "wait 3000", "tap 70 348", "wait 500",
                 "tap-element 其他", "wait 500", "tap-element 餐饮", "tap-element 娱乐", "tree", "tap-element 影剧院", "wait 1500", "tree");
-            string[] trees = Trees(output);
+            string[] trees = PhoneRun.Trees(output);
 
             // Group headers by their big class; 娱乐's types shown, 餐饮's closed again.
             Assert.Contains("DetailedClassPage", trees[0]);
@@ -133,7 +114,7 @@ namespace ValdeVex.Tests
             string output = PhoneRun.Accepted("pinch 240 400 100 300", "wait 2000", "tap 262 411", "wait 2500", "tap 240 355", "wait 1000", "tree",
                 "tap-element MoreInfoButton", "wait 1500", "tree", "tap-element 024-23456784", "tap-element 分享", "tap-element 周边", "wait 500", "tree",
                 "back", "wait 300", "tap-element 设为目的地", "wait 1000", "tree", "back", "wait 300", "tap-element 收藏", "wait 500", "tree");
-            string[] trees = Trees(output);
+            string[] trees = PhoneRun.Trees(output);
 
             Assert.Contains("POIDetailPage", trees[0]);
             Assert.Equal(1, Shown(trees[0], "长河百货大楼"));
@@ -156,7 +137,7 @@ namespace ValdeVex.Tests
         {
             string output = PhoneRun.Accepted("hold 240 400", "wait 3000", "tap 240 340", "wait 1000", "tree",
                 "tap-element 设为起始点", "wait 500", "tree");
-            string[] trees = Trees(output);
+            string[] trees = PhoneRun.Trees(output);
 
             // The city and the nearest district of the point held; as the start, with no
             // destination yet, back to the map.
@@ -172,7 +153,7 @@ namespace ValdeVex.Tests
                 "tap-element BackDoorLeftButton", "tap-element BackDoorLeftButton", "tap-element BackDoorRightButton", "tree",
                 "tap-element BackDoorLeftButton", "tap-element BackDoorRightButton", "tap-element BackDoorLeftButton",
                 "tap-element BackDoorRightButton", "tap-element BackDoorLeftButton", "tap-element BackDoorRightButton", "wait 300", "tree");
-            string[] trees = Trees(output);
+            string[] trees = PhoneRun.Trees(output);
 
             Assert.Contains("NameSearchPage", trees[0]);
             Assert.Contains("BackDoorPage", trees[1]);
@@ -185,7 +166,7 @@ namespace ValdeVex.Tests
                 "tap-element 长河饭庄", "wait 3000", "tap 240 355", "wait 1000",
                 "navigate WithoutGuidPOIDetailPage", "wait 500", "tree", "tap-element 分享", "back", "wait 300",
                 "navigate AroundResultListPage", "wait 500", "tree", "appbar 切换显示", "wait 300", "tree");
-            string[] trees = Trees(output);
+            string[] trees = PhoneRun.Trees(output);
 
             Assert.Contains("TextBlock #HeaderText \"长河饭庄\"", trees[0]);
             Assert.Contains("phone: SmsComposeTask To= Body=名称:长河饭庄", output);

@@ -34,10 +34,8 @@ namespace ValdeVex.Tests
                 Assert.Contains("Popup #AcceptPopup (closed)", trees[2]);
                 Assert.Contains("ApplicationBar [搜索]", trees[2]);
 
-                // The roads of LbsServer's data (highway, main roads, streets) in draw_day.ini's colours.
-                var roadColours = new[] { TeleLayerType.高速道路, TeleLayerType.城市主干道, TeleLayerType.一般道路 }
-                    .SelectMany(type => ColorSchemes.DaySchemes.GetLineScheme(type).Values).Select(item => item.LineColor).ToList();
-                Assert.True(ReadPng(shot).Count(pixel => roadColours.Contains(pixel)) > 300, "no roads drawn");
+                // The roads of LbsServer's data in draw_day.ini's colours.
+                Assert.True(RoadPixels(shot, ColorSchemes.DaySchemes) > 300, "no roads drawn");
 
                 string second = PhoneRun.Run(folder, port, "wait 1000", "tree");
                 Assert.Contains("Popup #AcceptPopup (closed)", second);
@@ -48,6 +46,17 @@ namespace ValdeVex.Tests
                 server.Stop();
                 Directory.Delete(folder, true);
             }
+        }
+
+        /// <summary>
+        /// How many pixels of the screenshot have a colour of the schemes' roads (highway, main
+        /// roads, streets).
+        /// </summary>
+        internal static int RoadPixels(string path, ColorSchemes schemes)
+        {
+            var roadColours = new[] { TeleLayerType.高速道路, TeleLayerType.城市主干道, TeleLayerType.一般道路 }
+                .SelectMany(type => schemes.GetLineScheme(type).Values).Select(item => item.LineColor).ToList();
+            return ReadPng(path).Count(pixel => roadColours.Contains(pixel));
         }
 
         /// <summary>
