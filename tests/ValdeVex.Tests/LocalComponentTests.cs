@@ -2,7 +2,6 @@ using System;
 using System.Data.Linq;
 using System.IO.IsolatedStorage;
 using System.Linq;
-using System.Threading.Tasks;
 using Elnodor.LBS;
 using Elnodor.LBS.Components;
 using Elnodor.LBS.FeedBack;
@@ -11,6 +10,7 @@ using Elnodor.LBS.History;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Net;
 using Elnodor.WindowsPhone.Text;
+using Microsoft.Phone.Data.Linq;
 using Xunit;
 
 namespace ValdeVex.Tests
@@ -40,14 +40,6 @@ namespace ValdeVex.Tests
             }
         }
 
-        private static TResult Call<TArgs, TResult>(Action<NetProtocolCallback<TArgs, TResult>> request)
-        {
-            var done = new TaskCompletionSource<TResult>();
-            request((args, result) => done.TrySetResult(result));
-            Assert.True(done.Task.Wait(15000), "no callback");
-            return done.Task.Result;
-        }
-
         [Fact]
         public void FavouritesAndTheirGroupsAreKeptAddedChangedAndDeleted()
         {
@@ -57,6 +49,9 @@ namespace ValdeVex.Tests
             {
                 Content = "长河饭庄", FavoriteType = FavoriteType.Foods, Longitude = 1137797305, Latitude = 384461580, FavoriteGroupName = "餐饮",
             });
+
+            // A new database gets the version FavoriteComponent's updater sets.
+            Assert.Equal(1, new FavoriteDataContext(FavoriteDataContext.s_connectString).CreateDatabaseSchemaUpdater().DatabaseSchemaVersion);
 
             // After a restart the favourite is there; it is changed, then deleted.
             var favorites = new FavoriteComponent(m_map, m_text);
@@ -102,9 +97,9 @@ namespace ValdeVex.Tests
             string uuid = Guid.NewGuid().ToString();
             var feedback = new FeedBackComponent("127.0.0.1", m_port, "YOUR_APP_KEY", uuid, 5);
 
-            var sent = Call<FeedbackSendProtocol.Args, FeedbackSendProtocol.Result<bool>>(cb => feedback.AsyncSendMessage("地图上缺少镜湖公园的入口", cb));
+            var sent = LbsProtocolTests.Call<FeedbackSendProtocol.Args, FeedbackSendProtocol.Result<bool>>(cb => feedback.AsyncSendMessage("地图上缺少镜湖公园的入口 & 出口", cb));
             Assert.Equal(ProtocolResultType.Success, sent.ResultType);
-            var got = Call<FeedbackGetProtocol.Args, FeedbackGetProtocol.Result>(cb => feedback.AsyncGetMessage(cb));
+            var got = LbsProtocolTests.Call<FeedbackGetProtocol.Args, FeedbackGetProtocol.Result>(cb => feedback.AsyncGetMessage(cb));
             // Kept as the feedback page keeps what it gets, the last first.
             for (int i = got.Content.Length - 1; i >= 0; i--)
             {
@@ -112,10 +107,10 @@ namespace ValdeVex.Tests
             }
 
             FeedBackItem kept = new FeedBackComponent("127.0.0.1", m_port, "YOUR_APP_KEY", uuid, 5).FeedBackItems.Single();
-            Assert.Equal("地图上缺少镜湖公园的入口", kept.Content);
+            Assert.Equal("地图上缺少镜湖公园的入口 & 出口", kept.Content);
             Assert.True(kept.IsSelf);
             // The next get asks only for what came after it.
-            Assert.Empty(Call<FeedbackGetProtocol.Args, FeedbackGetProtocol.Result>(cb => feedback.AsyncGetMessage(cb)).Content);
+            Assert.Empty(LbsProtocolTests.Call<FeedbackGetProtocol.Args, FeedbackGetProtocol.Result>(cb => feedback.AsyncGetMessage(cb)).Content);
         }
 
         [Fact]

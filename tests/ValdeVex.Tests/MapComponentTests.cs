@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using Elnodor.LBS;
 using Elnodor.LBS.Components;
 using Elnodor.LBS.ExactMatch;
@@ -12,7 +11,6 @@ using Elnodor.LBS.View.Bubble;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Component;
 using Elnodor.WindowsPhone.Component.Bubbles;
-using Elnodor.WindowsPhone.Net;
 using Elnodor.WindowsPhone.Text;
 using LbsServer;
 using Microsoft.Xna.Framework;
@@ -139,14 +137,6 @@ namespace ValdeVex.Tests
             }
         }
 
-        private static TResult Call<TArgs, TResult>(Action<NetProtocolCallback<TArgs, TResult>> request)
-        {
-            var done = new TaskCompletionSource<TResult>();
-            request((args, result) => done.TrySetResult(result));
-            Assert.True(done.Task.Wait(15000), "no callback");
-            return done.Task.Result;
-        }
-
         private static void Await(Action<EventHandler> subscribe)
         {
             var raised = new ManualResetEventSlim();
@@ -178,8 +168,13 @@ namespace ValdeVex.Tests
 
                 // Name search, shown as the result list shows it: the first result's bubble pops
                 // up and asks the map to go there.
-                var found = new ObservableCollection<POI>(Call<SearchPoiCondition, POIProtocol.Result>(cb => poi.AsyncRequest(
+                var found = new ObservableCollection<POI>(LbsProtocolTests.Call<SearchPoiCondition, POIProtocol.Result>(cb => poi.AsyncRequest(
                     SearchPoiCondition.GenerateCondition(POISearchType.名称搜索, CITY, "银行", 1, 32), cb)).Content.SearchPoies);
+                POI bank = found.Single(p => p.PoiName == "长河银行长河支行");
+                Poi data = m_data.Pois.Single(p => p.Name == bank.PoiName);
+                Assert.Equal(new[] { data.Pt[0], data.Pt[1], data.Type }, new[] { bank.PoiLong, bank.PoiLat, int.Parse(bank.PoiType) });
+                Assert.Equal("长河路20号", bank.PoiAddress);
+                Assert.Equal("024-23456787", bank.PoiTeleNumber);
                 poi.SetDisplayPOICollection(found, POISearchType.名称搜索, "银行");
                 poi.Enabled = true;
                 poi.Popup(found[0], true);
@@ -199,7 +194,7 @@ namespace ValdeVex.Tests
                 // Around the first: the banner names the centre; a tap on another result's icon
                 // (43 px above its point) pops that one's bubble.
                 POI centre = found[0];
-                POI[] around = Call<SearchPoiCondition, POIProtocol.Result>(cb => poi.AsyncRequest(
+                POI[] around = LbsProtocolTests.Call<SearchPoiCondition, POIProtocol.Result>(cb => poi.AsyncRequest(
                     SearchPoiCondition.GenerateCondition(POISearchType.周边搜索, centre.PoiLong, centre.PoiLat, 800, 1, 10), cb)).Content.SearchPoies;
                 poi.SetDisplayPOICollection(new ObservableCollection<POI>(around), centre);
                 poi.Popup(around[0], true);
@@ -219,10 +214,19 @@ namespace ValdeVex.Tests
             {
                 var page = new MapPage(m_port);
                 BusComponentEx bus = page.Bus;
-                BusLineInfo line = Call<BusLineByFuzzyNameProtocol.Args, BusLineByFuzzyNameProtocol.Result>(cb => bus.AsyncRequestLineName(
+                BusLineInfo line = LbsProtocolTests.Call<BusLineByFuzzyNameProtocol.Args, BusLineByFuzzyNameProtocol.Result>(cb => bus.AsyncRequestLineName(
                     new BusLineByFuzzyNameProtocol.Args { CityCode = CITY, LineName = "1路", PageStart = 1, PageCount = 10 }, cb)).Content.Single();
-                BusLineInfo whole = Call<BusLineByGuidProtocol.Args, BusLineByGuidProtocol.Result>(cb => bus.AsyncRequestGuid(
+                BusLineInfo whole = LbsProtocolTests.Call<BusLineByGuidProtocol.Args, BusLineByGuidProtocol.Result>(cb => bus.AsyncRequestGuid(
                     new BusLineByGuidProtocol.Args { Guid = line.Guid.ToString() }, cb)).Content;
+                Line data = m_data.Lines.Single(l => l.Name == "1路");
+                Assert.Equal((uint)data.Id, whole.Guid);
+                Assert.Equal(data.Stations.Length, whole.StationCount);
+                Assert.Equal(data.Stations.Select(id => m_data.Station(id).Name), whole.Stations.Select(s => s.Name));
+                Place last = m_data.Station(data.Stations.Last());
+                Assert.Equal(new Point(last.Pt[0], last.Pt[1]), whole.Stations.Last().Location);
+                Assert.Equal(whole.Stations[0].Location, whole.Polyline[0]);
+                // The shape is sent as deltas of 32 units, so its end lies within a step of the stop.
+                Assert.InRange(whole.Polyline.Last().X - whole.Stations.Last().Location.X, -32, 32);
                 var zooms = new List<LocateAndZoomEventArgs>();
                 bus.LocatedAndZoomed += (o, e) => zooms.Add(e);
                 int poped = 0;
@@ -248,27 +252,14 @@ namespace ValdeVex.Tests
         }
 
         [Fact]
-        public void StationSearchFindsStopsWhoseLinesAreThenListed()
-        {
-            XnaThread.Run(() =>
-            {
-                var page = new MapPage(m_port);
-                var stations = Call<StationByFuzzyNameProtocol.Args, StationByFuzzyNameProtocol.Result>(cb => page.Stations.AsyncRequest(
-                    new StationByFuzzyNameProtocol.Args { CityCode = CITY, StationName = "百货", PageStart = 1, PageCount = 10 }, cb)).Content;
-                Assert.Equal("百货大楼", stations.Single().Name);
-                var lines = Call<BusLineByStationProtocol.Args, BusLineByStationProtocol.Result>(cb => page.Bus.AsyncRequestStation(
-                    new BusLineByStationProtocol.Args { CityCode = CITY, StationName = stations.Single().Name, PageStart = 1, PageCount = 10 }, cb)).Content;
-                Assert.Equal(new[] { "1路", "2路" }, lines.Select(l => l.Name).OrderBy(n => n));
-            });
-        }
-
-        [Fact]
         public void CarRouteOfEachTypeShowsWithItsBannerAndLinkBubbles()
         {
             XnaThread.Run(() =>
             {
                 var page = new MapPage(m_port);
                 Feature highway = m_data.Roads.Single(r => r.Kind == "highway");
+                // Where 石桥路 and 云锦路 meet the highway: the highway joins them directly, the other
+                // roads only by a detour south.
                 int[] west = highway.Point(1), east = highway.Point(3);
                 page.Cusps.SetSource(new JuniorCuspLocation(west[0], west[1], "西"));
                 page.Cusps.SetDestination(new JuniorCuspLocation(east[0], east[1], "东"));
@@ -277,15 +268,20 @@ namespace ValdeVex.Tests
                 foreach (RGType type in new[] { RGType.推荐路线, RGType.距离优先, RGType.少走高速 })
                 {
                     car.RGType = type;
-                    var result = Call<RGProtocol.Args, RGProtocol.Result<RouteData>>(cb => car.Go(cb));
+                    var result = LbsProtocolTests.Call<RGProtocol.Args, RGProtocol.Result<RouteData>>(cb => car.Go(cb));
                     car.Enabled = true;
                     car.SetData(result.Content);
                     Assert.Equal(type.ToString(), BannerTexts(car)[0]);
                     Assert.StartsWith("行驶距离: ", BannerTexts(car)[1]);
                     routes[type] = result.Content.RGRoute;
                 }
+                RGRoute recommended = routes[RGType.推荐路线];
+                Assert.Equal(new Point(west[0], west[1]), recommended.Links[0].LinkGeom[0]);
+                Assert.InRange(recommended.Links.Last().LinkGeom.Last().X - east[0], -32, 32);
+                Assert.Equal(recommended.Links.Sum(l => (long)l.LinkLength), recommended.LinkLength);
                 Assert.DoesNotContain(routes[RGType.少走高速].Links, l => l.CurrentRoadName == highway.Name);
-                Assert.Contains(routes[RGType.推荐路线].Links, l => l.CurrentRoadName == highway.Name);
+                Assert.Contains(recommended.Links, l => l.CurrentRoadName == highway.Name);
+                Assert.True(routes[RGType.少走高速].LinkLength > recommended.LinkLength);
                 Assert.True(routes[RGType.距离优先].LinkLength <= routes[RGType.少走高速].LinkLength);
 
                 // A link picked from the route's list pops its bubble at the link's end.
@@ -305,16 +301,34 @@ namespace ValdeVex.Tests
                 page.Cusps.SetSource(new JuniorCuspLocation(from[0], from[1], "长河饭庄"));
                 page.Cusps.SetDestination(new JuniorCuspLocation(to[0], to[1], "第一医院"));
 
-                var walk = Call<WalkOrBusRouteProtocol.Args, WalkOrBusRouteProtocol.Result>(cb => page.Walk.Walk(cb));
+                var walk = LbsProtocolTests.Call<WalkOrBusRouteProtocol.Args, WalkOrBusRouteProtocol.Result>(cb => page.Walk.Walk(cb));
                 page.Walk.Enabled = true;
                 page.Walk.SetData(walk.Content);
                 Assert.Equal("步行路线", BannerTexts(page.Walk)[0]);
                 Assert.StartsWith("步行距离: ", BannerTexts(page.Walk)[1]);
+                // Along the roads from the start to the destination.
+                Assert.Equal("第一医院", walk.Content.DestinationName);
+                WalkOrBusRoute walkRoute = walk.Content.Routes.Single();
+                Assert.Equal(new[] { "石桥路", "长河路", "云锦路" }, walkRoute.Links.Select(l => l.LinkName));
+                Assert.All(walkRoute.Links, l => Assert.Equal(LinkType.W, l.LinkType));
+                Assert.Equal(walkRoute.Links.Sum(l => (long)l.LinkLength), walkRoute.RouteWalkLength);
+                Assert.Equal(new Point(from[0], from[1]), walkRoute.Links[0].LinkGeom[0]);
+                Assert.Contains("沿长河路向东步行", walkRoute.Links[1].LinkInfo);
 
-                var bus = Call<WalkOrBusRouteProtocol.Args, WalkOrBusRouteProtocol.Result>(cb => page.BusRoute.Bus(cb));
+                var bus = LbsProtocolTests.Call<WalkOrBusRouteProtocol.Args, WalkOrBusRouteProtocol.Result>(cb => page.BusRoute.Bus(cb));
                 page.BusRoute.Enabled = true;
                 page.BusRoute.SetData(bus.Content);
                 Assert.Equal("公交路线: 1路", BannerTexts(page.BusRoute)[0]);
+                // A line passing near both points, with walks at both ends.
+                WalkOrBusRoute busRoute = bus.Content.Routes[0];
+                Assert.Equal("1路", busRoute.RouteHeader);
+                Assert.Equal(new[] { LinkType.W, LinkType.B, LinkType.W }, busRoute.Links.Select(l => l.LinkType));
+                var ride = (BLink)busRoute.Links[1];
+                Assert.Equal("1路(西门-东门)", ride.LinkName);
+                Assert.Equal(new[] { "石桥路口", "长河中", "百货大楼", "云锦路口" }, ride.BusStations.Select(s => s.StationName));
+                Assert.Equal(ride.BusStations[0].Position, busRoute.Links[0].LinkGeom.Last());
+                Assert.Equal(ride.BusStations.Last().Position, busRoute.Links[2].LinkGeom[0]);
+                Assert.Equal(busRoute.Links[0].LinkLength + busRoute.Links[2].LinkLength, busRoute.RouteWalkLength);
                 // With one route shown, the arrows step through its legs, each bubble at the leg's end.
                 page.BusRoute.SetData(bus.Content.Routes[0]);
                 page.BusRoute.GoForwardRoute();
@@ -369,6 +383,8 @@ namespace ValdeVex.Tests
                     page.Touch(held, 40);
                 });
                 Assert.Equal("北京市", page.Hold.SearchedCity.CityName);
+                Assert.Equal(m_data.City.Code, page.Hold.SearchedCity.AdminCode);
+                Assert.Contains(page.Hold.SearchedCity.DistName, m_data.Places.Where(p => p.Kind == "district").Select(p => p.Name));
                 Assert.Equal("长河饭庄", page.Hold.POICollection.SearchPoies[0].PoiName);
                 Assert.Equal(page.Hold.SearchedCity.ToString(), page.Hold.HittedPOI.PoiName);
                 Assert.InRange(page.Hold.HittedPOI.PoiLong - poi[0], 1, 100000);

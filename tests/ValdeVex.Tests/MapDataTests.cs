@@ -4,7 +4,6 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using Elnodor.LBS.Version;
 using Elnodor.LBS.View;
 using Elnodor.LBS.View.IO;
@@ -132,23 +131,6 @@ namespace ValdeVex.Tests
                 // Every scale the map zooms to has its line schemes.
                 Assert.Equal(scales.Max(), schemes.GetDesScale(TeleRule.Levels[TeleRule.Levels.Length - 1].MaxMapScale));
             }
-        }
-
-        [Fact]
-        public void CityLookupGivesTheCityAndDistrictOfAPoint()
-        {
-            var server = new Server(null);
-            ushort port = (ushort)server.Start(0);
-            Place district = server.Data.Places.First(p => p.Kind == "district");
-            var done = new TaskCompletionSource<SearchCityProtocol.Result>();
-            new SearchCityProtocol(HOST, port).AsyncRequest(new SearchCityProtocol.Args { Longitude = district.Pt[0], Latitude = district.Pt[1] },
-                (args, result) => done.TrySetResult(result));
-            Assert.True(done.Task.Wait(15000));
-            server.Stop();
-            SearchCityResult city = done.Task.Result.Content;
-            Assert.Equal(server.Data.City.Code, city.AdminCode);
-            Assert.Equal(server.Data.City.Name, city.CityName);
-            Assert.Equal(district.Name, city.DistName);
         }
 
         [Fact]
