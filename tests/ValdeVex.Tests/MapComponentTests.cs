@@ -354,8 +354,9 @@ namespace ValdeVex.Tests
                     // The waiting bubble takes the map to the place.
                     Assert.Equal(new Point(at[0], at[1]), page.Jumps.Last());
                 });
-                Assert.NotEqual("", page.Exact.MatchPOI.PoiTeleNumber);
-                Assert.NotEqual("", page.Exact.MatchPOI.PoiAddress);
+                Poi hospital = m_data.Pois.First(p => p.Name == "第一医院");
+                Assert.Equal(hospital.Tel, page.Exact.MatchPOI.PoiTeleNumber);
+                Assert.Equal(hospital.Addr, page.Exact.MatchPOI.PoiAddress);
 
                 // The finished bubble (name over phone number) takes a tap on its text.
                 page.Exact.ShowFinishPOI();
