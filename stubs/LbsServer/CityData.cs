@@ -49,13 +49,11 @@ namespace LbsServer
         #region Load
 
         /// <summary>
-        /// Reads the data set from a JSON file, or the one shipped in this assembly when path is null.
+        /// Reads the data set shipped in this assembly.
         /// </summary>
-        public static CityData Load(string path)
+        public static CityData Load()
         {
-            using (Stream stream = path == null
-                ? typeof(CityData).Assembly.GetManifestResourceStream("LbsServer.CityData.json")
-                : File.OpenRead(path))
+            using (Stream stream = typeof(CityData).Assembly.GetManifestResourceStream("LbsServer.CityData.json"))
             {
                 var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true, IncludeFields = true };
                 return JsonSerializer.Deserialize<CityData>(stream, options);

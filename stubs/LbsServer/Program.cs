@@ -1,5 +1,5 @@
 // Stand-in for the app's server host, for this project's start: runs LbsServer on 127.0.0.1 until
-// stopped. Arguments: port [data file].
+// stopped. Argument: port.
 using System;
 using System.Threading;
 
@@ -9,7 +9,7 @@ namespace LbsServer
     {
         public static void Main(string[] args)
         {
-            var server = new Server(args.Length > 1 ? args[1] : null);
+            var server = new Server();
             int port = server.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
             Console.WriteLine("LbsServer listening on 127.0.0.1:" + port);
             Thread.Sleep(Timeout.Infinite);

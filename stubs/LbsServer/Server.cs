@@ -109,11 +109,11 @@ namespace LbsServer
         }
 
         /// <summary>
-        /// A server over the data file given, or the shipped data set when path is null.
+        /// A server over the shipped data set.
         /// </summary>
-        public Server(string dataPath)
+        public Server()
         {
-            Data = CityData.Load(dataPath);
+            Data = CityData.Load();
             var search = new SearchService(Data);
             var bus = new BusService(Data);
             var route = new RouteService(Data);

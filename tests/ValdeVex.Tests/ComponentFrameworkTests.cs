@@ -209,13 +209,13 @@ namespace ValdeVex.Tests
             rotate.SetRotate(0, 0, MathHelper.ToRadians(330), 0.2f, 300);
             var rolls = new List<float>();
             TimeSpan time = TimeSpan.Zero;
-            for (int i = 0; i < 100 && main.IsRunning; i++)
+            for (int i = 0; i < 100 && (jump.IsRunning || rotate.IsRunning); i++)
             {
                 time += FRAME;
                 main.Update(new GameTimerEventArgs(time, FRAME));
                 rolls.Add(screen.RollAngle);
             }
-            Assert.False(main.IsRunning);
+            Assert.False(jump.IsRunning || rotate.IsRunning);
             Assert.Equal(1, completed);
             Assert.Equal(end.X, screen.MapCenterLong, 3);
             Assert.Equal(end.Y, screen.MapCenterLat, 3);

@@ -41,7 +41,7 @@ namespace ValdeVex.Tests
                 Name = "第一医院", Address = "青松大街8号", Longitude = 1138063488, Latitude = 384498007, HistoryTime = DateTime.Now,
             });
 
-            var server = new Server(null);
+            var server = new Server();
             int port = server.Start(0);
             string folder = Directory.CreateTempSubdirectory("valdevex-favourites").FullName;
             try
@@ -156,7 +156,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void ForcedUpgradeOpensTheUpdatePageAndBackLeavesTheApp()
         {
-            var server = new Server(null);
+            var server = new Server();
             server.Data.App = new Release
             {
                 Version = "2.0.0.0", Code = 6, Name = "悠悠地图", Url = "http://www.mapapp.example/download?type=map", Level = 7, TipFrequency = 0,

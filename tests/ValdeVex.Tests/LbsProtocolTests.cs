@@ -20,7 +20,7 @@ namespace ValdeVex.Tests
     {
         public sealed class ServerFixture : IDisposable
         {
-            public readonly Server Server = new Server(null);
+            public readonly Server Server = new Server();
             public readonly ushort Port;
 
             public ServerFixture()

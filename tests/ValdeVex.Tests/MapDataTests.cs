@@ -57,7 +57,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void FirstStartVersionCheckUnlocksServerBlocksWhichTheCacheThenServes()
         {
-            var server = new Server(null);
+            var server = new Server();
             ushort port = (ushort)server.Start(0);
             Feature highway = server.Data.Roads.First(r => r.Kind == "highway");
             List<BlockId> blocks = BlocksAlong(highway, 1);

@@ -18,7 +18,7 @@ namespace ValdeVex.Tests
         /// </summary>
         public static string Accepted(params string[] script)
         {
-            return Fresh(new Server(null), new[] { "wait 500", "tap-element 接受", "wait 3000" }.Concat(script).ToArray());
+            return Fresh(new Server(), new[] { "wait 500", "tap-element 接受", "wait 3000" }.Concat(script).ToArray());
         }
 
         /// <summary>

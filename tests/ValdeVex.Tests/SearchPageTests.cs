@@ -34,7 +34,7 @@ namespace ValdeVex.Tests
         public void NameSearchPagesResultsShowsOneOnTheMapOpensItsDetailKeepsHistoryAndTakesTheCity()
         {
             // 40 more places named 长河 than a page (32) holds, with the data's five.
-            var server = new Server(null);
+            var server = new Server();
             Poi model = server.Data.Pois[0];
             server.Data.Pois = server.Data.Pois.Concat(Enumerable.Range(1, 40).Select(i => new Poi
             {

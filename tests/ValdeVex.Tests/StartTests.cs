@@ -21,7 +21,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void FirstStartAcceptsTermsAndDrawsServerRoadsSecondStartSkipsTerms()
         {
-            var server = new Server(null);
+            var server = new Server();
             int port = server.Start(0);
             string folder = Directory.CreateTempSubdirectory("valdevex-start").FullName;
             try

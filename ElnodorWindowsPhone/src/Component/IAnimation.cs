@@ -9,8 +9,6 @@ namespace Elnodor.WindowsPhone.Component
     /// </summary>
     public interface IAnimation
     {
-        bool IsRunning { get; }
-
         void Update(GameTimerEventArgs e);
 
         void Stop();

@@ -15,11 +15,6 @@ namespace Elnodor.WindowsPhone.Component
         /// </summary>
         public IAnimation CurrentAnimation { get; private set; }
 
-        public bool IsRunning
-        {
-            get { return CurrentAnimation != null; }
-        }
-
         public event EventHandler Playing;
 
         /// <summary>

@@ -12,11 +12,6 @@ namespace Elnodor.WindowsPhone.Component
     {
         private readonly List<IAnimation> m_animations = new List<IAnimation>();
 
-        public bool IsRunning
-        {
-            get { return m_animations.Exists(a => a.IsRunning); }
-        }
-
         public event EventHandler Playing;
 
         public event EventHandler Completed;
