@@ -111,8 +111,6 @@ namespace System.Windows.Controls
 
         public static readonly DependencyProperty RowSpanProperty = DependencyProperty.RegisterAttached("RowSpan", typeof(int), typeof(Grid), new PropertyMetadata(1));
 
-        public static readonly DependencyProperty ColumnSpanProperty = DependencyProperty.RegisterAttached("ColumnSpan", typeof(int), typeof(Grid), new PropertyMetadata(1));
-
         private readonly RowDefinitionCollection m_rowDefinitions = new RowDefinitionCollection();
 
         private readonly ColumnDefinitionCollection m_columnDefinitions = new ColumnDefinitionCollection();
@@ -127,19 +125,9 @@ namespace System.Windows.Controls
             get { return m_columnDefinitions; }
         }
 
-        public static int GetRow(FrameworkElement element)
-        {
-            return (int)element.GetValue(RowProperty);
-        }
-
         public static void SetRow(FrameworkElement element, int value)
         {
             element.SetValue(RowProperty, value);
-        }
-
-        public static int GetColumn(FrameworkElement element)
-        {
-            return (int)element.GetValue(ColumnProperty);
         }
 
         public static void SetColumn(FrameworkElement element, int value)
@@ -147,64 +135,14 @@ namespace System.Windows.Controls
             element.SetValue(ColumnProperty, value);
         }
 
-        public static int GetRowSpan(FrameworkElement element)
-        {
-            return (int)element.GetValue(RowSpanProperty);
-        }
-
         public static void SetRowSpan(FrameworkElement element, int value)
         {
             element.SetValue(RowSpanProperty, value);
-        }
-
-        public static int GetColumnSpan(FrameworkElement element)
-        {
-            return (int)element.GetValue(ColumnSpanProperty);
-        }
-
-        public static void SetColumnSpan(FrameworkElement element, int value)
-        {
-            element.SetValue(ColumnSpanProperty, value);
         }
     }
 
     public class Canvas : Panel
     {
-        public static readonly DependencyProperty LeftProperty = DependencyProperty.RegisterAttached("Left", typeof(double), typeof(Canvas), new PropertyMetadata(0.0));
-
-        public static readonly DependencyProperty TopProperty = DependencyProperty.RegisterAttached("Top", typeof(double), typeof(Canvas), new PropertyMetadata(0.0));
-
-        public static readonly DependencyProperty ZIndexProperty = DependencyProperty.RegisterAttached("ZIndex", typeof(int), typeof(Canvas), new PropertyMetadata(0));
-
-        public static double GetLeft(UIElement element)
-        {
-            return (double)element.GetValue(LeftProperty);
-        }
-
-        public static void SetLeft(UIElement element, double length)
-        {
-            element.SetValue(LeftProperty, length);
-        }
-
-        public static double GetTop(UIElement element)
-        {
-            return (double)element.GetValue(TopProperty);
-        }
-
-        public static void SetTop(UIElement element, double length)
-        {
-            element.SetValue(TopProperty, length);
-        }
-
-        public static int GetZIndex(UIElement element)
-        {
-            return (int)element.GetValue(ZIndexProperty);
-        }
-
-        public static void SetZIndex(UIElement element, int value)
-        {
-            element.SetValue(ZIndexProperty, value);
-        }
     }
 
     public class StackPanel : Panel

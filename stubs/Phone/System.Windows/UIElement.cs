@@ -19,12 +19,6 @@ namespace System.Windows
 
         internal bool m_loaded;
 
-        protected UIElement()
-        {
-            this.Opacity = 1.0;
-            this.IsHitTestVisible = true;
-        }
-
         #region Properties
         public Visibility Visibility
         {
@@ -36,37 +30,15 @@ namespace System.Windows
             }
         }
 
-        public double Opacity { get; set; }
-
-        public bool IsHitTestVisible { get; set; }
-
         public Projection Projection { get; set; }
 
         public Transform RenderTransform { get; set; }
-
-        public Point RenderTransformOrigin { get; set; }
-
-        public CacheMode CacheMode { get; set; }
-
-        public Size DesiredSize
-        {
-            get { return new Size(); }
-        }
-
-        public Size RenderSize
-        {
-            get { return new Size(); }
-        }
         #endregion
 
         #region Events
         public event EventHandler<GestureEventArgs> Tap;
 
-        public event EventHandler<GestureEventArgs> DoubleTap;
-
         public event EventHandler<GestureEventArgs> Hold;
-
-        public event KeyEventHandler KeyDown;
 
         public event KeyEventHandler KeyUp;
 
@@ -76,32 +48,10 @@ namespace System.Windows
 
         public event RoutedEventHandler LostFocus;
 
-        public event MouseButtonEventHandler MouseLeftButtonDown;
-
-        public event MouseButtonEventHandler MouseLeftButtonUp;
-
-        public event MouseEventHandler MouseMove;
-
-        public event MouseEventHandler MouseEnter;
-
-        public event MouseEventHandler MouseLeave;
-
         public event EventHandler<ManipulationStartedEventArgs> ManipulationStarted;
-
-        public event EventHandler<ManipulationDeltaEventArgs> ManipulationDelta;
-
-        public event EventHandler<ManipulationCompletedEventArgs> ManipulationCompleted;
         #endregion
 
         public void UpdateLayout()
-        {
-        }
-
-        public void InvalidateMeasure()
-        {
-        }
-
-        public void InvalidateArrange()
         {
         }
 
@@ -113,35 +63,17 @@ namespace System.Windows
             return new MatrixTransform();
         }
 
-        public bool CaptureMouse()
-        {
-            return true;
-        }
-
-        public void ReleaseMouseCapture()
-        {
-        }
-
         #region Host input
         /// <summary>
-        /// A tap on this element: MouseLeftButtonDown/Up and Tap bubble from here up the tree
+        /// A tap on this element: the button release and Tap bubble from here up the tree
         /// (a button clicks on the way).
         /// </summary>
         public void PerformTap()
         {
             var mouse = new MouseButtonEventArgs { OriginalSource = this };
-            Bubble(e => Raise(e.MouseLeftButtonDown, e, mouse), () => mouse.Handled);
-            mouse = new MouseButtonEventArgs { OriginalSource = this };
             Bubble(e => e.OnMouseLeftButtonUpCore(mouse), () => mouse.Handled);
-            Bubble(e => Raise(e.MouseLeftButtonUp, e, mouse), () => false);
             var args = new GestureEventArgs { OriginalSource = this };
             Bubble(e => Raise(e.Tap, e, args), () => args.Handled);
-        }
-
-        public void PerformDoubleTap()
-        {
-            var args = new GestureEventArgs { OriginalSource = this };
-            Bubble(e => Raise(e.DoubleTap, e, args), () => args.Handled);
         }
 
         /// <summary>
@@ -159,16 +91,8 @@ namespace System.Windows
         /// </summary>
         public void PerformKey(Key key)
         {
-            var down = new KeyEventArgs(key) { OriginalSource = this };
-            Bubble(e => Raise(e.KeyDown, e, down), () => down.Handled);
             var up = new KeyEventArgs(key) { OriginalSource = this };
             Bubble(e => Raise(e.KeyUp, e, up), () => up.Handled);
-        }
-
-        public void PerformManipulationStarted()
-        {
-            var args = new ManipulationStartedEventArgs { OriginalSource = this };
-            Bubble(e => Raise(e.ManipulationStarted, e, args), () => args.Handled);
         }
 
         private static bool Raise<T>(EventHandler<T> handler, UIElement sender, T args)
@@ -181,15 +105,6 @@ namespace System.Windows
         }
 
         private static bool Raise(KeyEventHandler handler, UIElement sender, KeyEventArgs args)
-        {
-            if (handler != null)
-            {
-                handler(sender, args);
-            }
-            return false;
-        }
-
-        private static bool Raise(MouseButtonEventHandler handler, UIElement sender, MouseButtonEventArgs args)
         {
             if (handler != null)
             {
@@ -342,11 +257,6 @@ namespace System.Windows
                 return;
             }
             element.m_loaded = false;
-            var fe = element as FrameworkElement;
-            if (fe != null)
-            {
-                fe.OnUnloadedCore();
-            }
             foreach (UIElement child in element.GetVisualChildren())
             {
                 RaiseUnloaded(child);
@@ -392,13 +302,9 @@ namespace System.Windows
         #region Properties
         public string Name { get; set; }
 
-        public object Tag { get; set; }
-
         public double Width { get; set; }
 
         public double Height { get; set; }
-
-        public double MinWidth { get; set; }
 
         public double MinHeight { get; set; }
 
@@ -421,13 +327,6 @@ namespace System.Windows
         public HorizontalAlignment HorizontalAlignment { get; set; }
 
         public VerticalAlignment VerticalAlignment { get; set; }
-
-        public FlowDirection FlowDirection { get; set; }
-
-        public DependencyObject Parent
-        {
-            get { return m_parent; }
-        }
 
         /// <summary>
         /// Set here, or inherited from the nearest parent that has it set.
@@ -484,11 +383,7 @@ namespace System.Windows
         #region Events
         public event RoutedEventHandler Loaded;
 
-        public event RoutedEventHandler Unloaded;
-
         public event SizeChangedEventHandler SizeChanged;
-
-        public event EventHandler LayoutUpdated;
         #endregion
 
         /// <summary>
@@ -503,28 +398,6 @@ namespace System.Windows
                 if (fe != null && fe.m_nameScope != null && fe.m_nameScope.TryGetValue(name, out found))
                 {
                     return found;
-                }
-            }
-            return null;
-        }
-
-        public BindingExpression SetBinding(DependencyProperty dp, Binding binding)
-        {
-            var expression = new BindingExpression(this, dp, binding);
-            AddBinding(expression);
-            return expression;
-        }
-
-        public BindingExpression GetBindingExpression(DependencyProperty dp)
-        {
-            if (m_bindings != null)
-            {
-                foreach (var expression in m_bindings)
-                {
-                    if (expression.TargetProperty == dp)
-                    {
-                        return expression;
-                    }
                 }
             }
             return null;
@@ -589,14 +462,6 @@ namespace System.Windows
             if (Loaded != null)
             {
                 Loaded(this, new RoutedEventArgs { OriginalSource = this });
-            }
-        }
-
-        internal virtual void OnUnloadedCore()
-        {
-            if (Unloaded != null)
-            {
-                Unloaded(this, new RoutedEventArgs { OriginalSource = this });
             }
         }
 
