@@ -19,11 +19,6 @@ namespace System.Windows.Input
     public class GestureEventArgs : RoutedEventArgs
     {
         public bool Handled { get; set; }
-
-        public Point GetPosition(UIElement relativeTo)
-        {
-            return new Point();
-        }
     }
 
     public class KeyEventArgs : RoutedEventArgs
@@ -35,22 +30,12 @@ namespace System.Windows.Input
 
         public Key Key { get; private set; }
 
-        public int PlatformKeyCode { get; set; }
-
         public bool Handled { get; set; }
     }
 
     public delegate void KeyEventHandler(object sender, KeyEventArgs e);
 
-    public class MouseEventArgs : RoutedEventArgs
-    {
-        public Point GetPosition(UIElement relativeTo)
-        {
-            return new Point();
-        }
-    }
-
-    public class MouseButtonEventArgs : MouseEventArgs
+    public class MouseButtonEventArgs : RoutedEventArgs
     {
         public bool Handled { get; set; }
     }
@@ -64,29 +49,7 @@ namespace System.Windows.Input
 
     public delegate void TextCompositionEventHandler(object sender, TextCompositionEventArgs e);
 
-    public delegate void MouseEventHandler(object sender, MouseEventArgs e);
-
-    public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
-
     public class ManipulationStartedEventArgs : RoutedEventArgs
-    {
-        public bool Handled { get; set; }
-
-        public Point ManipulationOrigin { get; set; }
-
-        public UIElement ManipulationContainer { get; set; }
-
-        public void Complete()
-        {
-        }
-    }
-
-    public class ManipulationDeltaEventArgs : RoutedEventArgs
-    {
-        public bool Handled { get; set; }
-    }
-
-    public class ManipulationCompletedEventArgs : RoutedEventArgs
     {
         public bool Handled { get; set; }
     }
@@ -97,11 +60,6 @@ namespace System.Windows.Input
     public static class FocusManager
     {
         private static object s_focused;
-
-        public static object GetFocusedElement()
-        {
-            return s_focused;
-        }
 
         internal static void SetFocusedElement(UIElement element)
         {

@@ -52,56 +52,23 @@ namespace System.Windows.Media
             get { return Color.FromArgb(255, 128, 128, 128); }
         }
 
-        public static Color DarkGray
-        {
-            get { return Color.FromArgb(255, 169, 169, 169); }
-        }
-
-        public static Color LightGray
-        {
-            get { return Color.FromArgb(255, 211, 211, 211); }
-        }
-
         public static Color Red
         {
             get { return Color.FromArgb(255, 255, 0, 0); }
-        }
-
-        public static Color Green
-        {
-            get { return Color.FromArgb(255, 0, 128, 0); }
-        }
-
-        public static Color Blue
-        {
-            get { return Color.FromArgb(255, 0, 0, 255); }
-        }
-
-        public static Color Orange
-        {
-            get { return Color.FromArgb(255, 255, 165, 0); }
-        }
-
-        public static Color Yellow
-        {
-            get { return Color.FromArgb(255, 255, 255, 0); }
         }
     }
 
     public abstract class Brush : DependencyObject
     {
-        public double Opacity { get; set; }
     }
 
     public sealed class SolidColorBrush : Brush
     {
         public SolidColorBrush()
         {
-            this.Opacity = 1.0;
         }
 
         public SolidColorBrush(Color color)
-            : this()
         {
             this.Color = color;
         }
@@ -141,14 +108,6 @@ namespace System.Windows.Media
         UniformToFill = 3,
     }
 
-    public abstract class CacheMode : DependencyObject
-    {
-    }
-
-    public sealed class BitmapCache : CacheMode
-    {
-    }
-
     public sealed class PointCollection : Collection<Point>
     {
     }
@@ -158,11 +117,6 @@ namespace System.Windows.Media
     /// </summary>
     public abstract class GeneralTransform : DependencyObject
     {
-        public Point Transform(Point point)
-        {
-            return point;
-        }
-
         public bool TryTransform(Point inPoint, out Point outPoint)
         {
             outPoint = inPoint;
@@ -201,13 +155,6 @@ namespace System.Windows.Media
         public double CenterY { get; set; }
     }
 
-    public sealed class TranslateTransform : Transform
-    {
-        public double X { get; set; }
-
-        public double Y { get; set; }
-    }
-
     public abstract class Projection : DependencyObject
     {
     }
@@ -221,10 +168,6 @@ namespace System.Windows.Media
         public static readonly DependencyProperty LocalOffsetZProperty = Register("LocalOffsetZ");
 
         public static readonly DependencyProperty RotationXProperty = Register("RotationX");
-
-        public static readonly DependencyProperty RotationYProperty = Register("RotationY");
-
-        public static readonly DependencyProperty RotationZProperty = Register("RotationZ");
 
         private static DependencyProperty Register(string name)
         {
@@ -254,22 +197,6 @@ namespace System.Windows.Media
             get { return (double)GetValue(RotationXProperty); }
             set { SetValue(RotationXProperty, value); }
         }
-
-        public double RotationY
-        {
-            get { return (double)GetValue(RotationYProperty); }
-            set { SetValue(RotationYProperty, value); }
-        }
-
-        public double RotationZ
-        {
-            get { return (double)GetValue(RotationZProperty); }
-            set { SetValue(RotationZProperty, value); }
-        }
-
-        public double CenterOfRotationX { get; set; }
-
-        public double CenterOfRotationY { get; set; }
     }
 
     /// <summary>
@@ -293,11 +220,6 @@ namespace System.Windows.Media
         {
             var element = reference as UIElement;
             return element != null ? element.m_parent : null;
-        }
-
-        public static IEnumerable<UIElement> FindElementsInHostCoordinates(Point intersectingPoint, UIElement subtree)
-        {
-            return new UIElement[0];
         }
     }
 }

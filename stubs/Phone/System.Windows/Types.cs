@@ -48,12 +48,6 @@ namespace System.Windows
         Star = 2,
     }
 
-    public enum FlowDirection
-    {
-        LeftToRight = 0,
-        RightToLeft = 1,
-    }
-
     public struct Thickness
     {
         public Thickness(double uniformLength)
@@ -142,56 +136,6 @@ namespace System.Windows
         public double Height { get; set; }
     }
 
-    public struct Rect
-    {
-        public Rect(double x, double y, double width, double height)
-            : this()
-        {
-            this.X = x;
-            this.Y = y;
-            this.Width = width;
-            this.Height = height;
-        }
-
-        public Rect(Point location, Size size)
-            : this(location.X, location.Y, size.Width, size.Height)
-        {
-        }
-
-        public double X { get; set; }
-
-        public double Y { get; set; }
-
-        public double Width { get; set; }
-
-        public double Height { get; set; }
-
-        public double Left
-        {
-            get { return X; }
-        }
-
-        public double Top
-        {
-            get { return Y; }
-        }
-
-        public double Right
-        {
-            get { return X + Width; }
-        }
-
-        public double Bottom
-        {
-            get { return Y + Height; }
-        }
-
-        public bool Contains(Point point)
-        {
-            return point.X >= X && point.X <= X + Width && point.Y >= Y && point.Y <= Y + Height;
-        }
-    }
-
     public struct GridLength
     {
         public GridLength(double pixels)
@@ -214,21 +158,6 @@ namespace System.Windows
         public double Value { get; private set; }
 
         public GridUnitType GridUnitType { get; private set; }
-
-        public bool IsAuto
-        {
-            get { return GridUnitType == GridUnitType.Auto; }
-        }
-
-        public bool IsStar
-        {
-            get { return GridUnitType == GridUnitType.Star; }
-        }
-
-        public bool IsAbsolute
-        {
-            get { return GridUnitType == GridUnitType.Pixel; }
-        }
     }
 
     /// <summary>
@@ -246,11 +175,6 @@ namespace System.Windows
         public static Duration Automatic
         {
             get { return new Duration(); }
-        }
-
-        public bool HasTimeSpan
-        {
-            get { return m_timeSpan.HasValue; }
         }
 
         public TimeSpan TimeSpan
