@@ -36,11 +36,7 @@ namespace System.Windows.Controls
 
         public Brush Background { get; set; }
 
-        public Brush BorderBrush { get; set; }
-
         public Thickness BorderThickness { get; set; }
-
-        public Thickness Padding { get; set; }
 
         public double FontSize { get; set; }
 
@@ -48,30 +44,11 @@ namespace System.Windows.Controls
 
         public HorizontalAlignment HorizontalContentAlignment { get; set; }
 
-        public VerticalAlignment VerticalContentAlignment { get; set; }
-
-        public bool IsTabStop { get; set; }
-
-        public int TabIndex { get; set; }
-
         public bool IsEnabled
         {
             get { return m_isEnabled; }
-            set
-            {
-                if (m_isEnabled == value)
-                {
-                    return;
-                }
-                m_isEnabled = value;
-                if (IsEnabledChanged != null)
-                {
-                    IsEnabledChanged(this, new DependencyPropertyChangedEventArgs(null, !value, value));
-                }
-            }
+            set { m_isEnabled = value; }
         }
-
-        public event DependencyPropertyChangedEventHandler IsEnabledChanged;
 
         /// <summary>
         /// Takes the keyboard focus (the element that had it gets LostFocus).
@@ -204,13 +181,7 @@ namespace System.Windows.Controls
 
         public Brush Background { get; set; }
 
-        public Brush BorderBrush { get; set; }
-
         public Thickness BorderThickness { get; set; }
-
-        public CornerRadius CornerRadius { get; set; }
-
-        public Thickness Padding { get; set; }
 
         internal override IList<UIElement> GetVisualChildren()
         {
@@ -223,10 +194,6 @@ namespace System.Windows.Controls
         public ImageSource Source { get; set; }
 
         public Stretch Stretch { get; set; }
-
-        public event EventHandler<RoutedEventArgs> ImageOpened;
-
-        public event EventHandler<ExceptionRoutedEventArgs> ImageFailed;
     }
 
     public class ScrollViewer : ContentControl
@@ -237,34 +204,14 @@ namespace System.Windows.Controls
             set { SetVerticalScrollBarVisibility(this, value); }
         }
 
-        public ScrollBarVisibility HorizontalScrollBarVisibility
-        {
-            get { return GetHorizontalScrollBarVisibility(this); }
-            set { SetHorizontalScrollBarVisibility(this, value); }
-        }
-
         public double VerticalOffset { get; private set; }
-
-        public double HorizontalOffset { get; private set; }
-
-        public double ScrollableHeight
-        {
-            get { return 0; }
-        }
 
         public void ScrollToVerticalOffset(double offset)
         {
             this.VerticalOffset = offset;
         }
 
-        public void ScrollToHorizontalOffset(double offset)
-        {
-            this.HorizontalOffset = offset;
-        }
-
         public static readonly DependencyProperty VerticalScrollBarVisibilityProperty = DependencyProperty.RegisterAttached("VerticalScrollBarVisibility", typeof(ScrollBarVisibility), typeof(ScrollViewer), new PropertyMetadata(ScrollBarVisibility.Visible));
-
-        public static readonly DependencyProperty HorizontalScrollBarVisibilityProperty = DependencyProperty.RegisterAttached("HorizontalScrollBarVisibility", typeof(ScrollBarVisibility), typeof(ScrollViewer), new PropertyMetadata(ScrollBarVisibility.Disabled));
 
         public static ScrollBarVisibility GetVerticalScrollBarVisibility(DependencyObject element)
         {
@@ -275,16 +222,6 @@ namespace System.Windows.Controls
         {
             element.SetValue(VerticalScrollBarVisibilityProperty, value);
         }
-
-        public static ScrollBarVisibility GetHorizontalScrollBarVisibility(DependencyObject element)
-        {
-            return (ScrollBarVisibility)element.GetValue(HorizontalScrollBarVisibilityProperty);
-        }
-
-        public static void SetHorizontalScrollBarVisibility(DependencyObject element, ScrollBarVisibility value)
-        {
-            element.SetValue(HorizontalScrollBarVisibilityProperty, value);
-        }
     }
 
     public class ProgressBar : Control
@@ -292,9 +229,5 @@ namespace System.Windows.Controls
         public bool IsIndeterminate { get; set; }
 
         public double Value { get; set; }
-
-        public double Minimum { get; set; }
-
-        public double Maximum { get; set; }
     }
 }

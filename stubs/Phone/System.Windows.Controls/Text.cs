@@ -42,8 +42,6 @@ namespace System.Windows.Controls
 
         public TextTrimming TextTrimming { get; set; }
 
-        public Thickness Padding { get; set; }
-
         public double LineHeight { get; set; }
     }
 
@@ -56,11 +54,6 @@ namespace System.Windows.Controls
     public class TextBox : Control
     {
         private string m_text = string.Empty;
-
-        public TextBox()
-        {
-            this.IsTabStop = true;
-        }
 
         /// <summary>
         /// Raises TextChanged when the text changes.

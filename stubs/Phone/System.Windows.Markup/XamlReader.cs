@@ -757,11 +757,6 @@ namespace System.Windows.Markup
                 double[] v = Numbers(text);
                 return v.Length == 1 ? new Thickness(v[0]) : v.Length == 2 ? new Thickness(v[0], v[1], v[0], v[1]) : new Thickness(v[0], v[1], v[2], v[3]);
             }
-            if (type == typeof(CornerRadius))
-            {
-                double[] v = Numbers(text);
-                return v.Length == 1 ? new CornerRadius(v[0]) : new CornerRadius(v[0], v[1], v[2], v[3]);
-            }
             if (type == typeof(GridLength))
             {
                 if (text == "Auto")

@@ -1,11 +1,9 @@
 // Stand-in for Silverlight's Dispatcher and DispatcherTimer, for this project's phone host: work
 // and timers wait in a queue that the host's loop (or a test) runs with Dispatcher.Pump; any
-// thread may queue work. An exception of queued work goes to Application.UnhandledException and is
-// thrown on when that leaves it unhandled.
+// thread may queue work. An exception of queued work is thrown on to the host's loop.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Threading;
 
 namespace System.Windows.Threading
 {
@@ -19,8 +17,6 @@ namespace System.Windows.Threading
 
         private readonly Stopwatch m_clock = Stopwatch.StartNew();
 
-        private int m_threadId;
-
         internal Dispatcher()
         {
         }
@@ -28,14 +24,6 @@ namespace System.Windows.Threading
         internal TimeSpan Now
         {
             get { return m_clock.Elapsed; }
-        }
-
-        /// <summary>
-        /// True on the thread that runs the host's loop (any thread before it first ran).
-        /// </summary>
-        public bool CheckAccess()
-        {
-            return m_threadId == 0 || m_threadId == Thread.CurrentThread.ManagedThreadId;
         }
 
         public DispatcherOperation BeginInvoke(Action a)
@@ -58,7 +46,6 @@ namespace System.Windows.Threading
         /// </summary>
         public int Pump()
         {
-            m_threadId = Thread.CurrentThread.ManagedThreadId;
             var work = new List<Action>();
             lock (m_lock)
             {
@@ -79,18 +66,7 @@ namespace System.Windows.Threading
             }
             foreach (Action action in work)
             {
-                try
-                {
-                    action();
-                }
-                catch (Exception exception)
-                {
-                    Exception inner = exception is System.Reflection.TargetInvocationException && exception.InnerException != null ? exception.InnerException : exception;
-                    if (Application.Current == null || !Application.Current.OfferUnhandledException(inner))
-                    {
-                        throw;
-                    }
-                }
+                action();
             }
             return work.Count;
         }

@@ -1,7 +1,6 @@
 // Stand-in for Silverlight's Application and Deployment, for this project's phone host: the
 // current application, its root visual, resources and lifetime objects; XAML loaded from manifest
-// resources named by their pack URIs; unhandled exceptions of the host's loop reported to
-// UnhandledException.
+// resources named by their pack URIs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,8 +52,6 @@ namespace System.Windows
         public event StartupEventHandler Startup;
 
         public event EventHandler Exit;
-
-        public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
 
         /// <summary>
         /// The manifest resource named exactly as the URI, in any loaded assembly; null if none.
@@ -128,20 +125,6 @@ namespace System.Windows
                 Exit(this, EventArgs.Empty);
             }
         }
-
-        /// <summary>
-        /// Offers an exception of the host's loop to UnhandledException; true when handled.
-        /// </summary>
-        internal bool OfferUnhandledException(Exception exception)
-        {
-            if (UnhandledException == null)
-            {
-                return false;
-            }
-            var args = new ApplicationUnhandledExceptionEventArgs(exception, false);
-            UnhandledException(this, args);
-            return args.Handled;
-        }
     }
 
     /// <summary>
@@ -190,11 +173,5 @@ namespace System.Windows
 
     public class ApplicationServiceContext
     {
-        public ApplicationServiceContext()
-        {
-            this.ApplicationInitParams = new Dictionary<string, string>();
-        }
-
-        public Dictionary<string, string> ApplicationInitParams { get; private set; }
     }
 }

@@ -29,11 +29,6 @@ namespace System.Windows
             get { return Deployment.Current.Dispatcher; }
         }
 
-        public bool CheckAccess()
-        {
-            return this.Dispatcher.CheckAccess();
-        }
-
         public object GetValue(DependencyProperty dp)
         {
             if (dp.ClrProperty != null)
@@ -66,30 +61,6 @@ namespace System.Windows
                 dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, oldValue, value));
             }
         }
-
-        public void ClearValue(DependencyProperty dp)
-        {
-            if (m_values != null && m_values.ContainsKey(dp))
-            {
-                object oldValue = m_values[dp];
-                m_values.Remove(dp);
-                object newValue = dp.GetDefaultValue();
-                if (!object.Equals(oldValue, newValue) && dp.Metadata != null && dp.Metadata.PropertyChangedCallback != null)
-                {
-                    dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, oldValue, newValue));
-                }
-            }
-        }
-
-        public object ReadLocalValue(DependencyProperty dp)
-        {
-            object value;
-            if (m_values != null && m_values.TryGetValue(dp, out value))
-            {
-                return value;
-            }
-            return DependencyProperty.UnsetValue;
-        }
     }
 
     /// <summary>
@@ -106,7 +77,6 @@ namespace System.Windows
         {
             this.Name = name;
             this.PropertyType = propertyType;
-            this.OwnerType = ownerType;
             this.Metadata = metadata;
             this.ClrProperty = clrProperty;
         }
@@ -115,16 +85,9 @@ namespace System.Windows
 
         internal Type PropertyType { get; private set; }
 
-        internal Type OwnerType { get; private set; }
-
         internal PropertyMetadata Metadata { get; private set; }
 
         internal PropertyInfo ClrProperty { get; private set; }
-
-        public PropertyMetadata GetMetadata(Type forType)
-        {
-            return this.Metadata;
-        }
 
         internal object GetDefaultValue()
         {
@@ -241,8 +204,6 @@ namespace System.Windows
 
         public object NewValue { get; private set; }
     }
-
-    public delegate void DependencyPropertyChangedEventHandler(object sender, DependencyPropertyChangedEventArgs e);
 
     /// <summary>
     /// A path to a property: a dependency property or a dotted name path.

@@ -13,36 +13,9 @@ namespace System.Windows
 
     public class SizeChangedEventArgs : RoutedEventArgs
     {
-        public SizeChangedEventArgs(Size previousSize, Size newSize)
-        {
-            this.PreviousSize = previousSize;
-            this.NewSize = newSize;
-        }
-
-        public Size PreviousSize { get; private set; }
-
-        public Size NewSize { get; private set; }
     }
 
     public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
-
-    public class ExceptionRoutedEventArgs : RoutedEventArgs
-    {
-        public Exception ErrorException { get; internal set; }
-    }
-
-    public class ApplicationUnhandledExceptionEventArgs : EventArgs
-    {
-        public ApplicationUnhandledExceptionEventArgs(Exception ex, bool handled)
-        {
-            this.ExceptionObject = ex;
-            this.Handled = handled;
-        }
-
-        public Exception ExceptionObject { get; set; }
-
-        public bool Handled { get; set; }
-    }
 
     public class StartupEventArgs : EventArgs
     {

@@ -78,31 +78,6 @@ namespace System.Windows
         }
     }
 
-    public struct CornerRadius
-    {
-        public CornerRadius(double uniformRadius)
-            : this(uniformRadius, uniformRadius, uniformRadius, uniformRadius)
-        {
-        }
-
-        public CornerRadius(double topLeft, double topRight, double bottomRight, double bottomLeft)
-            : this()
-        {
-            this.TopLeft = topLeft;
-            this.TopRight = topRight;
-            this.BottomRight = bottomRight;
-            this.BottomLeft = bottomLeft;
-        }
-
-        public double TopLeft { get; set; }
-
-        public double TopRight { get; set; }
-
-        public double BottomRight { get; set; }
-
-        public double BottomLeft { get; set; }
-    }
-
     public struct Point
     {
         public Point(double x, double y)
