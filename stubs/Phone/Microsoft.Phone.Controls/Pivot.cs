@@ -9,15 +9,7 @@ namespace Microsoft.Phone.Controls
 {
     public class Pivot : Selector
     {
-        public Pivot()
-        {
-        }
-
         public object Title { get; set; }
-
-        public DataTemplate HeaderTemplate { get; set; }
-
-        public DataTemplate TitleTemplate { get; set; }
 
         protected override bool IsItemItsOwnContainerOverride(object item)
         {

@@ -23,27 +23,7 @@ namespace Microsoft.Phone.Controls
 
         public ImageSource ActionIcon { get; set; }
 
-        public bool HidesActionItemWhenEmpty { get; set; }
-
         public event EventHandler ActionIconTapped;
-
-        /// <summary>
-        /// Host: a tap on the box's action icon.
-        /// </summary>
-        public void PerformActionIconTap()
-        {
-            if (ActionIconTapped != null)
-            {
-                ActionIconTapped(this, EventArgs.Empty);
-            }
-        }
-    }
-
-    public enum ListPickerMode
-    {
-        Normal = 0,
-        Expanded = 1,
-        Full = 2,
     }
 
     public class ListPickerItem : ContentControl
@@ -55,10 +35,6 @@ namespace Microsoft.Phone.Controls
         public object Header { get; set; }
 
         public DataTemplate FullModeItemTemplate { get; set; }
-
-        public object FullModeHeader { get; set; }
-
-        public ListPickerMode ListPickerMode { get; set; }
 
         protected override bool IsItemItsOwnContainerOverride(object item)
         {
@@ -89,10 +65,8 @@ namespace Microsoft.Phone.Controls
 
         public object Header { get; set; }
 
-        public DataTemplate HeaderTemplate { get; set; }
-
         /// <summary>
-        /// Raises Checked, Unchecked or Indeterminate when it changes.
+        /// Raises Checked or Unchecked when it changes.
         /// </summary>
         public bool? IsChecked
         {
@@ -105,7 +79,7 @@ namespace Microsoft.Phone.Controls
                 }
                 m_isChecked = value;
                 OnTargetPropertyChanged("IsChecked");
-                EventHandler<RoutedEventArgs> handler = value == true ? Checked : value == false ? Unchecked : Indeterminate;
+                EventHandler<RoutedEventArgs> handler = value == true ? Checked : value == false ? Unchecked : null;
                 if (handler != null)
                 {
                     handler(this, new RoutedEventArgs { OriginalSource = this });
@@ -116,8 +90,6 @@ namespace Microsoft.Phone.Controls
         public event EventHandler<RoutedEventArgs> Checked;
 
         public event EventHandler<RoutedEventArgs> Unchecked;
-
-        public event EventHandler<RoutedEventArgs> Indeterminate;
 
         public event EventHandler<RoutedEventArgs> Click;
 
@@ -142,10 +114,6 @@ namespace Microsoft.Phone.Controls
     public class WrapPanel : Panel
     {
         public Orientation Orientation { get; set; }
-
-        public double ItemWidth { get; set; }
-
-        public double ItemHeight { get; set; }
     }
 
     /// <summary>
@@ -172,8 +140,6 @@ namespace Microsoft.Phone.Controls
                 }
             }
         }
-
-        public bool IsZoomEnabled { get; set; }
 
         public event RoutedEventHandler Opened;
 
@@ -208,8 +174,6 @@ namespace Microsoft.Phone.Controls
     public class HeaderedItemsControl : ItemsControl
     {
         public object Header { get; set; }
-
-        public DataTemplate HeaderTemplate { get; set; }
     }
 
     /// <summary>
@@ -217,10 +181,6 @@ namespace Microsoft.Phone.Controls
     /// </summary>
     public class MenuItem : HeaderedItemsControl
     {
-        public ICommand Command { get; set; }
-
-        public object CommandParameter { get; set; }
-
         public event RoutedEventHandler Click;
 
         internal override bool OnMouseLeftButtonUpCore(MouseButtonEventArgs e)
@@ -237,10 +197,6 @@ namespace Microsoft.Phone.Controls
             if (Click != null)
             {
                 Click(this, new RoutedEventArgs { OriginalSource = this });
-            }
-            if (this.Command != null && this.Command.CanExecute(this.CommandParameter))
-            {
-                this.Command.Execute(this.CommandParameter);
             }
             return true;
         }
@@ -268,50 +224,29 @@ namespace Microsoft.Phone.Controls
 
     public class GroupViewOpenedEventArgs : RoutedEventArgs
     {
-        public GroupViewOpenedEventArgs(ItemsControl itemsControl)
-        {
-            this.ItemsControl = itemsControl;
-        }
-
         public ItemsControl ItemsControl { get; private set; }
     }
 
     public class GroupViewClosingEventArgs : CancelEventArgs
     {
-        public GroupViewClosingEventArgs(ItemsControl itemsControl, object selectedGroup)
-        {
-            this.ItemsControl = itemsControl;
-            this.SelectedGroup = selectedGroup;
-        }
-
         public ItemsControl ItemsControl { get; private set; }
 
         public object SelectedGroup { get; private set; }
     }
 
     /// <summary>
-    /// A list of groups (or of items, when flat): each group's header and items realised in turn,
+    /// A list of groups: each group's header and items realised in turn,
     /// following the groups' own collection changes.
     /// </summary>
     public class LongListSelector : ItemsControl
     {
         private readonly List<INotifyCollectionChanged> m_watchedGroups = new List<INotifyCollectionChanged>();
 
-        private ItemsControl m_groupView;
-
         private object m_selectedItem;
-
-        public bool IsFlatList { get; set; }
 
         public DataTemplate GroupHeaderTemplate { get; set; }
 
         public DataTemplate GroupItemTemplate { get; set; }
-
-        public DataTemplate GroupFooterTemplate { get; set; }
-
-        public object ListHeader { get; set; }
-
-        public object ListFooter { get; set; }
 
         public object SelectedItem
         {
@@ -333,51 +268,12 @@ namespace Microsoft.Phone.Controls
 
         public event EventHandler<GroupViewClosingEventArgs> GroupViewClosing;
 
-        public void ScrollTo(object item)
-        {
-        }
-
         public void ScrollToGroup(object group)
         {
         }
 
-        /// <summary>
-        /// Host: opens the group view (the list of groups, realised with GroupItemTemplate).
-        /// </summary>
-        public void DisplayGroupView()
-        {
-            m_groupView = new ItemsControl { ItemTemplate = this.GroupItemTemplate };
-            AttachChild(m_groupView);
-            m_groupView.ItemsSource = this.ItemsSource;
-            if (GroupViewOpened != null)
-            {
-                GroupViewOpened(this, new GroupViewOpenedEventArgs(m_groupView));
-            }
-        }
-
-        /// <summary>
-        /// Host: a group chosen in the open group view; GroupViewClosing may cancel the close.
-        /// </summary>
-        public void PerformGroupViewSelection(object group)
-        {
-            var args = new GroupViewClosingEventArgs(m_groupView, group);
-            if (GroupViewClosing != null)
-            {
-                GroupViewClosing(this, args);
-            }
-            if (!args.Cancel)
-            {
-                CloseGroupView();
-            }
-        }
-
         public void CloseGroupView()
         {
-            if (m_groupView != null)
-            {
-                DetachChild(m_groupView);
-                m_groupView = null;
-            }
         }
 
         internal override void OnItemsChanged()
@@ -387,16 +283,13 @@ namespace Microsoft.Phone.Controls
                 group.CollectionChanged -= OnGroupChanged;
             }
             m_watchedGroups.Clear();
-            if (!this.IsFlatList)
+            foreach (object item in this.Items)
             {
-                foreach (object item in this.Items)
+                var group = item as INotifyCollectionChanged;
+                if (group != null)
                 {
-                    var group = item as INotifyCollectionChanged;
-                    if (group != null)
-                    {
-                        group.CollectionChanged += OnGroupChanged;
-                        m_watchedGroups.Add(group);
-                    }
+                    group.CollectionChanged += OnGroupChanged;
+                    m_watchedGroups.Add(group);
                 }
             }
             base.OnItemsChanged();
@@ -409,14 +302,6 @@ namespace Microsoft.Phone.Controls
 
         internal override IEnumerable<KeyValuePair<object, DataTemplate>> RealisedItems()
         {
-            if (this.IsFlatList)
-            {
-                foreach (KeyValuePair<object, DataTemplate> pair in base.RealisedItems())
-                {
-                    yield return pair;
-                }
-                yield break;
-            }
             foreach (object group in this.Items)
             {
                 yield return new KeyValuePair<object, DataTemplate>(group, this.GroupHeaderTemplate);
@@ -429,16 +314,6 @@ namespace Microsoft.Phone.Controls
                     }
                 }
             }
-        }
-
-        internal override IList<UIElement> GetVisualChildren()
-        {
-            IList<UIElement> children = base.GetVisualChildren();
-            if (m_groupView != null)
-            {
-                children.Add(m_groupView);
-            }
-            return children;
         }
     }
 }

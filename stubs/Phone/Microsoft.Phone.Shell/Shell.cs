@@ -3,11 +3,9 @@
 // current page), the progress indicator's values, and the application service's lifetime events,
 // raised when the host starts and stops the application's lifetime objects.
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 
 namespace Microsoft.Phone.Shell
 {
@@ -67,10 +65,6 @@ namespace Microsoft.Phone.Shell
             set { SetProgressIndicator(CurrentPage, value); }
         }
 
-        public static Color BackgroundColor { get; set; }
-
-        public static Color ForegroundColor { get; set; }
-
         public static bool GetIsVisible(DependencyObject element)
         {
             return (bool)element.GetValue(IsVisibleProperty);
@@ -102,29 +96,9 @@ namespace Microsoft.Phone.Shell
         }
     }
 
-    public enum IdleDetectionMode
-    {
-        Enabled = 0,
-        Disabled = 1,
-    }
-
-    public enum StartupMode
-    {
-        Launch = 0,
-        Activate = 1,
-    }
-
-    public sealed class LaunchingEventArgs : EventArgs
-    {
-    }
-
     public sealed class ActivatedEventArgs : EventArgs
     {
         public bool IsApplicationInstancePreserved { get; internal set; }
-    }
-
-    public sealed class DeactivatedEventArgs : EventArgs
-    {
     }
 
     public sealed class ClosingEventArgs : EventArgs
@@ -132,13 +106,10 @@ namespace Microsoft.Phone.Shell
     }
 
     /// <summary>
-    /// The application's lifetime service: Launching when the host starts the app, Closing when
-    /// it ends it; Deactivated/Activated when the host sends the app away and back.
+    /// The application's lifetime service: Closing when the host ends the app.
     /// </summary>
     public class PhoneApplicationService : IApplicationService, IApplicationLifetimeAware
     {
-        private readonly Dictionary<string, object> m_state = new Dictionary<string, object>();
-
         public PhoneApplicationService()
         {
             Current = this;
@@ -146,22 +117,7 @@ namespace Microsoft.Phone.Shell
 
         public static PhoneApplicationService Current { get; private set; }
 
-        public IDictionary<string, object> State
-        {
-            get { return m_state; }
-        }
-
-        public IdleDetectionMode UserIdleDetectionMode { get; set; }
-
-        public IdleDetectionMode ApplicationIdleDetectionMode { get; set; }
-
-        public StartupMode StartupMode { get; private set; }
-
-        public event EventHandler<LaunchingEventArgs> Launching;
-
         public event EventHandler<ActivatedEventArgs> Activated;
-
-        public event EventHandler<DeactivatedEventArgs> Deactivated;
 
         public event EventHandler<ClosingEventArgs> Closing;
 
@@ -179,11 +135,6 @@ namespace Microsoft.Phone.Shell
 
         public void Started()
         {
-            this.StartupMode = StartupMode.Launch;
-            if (Launching != null)
-            {
-                Launching(this, new LaunchingEventArgs());
-            }
         }
 
         public void Exiting()
@@ -196,29 +147,6 @@ namespace Microsoft.Phone.Shell
 
         public void Exited()
         {
-        }
-
-        /// <summary>
-        /// Host: the app is sent away (another app or a launcher takes the screen).
-        /// </summary>
-        public void PerformDeactivate()
-        {
-            if (Deactivated != null)
-            {
-                Deactivated(this, new DeactivatedEventArgs());
-            }
-        }
-
-        /// <summary>
-        /// Host: the app comes back (its instance kept, or restored after a tombstone).
-        /// </summary>
-        public void PerformActivate(bool isApplicationInstancePreserved)
-        {
-            this.StartupMode = StartupMode.Activate;
-            if (Activated != null)
-            {
-                Activated(this, new ActivatedEventArgs { IsApplicationInstancePreserved = isApplicationInstancePreserved });
-            }
         }
     }
 }
