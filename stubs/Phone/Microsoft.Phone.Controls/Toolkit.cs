@@ -59,52 +59,9 @@ namespace Microsoft.Phone.Controls
         }
     }
 
-    public class ToggleSwitch : ContentControl
+    public class ToggleSwitch : ToggleButton
     {
-        private bool? m_isChecked = false;
-
         public object Header { get; set; }
-
-        /// <summary>
-        /// Raises Checked or Unchecked when it changes.
-        /// </summary>
-        public bool? IsChecked
-        {
-            get { return m_isChecked; }
-            set
-            {
-                if (m_isChecked == value)
-                {
-                    return;
-                }
-                m_isChecked = value;
-                OnTargetPropertyChanged("IsChecked");
-                EventHandler<RoutedEventArgs> handler = value == true ? Checked : value == false ? Unchecked : null;
-                if (handler != null)
-                {
-                    handler(this, new RoutedEventArgs { OriginalSource = this });
-                }
-            }
-        }
-
-        public event EventHandler<RoutedEventArgs> Checked;
-
-        public event EventHandler<RoutedEventArgs> Unchecked;
-
-        public event EventHandler<RoutedEventArgs> Click;
-
-        internal override bool OnMouseLeftButtonUpCore(MouseButtonEventArgs e)
-        {
-            if (this.IsEnabled)
-            {
-                this.IsChecked = this.IsChecked != true;
-                if (Click != null)
-                {
-                    Click(this, new RoutedEventArgs { OriginalSource = this });
-                }
-            }
-            return true;
-        }
     }
 
     public class PerformanceProgressBar : ProgressBar
@@ -257,7 +214,7 @@ namespace Microsoft.Phone.Controls
                 m_selectedItem = value;
                 if (!object.Equals(old, value) && SelectionChanged != null)
                 {
-                    SelectionChanged(this, new SelectionChangedEventArgs(old != null ? new[] { old } : new object[0], value != null ? new[] { value } : new object[0]));
+                    SelectionChanged(this, new SelectionChangedEventArgs());
                 }
             }
         }

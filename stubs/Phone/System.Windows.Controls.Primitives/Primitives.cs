@@ -10,22 +10,8 @@ using System.Windows.Markup;
 
 namespace System.Windows.Controls.Primitives
 {
-    public enum ClickMode
-    {
-        Release = 0,
-        Press = 1,
-        Hover = 2,
-    }
-
     public abstract class ButtonBase : ContentControl
     {
-        public ClickMode ClickMode { get; set; }
-
-        public bool IsPressed
-        {
-            get { return false; }
-        }
-
         public ICommand Command { get; set; }
 
         public object CommandParameter { get; set; }
@@ -62,10 +48,8 @@ namespace System.Windows.Controls.Primitives
     {
         private bool? m_isChecked = false;
 
-        public bool IsThreeState { get; set; }
-
         /// <summary>
-        /// Raises Checked, Unchecked or Indeterminate when it changes.
+        /// Raises Checked or Unchecked when it changes.
         /// </summary>
         public bool? IsChecked
         {
@@ -78,7 +62,7 @@ namespace System.Windows.Controls.Primitives
                 }
                 m_isChecked = value;
                 OnTargetPropertyChanged("IsChecked");
-                RoutedEventHandler handler = value == true ? Checked : value == false ? Unchecked : Indeterminate;
+                RoutedEventHandler handler = value == true ? Checked : value == false ? Unchecked : null;
                 if (handler != null)
                 {
                     handler(this, new RoutedEventArgs { OriginalSource = this });
@@ -89,8 +73,6 @@ namespace System.Windows.Controls.Primitives
         public event RoutedEventHandler Checked;
 
         public event RoutedEventHandler Unchecked;
-
-        public event RoutedEventHandler Indeterminate;
 
         protected override void OnClick()
         {
@@ -129,14 +111,13 @@ namespace System.Windows.Controls.Primitives
             {
                 return;
             }
-            object old = m_selectedItem;
             m_selectedIndex = index;
             m_selectedItem = item;
             OnTargetPropertyChanged("SelectedIndex");
             OnTargetPropertyChanged("SelectedItem");
             if (raise)
             {
-                OnSelectionChanged(new SelectionChangedEventArgs(old != null ? new[] { old } : new object[0], item != null ? new[] { item } : new object[0]));
+                OnSelectionChanged(new SelectionChangedEventArgs());
             }
         }
 
@@ -200,10 +181,6 @@ namespace System.Windows.Controls.Primitives
                 }
             }
         }
-
-        public double HorizontalOffset { get; set; }
-
-        public double VerticalOffset { get; set; }
 
         public event EventHandler Opened;
 

@@ -17,9 +17,6 @@ namespace System.Windows.Controls
 
     public class HyperlinkButton : ButtonBase
     {
-        public Uri NavigateUri { get; set; }
-
-        public string TargetName { get; set; }
     }
 
     public class CheckBox : ToggleButton
@@ -28,25 +25,9 @@ namespace System.Windows.Controls
 
     public class SelectionChangedEventArgs : RoutedEventArgs
     {
-        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
-        {
-            this.RemovedItems = removedItems;
-            this.AddedItems = addedItems;
-        }
-
-        public IList AddedItems { get; private set; }
-
-        public IList RemovedItems { get; private set; }
     }
 
     public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
-
-    public enum SelectionMode
-    {
-        Single = 0,
-        Multiple = 1,
-        Extended = 2,
-    }
 
     /// <summary>
     /// The items of an items control: its own list, or a view of its ItemsSource.
@@ -186,17 +167,6 @@ namespace System.Windows.Controls
         {
             return ContainerFromIndex(m_owner.m_realisedItems.IndexOf(item));
         }
-
-        public int IndexFromContainer(DependencyObject container)
-        {
-            return m_owner.m_containers.IndexOf(container as UIElement);
-        }
-
-        public object ItemFromContainer(DependencyObject container)
-        {
-            int index = IndexFromContainer(container);
-            return index >= 0 ? m_owner.m_realisedItems[index] : null;
-        }
     }
 
     [ContentProperty("Items")]
@@ -262,8 +232,6 @@ namespace System.Windows.Controls
                 Regenerate();
             }
         }
-
-        public string DisplayMemberPath { get; set; }
 
         private void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -341,13 +309,10 @@ namespace System.Windows.Controls
 
     public class ListBoxItem : ContentControl
     {
-        public bool IsSelected { get; set; }
     }
 
     public class ListBox : Selector
     {
-        public SelectionMode SelectionMode { get; set; }
-
         public void ScrollIntoView(object item)
         {
         }
