@@ -8,22 +8,6 @@ using System.Windows.Media;
 
 namespace Microsoft.Phone.Shell
 {
-    public enum ApplicationBarMode
-    {
-        Default = 0,
-        Minimized = 1,
-    }
-
-    public class ApplicationBarStateChangedEventArgs : EventArgs
-    {
-        public ApplicationBarStateChangedEventArgs(bool isMenuVisible)
-        {
-            this.IsMenuVisible = isMenuVisible;
-        }
-
-        public bool IsMenuVisible { get; private set; }
-    }
-
     public interface IApplicationBar
     {
         bool IsVisible { get; set; }
@@ -36,13 +20,9 @@ namespace Microsoft.Phone.Shell
 
         Color ForegroundColor { get; set; }
 
-        ApplicationBarMode Mode { get; set; }
-
         IList Buttons { get; }
 
         IList MenuItems { get; }
-
-        event EventHandler<ApplicationBarStateChangedEventArgs> StateChanged;
     }
 
     public interface IApplicationBarMenuItem
@@ -52,11 +32,6 @@ namespace Microsoft.Phone.Shell
         string Text { get; set; }
 
         event EventHandler Click;
-    }
-
-    public interface IApplicationBarIconButton : IApplicationBarMenuItem
-    {
-        Uri IconUri { get; set; }
     }
 
     [ContentProperty("Buttons")]
@@ -83,18 +58,6 @@ namespace Microsoft.Phone.Shell
 
         public Color ForegroundColor { get; set; }
 
-        public ApplicationBarMode Mode { get; set; }
-
-        public double DefaultSize
-        {
-            get { return 72; }
-        }
-
-        public double MiniSize
-        {
-            get { return 30; }
-        }
-
         public IList Buttons
         {
             get { return m_buttons; }
@@ -104,8 +67,6 @@ namespace Microsoft.Phone.Shell
         {
             get { return m_menuItems; }
         }
-
-        public event EventHandler<ApplicationBarStateChangedEventArgs> StateChanged;
     }
 
     public class ApplicationBarMenuItem : IApplicationBarMenuItem
@@ -113,12 +74,6 @@ namespace Microsoft.Phone.Shell
         public ApplicationBarMenuItem()
         {
             this.IsEnabled = true;
-        }
-
-        public ApplicationBarMenuItem(string text)
-            : this()
-        {
-            this.Text = text;
         }
 
         public bool IsEnabled { get; set; }
@@ -139,17 +94,8 @@ namespace Microsoft.Phone.Shell
         }
     }
 
-    public class ApplicationBarIconButton : ApplicationBarMenuItem, IApplicationBarIconButton
+    public class ApplicationBarIconButton : ApplicationBarMenuItem
     {
-        public ApplicationBarIconButton()
-        {
-        }
-
-        public ApplicationBarIconButton(Uri iconUri)
-        {
-            this.IconUri = iconUri;
-        }
-
         public Uri IconUri { get; set; }
     }
 }

@@ -1,12 +1,11 @@
 // Stand-in for Silverlight's navigation Frame and Page, for this project's phone host: navigation
 // by URI runs on the host loop's next turn, creates the page that the XAML under the URI names in
-// its x:Class (a back navigation returns to the kept page), calls OnNavigatingFrom/OnNavigatedFrom
-// and OnNavigatedTo with the navigation mode, keeps the back stack, and raises the page's Loaded
-// after OnNavigatedTo.
+// its x:Class (a back navigation returns to the kept page), calls OnNavigatedFrom and
+// OnNavigatedTo with the navigation mode, keeps the back stack, and raises the page's Loaded after
+// OnNavigatedTo.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Markup;
 using System.Windows.Navigation;
 
@@ -15,8 +14,6 @@ namespace System.Windows.Controls
     public class Page : UserControl
     {
         public NavigationService NavigationService { get; internal set; }
-
-        public NavigationContext NavigationContext { get; internal set; }
 
         public string Title { get; set; }
 
@@ -28,10 +25,6 @@ namespace System.Windows.Controls
         {
         }
 
-        protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e)
-        {
-        }
-
         internal void InvokeNavigatedTo(NavigationEventArgs e)
         {
             OnNavigatedTo(e);
@@ -40,11 +33,6 @@ namespace System.Windows.Controls
         internal void InvokeNavigatedFrom(NavigationEventArgs e)
         {
             OnNavigatedFrom(e);
-        }
-
-        internal void InvokeNavigatingFrom(NavigatingCancelEventArgs e)
-        {
-            OnNavigatingFrom(e);
         }
     }
 
@@ -59,12 +47,6 @@ namespace System.Windows.Controls
             m_service = new NavigationService(this);
         }
 
-        public Uri Source
-        {
-            get { return this.CurrentSource; }
-            set { Navigate(value); }
-        }
-
         public Uri CurrentSource { get; private set; }
 
         public bool CanGoBack
@@ -72,24 +54,7 @@ namespace System.Windows.Controls
             get { return m_backStack.Count > 0; }
         }
 
-        public bool CanGoForward
-        {
-            get { return false; }
-        }
-
-        /// <summary>
-        /// The back stack, most recent entry first.
-        /// </summary>
-        public IEnumerable<JournalEntry> BackStack
-        {
-            get { return Enumerable.Reverse(m_backStack).ToList(); }
-        }
-
         public event NavigatedEventHandler Navigated;
-
-        public event NavigatingCancelEventHandler Navigating;
-
-        public event NavigationFailedEventHandler NavigationFailed;
 
         /// <summary>
         /// Navigates to the page of the URI on the host loop's next turn.
@@ -119,11 +84,6 @@ namespace System.Windows.Controls
             });
         }
 
-        public void GoForward()
-        {
-            throw new InvalidOperationException("No entries in forward stack");
-        }
-
         /// <summary>
         /// Removes the most recent back stack entry.
         /// </summary>
@@ -143,47 +103,9 @@ namespace System.Windows.Controls
             var oldPage = this.Content as Page;
             // The first navigation is the system starting the app, not the app itself.
             bool initiator = oldPage != null;
-            var navigating = new NavigatingCancelEventArgs(uri, mode, initiator);
-            if (Navigating != null)
-            {
-                Navigating(this, navigating);
-            }
-            if (oldPage != null && !navigating.Cancel)
-            {
-                oldPage.InvokeNavigatingFrom(navigating);
-            }
-            if (navigating.Cancel)
-            {
-                return;
-            }
+            Page page = entry != null ? entry.Page : CreatePage(uri);
 
-            Page page;
-            if (entry != null)
-            {
-                page = entry.Page;
-            }
-            else
-            {
-                try
-                {
-                    page = CreatePage(uri);
-                }
-                catch (Exception exception)
-                {
-                    var failed = new NavigationFailedEventArgs(uri, exception is TargetInvocationException ? exception.InnerException : exception);
-                    if (NavigationFailed != null)
-                    {
-                        NavigationFailed(this, failed);
-                    }
-                    if (!failed.Handled)
-                    {
-                        throw;
-                    }
-                    return;
-                }
-            }
-
-            var args = new NavigationEventArgs(page, uri, mode, initiator);
+            var args = new NavigationEventArgs(mode, initiator);
             if (oldPage != null)
             {
                 oldPage.InvokeNavigatedFrom(args);
@@ -199,7 +121,6 @@ namespace System.Windows.Controls
 
             SetContent(page, false);
             page.NavigationService = m_service;
-            page.NavigationContext = new NavigationContext(uri);
             this.CurrentSource = uri;
             if (Navigated != null)
             {

@@ -31,12 +31,6 @@ namespace System.Windows.Data
             this.Mode = BindingMode.OneWay;
         }
 
-        public Binding(string path)
-            : this()
-        {
-            this.Path = new PropertyPath(path);
-        }
-
         public PropertyPath Path { get; set; }
 
         public BindingMode Mode { get; set; }
@@ -44,14 +38,6 @@ namespace System.Windows.Data
         public object Source { get; set; }
 
         public IValueConverter Converter { get; set; }
-
-        public object ConverterParameter { get; set; }
-
-        public CultureInfo ConverterCulture { get; set; }
-
-        public object FallbackValue { get; set; }
-
-        public string StringFormat { get; set; }
     }
 
     /// <summary>
@@ -84,16 +70,6 @@ namespace System.Windows.Data
         }
 
         internal DependencyProperty TargetProperty { get; private set; }
-
-        public Binding ParentBinding
-        {
-            get { return m_binding; }
-        }
-
-        public object DataItem
-        {
-            get { return m_lastSource; }
-        }
 
         /// <summary>
         /// Reads the source again (only when it changed, unless forced) and sets the target.
@@ -128,15 +104,11 @@ namespace System.Windows.Data
                 {
                     return;
                 }
-                value = m_binding.FallbackValue;
+                value = null;
             }
             else if (m_binding.Converter != null)
             {
-                value = m_binding.Converter.Convert(value, this.TargetProperty.PropertyType, m_binding.ConverterParameter, m_binding.ConverterCulture ?? CultureInfo.InvariantCulture);
-            }
-            else if (m_binding.StringFormat != null && value != null)
-            {
-                value = string.Format(CultureInfo.InvariantCulture, "{0:" + m_binding.StringFormat + "}", value);
+                value = m_binding.Converter.Convert(value, this.TargetProperty.PropertyType, null, CultureInfo.InvariantCulture);
             }
             SetTarget(value);
         }
@@ -221,7 +193,7 @@ namespace System.Windows.Data
             object value = m_target.GetValue(this.TargetProperty);
             if (m_binding.Converter != null)
             {
-                value = m_binding.Converter.ConvertBack(value, property.PropertyType, m_binding.ConverterParameter, m_binding.ConverterCulture ?? CultureInfo.InvariantCulture);
+                value = m_binding.Converter.ConvertBack(value, property.PropertyType, null, CultureInfo.InvariantCulture);
             }
             m_updating = true;
             try

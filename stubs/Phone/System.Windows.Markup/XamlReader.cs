@@ -569,8 +569,6 @@ namespace System.Windows.Markup
                 case "StaticResource":
                     string key = extension.Positional.Count > 0 ? extension.Positional[0] : extension.Named["ResourceKey"];
                     return FindResource(key, scope);
-                case "Null":
-                    return null;
                 case "Binding":
                     return MakeBinding(extension, scope);
                 default:
@@ -615,21 +613,9 @@ namespace System.Windows.Markup
             {
                 binding.Converter = (IValueConverter)ExtensionValue(text, scope);
             }
-            if (extension.Named.TryGetValue("ConverterParameter", out text))
-            {
-                binding.ConverterParameter = ExtensionValue(text, scope);
-            }
             if (extension.Named.TryGetValue("Source", out text))
             {
                 binding.Source = ExtensionValue(text, scope);
-            }
-            if (extension.Named.TryGetValue("StringFormat", out text))
-            {
-                binding.StringFormat = text.Trim('\'');
-            }
-            if (extension.Named.TryGetValue("FallbackValue", out text))
-            {
-                binding.FallbackValue = text;
             }
             return binding;
         }
@@ -769,11 +755,6 @@ namespace System.Windows.Markup
                 }
                 return new GridLength(double.Parse(text, invariant));
             }
-            if (type == typeof(Point))
-            {
-                double[] v = Numbers(text);
-                return new Point(v[0], v[1]);
-            }
             if (type == typeof(PointCollection))
             {
                 double[] v = Numbers(text);
@@ -803,18 +784,6 @@ namespace System.Windows.Markup
             if (type == typeof(Uri))
             {
                 return new Uri(text, UriKind.RelativeOrAbsolute);
-            }
-            if (type == typeof(TimeSpan))
-            {
-                return TimeSpan.Parse(text, invariant);
-            }
-            if (type == typeof(Duration))
-            {
-                return text == "Automatic" ? Duration.Automatic : new Duration(TimeSpan.Parse(text, invariant));
-            }
-            if (type == typeof(KeyTime))
-            {
-                return KeyTime.FromTimeSpan(TimeSpan.Parse(text, invariant));
             }
             if (type == typeof(InputScope))
             {

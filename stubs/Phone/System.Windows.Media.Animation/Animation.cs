@@ -22,12 +22,6 @@ namespace System.Windows.Media.Animation
         EaseInOut = 2,
     }
 
-    public enum FillBehavior
-    {
-        HoldEnd = 0,
-        Stop = 1,
-    }
-
     public interface IEasingFunction
     {
         double Ease(double normalizedTime);
@@ -61,12 +55,6 @@ namespace System.Windows.Media.Animation
         public double SpeedRatio { get; set; }
 
         public Duration Duration { get; set; }
-
-        public TimeSpan? BeginTime { get; set; }
-
-        public bool AutoReverse { get; set; }
-
-        public FillBehavior FillBehavior { get; set; }
 
         public event EventHandler Completed;
 
@@ -136,11 +124,6 @@ namespace System.Windows.Media.Animation
             element.TargetProperty = path;
         }
 
-        public static PropertyPath GetTargetProperty(Timeline element)
-        {
-            return element.TargetProperty;
-        }
-
         /// <summary>
         /// Completes on the host loop's next turn: every child at its end, then Completed.
         /// </summary>
@@ -171,18 +154,6 @@ namespace System.Windows.Media.Animation
             m_state = ClockState.Stopped;
         }
 
-        public void Pause()
-        {
-        }
-
-        public void Resume()
-        {
-        }
-
-        public void SkipToFill()
-        {
-        }
-
         public ClockState GetCurrentState()
         {
             return m_state;
@@ -195,13 +166,11 @@ namespace System.Windows.Media.Animation
 
         public double? To { get; set; }
 
-        public double? By { get; set; }
-
         public IEasingFunction EasingFunction { get; set; }
 
         internal override void Complete()
         {
-            SetFinalValue(this.To ?? (this.By.HasValue ? (this.From ?? 0) + this.By : this.From));
+            SetFinalValue(this.To ?? this.From);
             base.Complete();
         }
     }

@@ -5,13 +5,12 @@
 // set on the element the style is given to, templates that build a fresh element tree from their
 // XAML each time they are loaded.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Markup;
 
 namespace System.Windows
 {
-    public class ResourceDictionary : IEnumerable
+    public class ResourceDictionary
     {
         private readonly Dictionary<object, object> m_entries = new Dictionary<object, object>();
 
@@ -25,11 +24,6 @@ namespace System.Windows
         public IList<ResourceDictionary> MergedDictionaries
         {
             get { return m_merged; }
-        }
-
-        public int Count
-        {
-            get { return m_entries.Count; }
         }
 
         /// <summary>
@@ -57,11 +51,6 @@ namespace System.Windows
             set { m_entries[key] = value; }
         }
 
-        public void Add(object key, object value)
-        {
-            m_entries.Add(key, value);
-        }
-
         public bool Contains(object key)
         {
             if (m_entries.ContainsKey(key))
@@ -76,16 +65,6 @@ namespace System.Windows
                 }
             }
             return false;
-        }
-
-        public void Remove(object key)
-        {
-            m_entries.Remove(key);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_entries.GetEnumerator();
         }
     }
 
@@ -129,8 +108,6 @@ namespace System.Windows
 
         public Type TargetType { get; set; }
 
-        public Style BasedOn { get; set; }
-
         public IList<SetterBase> Setters
         {
             get { return m_setters; }
@@ -138,10 +115,6 @@ namespace System.Windows
 
         internal void ApplyTo(FrameworkElement element)
         {
-            if (this.BasedOn != null)
-            {
-                this.BasedOn.ApplyTo(element);
-            }
             foreach (SetterBase setterBase in m_setters)
             {
                 var setter = setterBase as Setter;
@@ -166,10 +139,6 @@ namespace System.Windows
     public class DataTemplate : FrameworkTemplate
     {
         private readonly Func<DependencyObject> m_build;
-
-        public DataTemplate()
-        {
-        }
 
         internal DataTemplate(Func<DependencyObject> build)
         {

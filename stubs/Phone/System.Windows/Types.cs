@@ -136,7 +136,7 @@ namespace System.Windows
     }
 
     /// <summary>
-    /// The length of a timeline: a time span, or Automatic.
+    /// The length of a timeline: a time span.
     /// </summary>
     public struct Duration
     {
@@ -145,11 +145,6 @@ namespace System.Windows
         public Duration(TimeSpan timeSpan)
         {
             m_timeSpan = timeSpan;
-        }
-
-        public static Duration Automatic
-        {
-            get { return new Duration(); }
         }
 
         public TimeSpan TimeSpan

@@ -364,7 +364,7 @@ namespace System.Windows
         }
 
         /// <summary>
-        /// Setting a style sets the values of its setters (BasedOn first) on this element.
+        /// Setting a style sets the values of its setters on this element.
         /// </summary>
         public Style Style
         {
