@@ -1,6 +1,6 @@
 // Stand-in for the phone SDK's Microsoft.Devices.Sensors.Compass, for this project's phone host:
-// there is no compass here, so the host plays it. It reports headings with FeedHeading and a
-// calibration request with FeedCalibrate; every started compass hears them, synchronously.
+// there is no compass here, so the host plays it. It reports headings with FeedHeading; every
+// started compass hears them, synchronously.
 // IsSupported says whether the played phone has a compass (read once by the code at start).
 using System;
 using System.Collections.Generic;
@@ -22,7 +22,6 @@ namespace Microsoft.Devices.Sensors
             CompassReading reading = new CompassReading
             {
                 TrueHeading = trueHeading,
-                MagneticHeading = trueHeading,
                 Timestamp = DateTimeOffset.Now,
             };
             foreach (Compass compass in Started())
@@ -31,19 +30,6 @@ namespace Microsoft.Devices.Sensors
                 if (ev != null)
                 {
                     ev(compass, new SensorReadingEventArgs<CompassReading> { SensorReading = reading });
-                }
-            }
-        }
-
-        /// <summary>The host reports that the compass needs calibrating.</summary>
-        public static void FeedCalibrate()
-        {
-            foreach (Compass compass in Started())
-            {
-                var ev = compass.Calibrate;
-                if (ev != null)
-                {
-                    ev(compass, new CalibrationEventArgs());
                 }
             }
         }

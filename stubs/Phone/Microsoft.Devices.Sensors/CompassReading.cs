@@ -7,8 +7,6 @@ namespace Microsoft.Devices.Sensors
     public struct CompassReading
     {
         public double TrueHeading { get; set; }
-        public double MagneticHeading { get; set; }
-        public double HeadingAccuracy { get; set; }
         public DateTimeOffset Timestamp { get; set; }
     }
 }

@@ -8,12 +8,6 @@ using System.Windows.Media;
 
 namespace System.Windows.Controls
 {
-    public enum TextTrimming
-    {
-        None = 0,
-        WordEllipsis = 1,
-    }
-
     [ContentProperty("Text")]
     public class TextBlock : FrameworkElement
     {
@@ -37,12 +31,6 @@ namespace System.Windows.Controls
         public FontFamily FontFamily { get; set; }
 
         public TextWrapping TextWrapping { get; set; }
-
-        public TextAlignment TextAlignment { get; set; }
-
-        public TextTrimming TextTrimming { get; set; }
-
-        public double LineHeight { get; set; }
     }
 
     public class TextChangedEventArgs : RoutedEventArgs
@@ -85,36 +73,18 @@ namespace System.Windows.Controls
 
         public int SelectionLength { get; set; }
 
-        public string SelectedText
-        {
-            get { return m_text.Substring(this.SelectionStart, Math.Min(this.SelectionLength, m_text.Length - this.SelectionStart)); }
-        }
-
         public bool AcceptsReturn { get; set; }
 
-        public bool IsReadOnly { get; set; }
-
-        public int MaxLength { get; set; }
-
         public TextWrapping TextWrapping { get; set; }
-
-        public TextAlignment TextAlignment { get; set; }
 
         public InputScope InputScope { get; set; }
 
         public event TextChangedEventHandler TextChanged;
 
-        public event RoutedEventHandler SelectionChanged;
-
         public void Select(int start, int length)
         {
             this.SelectionStart = start;
             this.SelectionLength = length;
-        }
-
-        public void SelectAll()
-        {
-            Select(0, m_text.Length);
         }
     }
 }

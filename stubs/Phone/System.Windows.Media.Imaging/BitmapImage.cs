@@ -6,17 +6,10 @@ namespace System.Windows.Media.Imaging
 {
     public abstract class BitmapSource : ImageSource
     {
-        public int PixelWidth { get; protected set; }
-
-        public int PixelHeight { get; protected set; }
     }
 
     public sealed class BitmapImage : BitmapSource
     {
-        public BitmapImage()
-        {
-        }
-
         public BitmapImage(Uri uriSource)
         {
             this.UriSource = uriSource;

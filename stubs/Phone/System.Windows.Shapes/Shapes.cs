@@ -8,12 +8,6 @@ namespace System.Windows.Shapes
     public abstract class Shape : FrameworkElement
     {
         public Brush Fill { get; set; }
-
-        public Brush Stroke { get; set; }
-
-        public double StrokeThickness { get; set; }
-
-        public Stretch Stretch { get; set; }
     }
 
     public sealed class Polyline : Shape

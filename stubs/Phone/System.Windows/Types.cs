@@ -33,14 +33,6 @@ namespace System.Windows
         NoWrap = 2,
     }
 
-    public enum TextAlignment
-    {
-        Center = 0,
-        Left = 1,
-        Right = 2,
-        Justify = 3,
-    }
-
     public enum GridUnitType
     {
         Auto = 0,
