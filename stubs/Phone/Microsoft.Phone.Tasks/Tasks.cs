@@ -33,13 +33,6 @@ namespace Microsoft.Phone.Tasks
     {
         public Uri Uri { get; set; }
 
-        [Obsolete("Use Uri")]
-        public string URL
-        {
-            get { return this.Uri != null ? this.Uri.OriginalString : null; }
-            set { this.Uri = value != null ? new Uri(value, UriKind.RelativeOrAbsolute) : null; }
-        }
-
         public void Show()
         {
             PhoneReport.Write("WebBrowserTask Uri=" + (this.Uri != null ? this.Uri.OriginalString : null));

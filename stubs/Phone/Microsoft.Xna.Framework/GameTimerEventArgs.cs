@@ -6,10 +6,6 @@ namespace Microsoft.Xna.Framework
 {
     public class GameTimerEventArgs : EventArgs
     {
-        public GameTimerEventArgs()
-        {
-        }
-
         public GameTimerEventArgs(TimeSpan totalTime, TimeSpan elapsedTime)
         {
             TotalTime = totalTime;

@@ -11,7 +11,6 @@ namespace System.Device.Location
 
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double Altitude { get; set; }
         public double HorizontalAccuracy { get; set; }
         public double VerticalAccuracy { get; set; }
         public double Speed { get; set; }
@@ -28,15 +27,9 @@ namespace System.Device.Location
         }
 
         public GeoCoordinate(double latitude, double longitude)
-            : this(latitude, longitude, double.NaN)
-        {
-        }
-
-        public GeoCoordinate(double latitude, double longitude, double altitude)
         {
             Latitude = latitude;
             Longitude = longitude;
-            Altitude = altitude;
             HorizontalAccuracy = double.NaN;
             VerticalAccuracy = double.NaN;
             Speed = double.NaN;

@@ -7,10 +7,6 @@ namespace System.Device.Location
         public DateTimeOffset Timestamp { get; set; }
         public T Location { get; set; }
 
-        public GeoPosition()
-        {
-        }
-
         public GeoPosition(DateTimeOffset timestamp, T position)
         {
             Timestamp = timestamp;

@@ -7,12 +7,10 @@ namespace System.Windows.Resources
     public class StreamResourceInfo
     {
         public Stream Stream { get; private set; }
-        public string ContentType { get; private set; }
 
-        public StreamResourceInfo(Stream stream, string contentType)
+        public StreamResourceInfo(Stream stream)
         {
             Stream = stream;
-            ContentType = contentType;
         }
     }
 }

@@ -68,7 +68,7 @@ namespace System.Windows
                 Stream stream = assembly.GetManifestResourceStream(name);
                 if (stream != null)
                 {
-                    return new StreamResourceInfo(stream, null);
+                    return new StreamResourceInfo(stream);
                 }
             }
             return null;

@@ -28,11 +28,6 @@ namespace System.Windows
         /// </summary>
         public static readonly Queue<MessageBoxResult> Answers = new Queue<MessageBoxResult>();
 
-        public static MessageBoxResult Show(string messageBoxText)
-        {
-            return Show(messageBoxText, string.Empty, MessageBoxButton.OK);
-        }
-
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
         {
             MessageBoxResult result;

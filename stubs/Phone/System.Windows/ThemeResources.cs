@@ -15,8 +15,6 @@ namespace System.Windows
         {
             var d = new ResourceDictionary();
             d["PhoneFontFamilyNormal"] = new FontFamily("Segoe WP");
-            d["PhoneFontFamilySemiLight"] = new FontFamily("Segoe WP SemiLight");
-            d["PhoneFontFamilySemiBold"] = new FontFamily("Segoe WP Semibold");
             d["PhoneFontSizeSmall"] = 18.667;
             d["PhoneFontSizeNormal"] = 20.0;
             d["PhoneFontSizeMedium"] = 22.667;
