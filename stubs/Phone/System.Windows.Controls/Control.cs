@@ -89,7 +89,6 @@ namespace System.Windows.Controls
             {
                 Generate();
             }
-            OnContentChanged();
         }
 
         public DataTemplate ContentTemplate
@@ -124,10 +123,6 @@ namespace System.Windows.Controls
                 m_generated = root;
                 AttachChild(root);
             }
-        }
-
-        internal virtual void OnContentChanged()
-        {
         }
 
         internal override IList<UIElement> GetVisualChildren()

@@ -1,5 +1,5 @@
 // Stand-in for Silverlight's panels (Panel, Grid, Canvas, StackPanel), for this project's phone
-// host: children joined to the element tree, row/column/position values kept as attached
+// host: children joined to the element tree, row/column values kept as attached
 // properties; nothing is arranged.
 using System;
 using System.Collections.Generic;
