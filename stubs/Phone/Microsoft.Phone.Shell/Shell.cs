@@ -49,50 +49,25 @@ namespace Microsoft.Phone.Shell
 
         public static bool IsVisible
         {
-            get { return GetIsVisible(CurrentPage); }
+            get { return (bool)CurrentPage.GetValue(IsVisibleProperty); }
             set { SetIsVisible(CurrentPage, value); }
         }
 
         public static double Opacity
         {
-            get { return GetOpacity(CurrentPage); }
-            set { SetOpacity(CurrentPage, value); }
+            get { return (double)CurrentPage.GetValue(OpacityProperty); }
+            set { CurrentPage.SetValue(OpacityProperty, value); }
         }
 
         public static ProgressIndicator ProgressIndicator
         {
-            get { return GetProgressIndicator(CurrentPage); }
-            set { SetProgressIndicator(CurrentPage, value); }
-        }
-
-        public static bool GetIsVisible(DependencyObject element)
-        {
-            return (bool)element.GetValue(IsVisibleProperty);
+            get { return (ProgressIndicator)CurrentPage.GetValue(ProgressIndicatorProperty); }
+            set { CurrentPage.SetValue(ProgressIndicatorProperty, value); }
         }
 
         public static void SetIsVisible(DependencyObject element, bool isVisible)
         {
             element.SetValue(IsVisibleProperty, isVisible);
-        }
-
-        public static double GetOpacity(DependencyObject element)
-        {
-            return (double)element.GetValue(OpacityProperty);
-        }
-
-        public static void SetOpacity(DependencyObject element, double opacity)
-        {
-            element.SetValue(OpacityProperty, opacity);
-        }
-
-        public static ProgressIndicator GetProgressIndicator(DependencyObject element)
-        {
-            return (ProgressIndicator)element.GetValue(ProgressIndicatorProperty);
-        }
-
-        public static void SetProgressIndicator(DependencyObject element, ProgressIndicator progressIndicator)
-        {
-            element.SetValue(ProgressIndicatorProperty, progressIndicator);
         }
     }
 

@@ -195,7 +195,7 @@ namespace System.Windows.Controls
     {
         public ScrollBarVisibility VerticalScrollBarVisibility
         {
-            get { return GetVerticalScrollBarVisibility(this); }
+            get { return (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); }
             set { SetVerticalScrollBarVisibility(this, value); }
         }
 
@@ -207,11 +207,6 @@ namespace System.Windows.Controls
         }
 
         public static readonly DependencyProperty VerticalScrollBarVisibilityProperty = DependencyProperty.RegisterAttached("VerticalScrollBarVisibility", typeof(ScrollBarVisibility), typeof(ScrollViewer), new PropertyMetadata(ScrollBarVisibility.Visible));
-
-        public static ScrollBarVisibility GetVerticalScrollBarVisibility(DependencyObject element)
-        {
-            return (ScrollBarVisibility)element.GetValue(VerticalScrollBarVisibilityProperty);
-        }
 
         public static void SetVerticalScrollBarVisibility(DependencyObject element, ScrollBarVisibility value)
         {
