@@ -569,8 +569,6 @@ namespace System.Windows.Markup
                 case "StaticResource":
                     string key = extension.Positional.Count > 0 ? extension.Positional[0] : extension.Named["ResourceKey"];
                     return FindResource(key, scope);
-                case "Null":
-                    return null;
                 case "Binding":
                     return MakeBinding(extension, scope);
                 default:
@@ -615,21 +613,9 @@ namespace System.Windows.Markup
             {
                 binding.Converter = (IValueConverter)ExtensionValue(text, scope);
             }
-            if (extension.Named.TryGetValue("ConverterParameter", out text))
-            {
-                binding.ConverterParameter = ExtensionValue(text, scope);
-            }
             if (extension.Named.TryGetValue("Source", out text))
             {
                 binding.Source = ExtensionValue(text, scope);
-            }
-            if (extension.Named.TryGetValue("StringFormat", out text))
-            {
-                binding.StringFormat = text.Trim('\'');
-            }
-            if (extension.Named.TryGetValue("FallbackValue", out text))
-            {
-                binding.FallbackValue = text;
             }
             return binding;
         }
@@ -757,11 +743,6 @@ namespace System.Windows.Markup
                 double[] v = Numbers(text);
                 return v.Length == 1 ? new Thickness(v[0]) : v.Length == 2 ? new Thickness(v[0], v[1], v[0], v[1]) : new Thickness(v[0], v[1], v[2], v[3]);
             }
-            if (type == typeof(CornerRadius))
-            {
-                double[] v = Numbers(text);
-                return v.Length == 1 ? new CornerRadius(v[0]) : new CornerRadius(v[0], v[1], v[2], v[3]);
-            }
             if (type == typeof(GridLength))
             {
                 if (text == "Auto")
@@ -773,11 +754,6 @@ namespace System.Windows.Markup
                     return new GridLength(text.Length == 1 ? 1.0 : double.Parse(text.TrimEnd('*'), invariant), GridUnitType.Star);
                 }
                 return new GridLength(double.Parse(text, invariant));
-            }
-            if (type == typeof(Point))
-            {
-                double[] v = Numbers(text);
-                return new Point(v[0], v[1]);
             }
             if (type == typeof(PointCollection))
             {
@@ -808,18 +784,6 @@ namespace System.Windows.Markup
             if (type == typeof(Uri))
             {
                 return new Uri(text, UriKind.RelativeOrAbsolute);
-            }
-            if (type == typeof(TimeSpan))
-            {
-                return TimeSpan.Parse(text, invariant);
-            }
-            if (type == typeof(Duration))
-            {
-                return text == "Automatic" ? Duration.Automatic : new Duration(TimeSpan.Parse(text, invariant));
-            }
-            if (type == typeof(KeyTime))
-            {
-                return KeyTime.FromTimeSpan(TimeSpan.Parse(text, invariant));
             }
             if (type == typeof(InputScope))
             {

@@ -33,25 +33,11 @@ namespace System.Windows
         NoWrap = 2,
     }
 
-    public enum TextAlignment
-    {
-        Center = 0,
-        Left = 1,
-        Right = 2,
-        Justify = 3,
-    }
-
     public enum GridUnitType
     {
         Auto = 0,
         Pixel = 1,
         Star = 2,
-    }
-
-    public enum FlowDirection
-    {
-        LeftToRight = 0,
-        RightToLeft = 1,
     }
 
     public struct Thickness
@@ -82,31 +68,6 @@ namespace System.Windows
         {
             return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", Left, Top, Right, Bottom);
         }
-    }
-
-    public struct CornerRadius
-    {
-        public CornerRadius(double uniformRadius)
-            : this(uniformRadius, uniformRadius, uniformRadius, uniformRadius)
-        {
-        }
-
-        public CornerRadius(double topLeft, double topRight, double bottomRight, double bottomLeft)
-            : this()
-        {
-            this.TopLeft = topLeft;
-            this.TopRight = topRight;
-            this.BottomRight = bottomRight;
-            this.BottomLeft = bottomLeft;
-        }
-
-        public double TopLeft { get; set; }
-
-        public double TopRight { get; set; }
-
-        public double BottomRight { get; set; }
-
-        public double BottomLeft { get; set; }
     }
 
     public struct Point
@@ -142,56 +103,6 @@ namespace System.Windows
         public double Height { get; set; }
     }
 
-    public struct Rect
-    {
-        public Rect(double x, double y, double width, double height)
-            : this()
-        {
-            this.X = x;
-            this.Y = y;
-            this.Width = width;
-            this.Height = height;
-        }
-
-        public Rect(Point location, Size size)
-            : this(location.X, location.Y, size.Width, size.Height)
-        {
-        }
-
-        public double X { get; set; }
-
-        public double Y { get; set; }
-
-        public double Width { get; set; }
-
-        public double Height { get; set; }
-
-        public double Left
-        {
-            get { return X; }
-        }
-
-        public double Top
-        {
-            get { return Y; }
-        }
-
-        public double Right
-        {
-            get { return X + Width; }
-        }
-
-        public double Bottom
-        {
-            get { return Y + Height; }
-        }
-
-        public bool Contains(Point point)
-        {
-            return point.X >= X && point.X <= X + Width && point.Y >= Y && point.Y <= Y + Height;
-        }
-    }
-
     public struct GridLength
     {
         public GridLength(double pixels)
@@ -214,25 +125,10 @@ namespace System.Windows
         public double Value { get; private set; }
 
         public GridUnitType GridUnitType { get; private set; }
-
-        public bool IsAuto
-        {
-            get { return GridUnitType == GridUnitType.Auto; }
-        }
-
-        public bool IsStar
-        {
-            get { return GridUnitType == GridUnitType.Star; }
-        }
-
-        public bool IsAbsolute
-        {
-            get { return GridUnitType == GridUnitType.Pixel; }
-        }
     }
 
     /// <summary>
-    /// The length of a timeline: a time span, or Automatic.
+    /// The length of a timeline: a time span.
     /// </summary>
     public struct Duration
     {
@@ -241,16 +137,6 @@ namespace System.Windows
         public Duration(TimeSpan timeSpan)
         {
             m_timeSpan = timeSpan;
-        }
-
-        public static Duration Automatic
-        {
-            get { return new Duration(); }
-        }
-
-        public bool HasTimeSpan
-        {
-            get { return m_timeSpan.HasValue; }
         }
 
         public TimeSpan TimeSpan
