@@ -56,7 +56,7 @@ namespace PhoneHost
         }
 
         /// <summary>
-        /// The phone starts the app: its lifetime objects, Startup, Launching, the start page.
+        /// The phone starts the app: its lifetime objects, Launching, the start page.
         /// </summary>
         protected override void LoadContent()
         {
@@ -75,7 +75,6 @@ namespace PhoneHost
                     aware.Starting();
                 }
             }
-            m_app.RaiseStartup();
             foreach (object lifetimeObject in m_app.ApplicationLifetimeObjects)
             {
                 var aware = lifetimeObject as IApplicationLifetimeAware;
@@ -126,7 +125,7 @@ namespace PhoneHost
         }
 
         /// <summary>
-        /// The phone closes the app: Closing and Exit, then the window ends.
+        /// The phone closes the app: Closing, then the window ends.
         /// </summary>
         public void Close()
         {
@@ -149,7 +148,6 @@ namespace PhoneHost
                     service.StopService();
                 }
             }
-            m_app.RaiseExit();
             Exit();
         }
 

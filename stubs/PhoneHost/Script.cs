@@ -123,12 +123,13 @@ namespace PhoneHost
                     UIElement held = Element(w[1]);
                     held.PerformHold();
                     ContextMenu menu = null;
-                    for (DependencyObject e = held; w.Length > 2 && menu == null; e = VisualTreeHelper.GetParent(e))
+                    for (DependencyObject e = held; w.Length > 2 && e != null && menu == null; e = VisualTreeHelper.GetParent(e))
                     {
                         menu = ContextMenuService.GetContextMenu(e);
                     }
-                    if (menu != null)
+                    if (w.Length > 2)
                     {
+                        // No context menu above the element fails the script here.
                         menu.Items.OfType<MenuItem>().First(i => i.Header as string == w[2]).PerformTap();
                     }
                     break;

@@ -49,10 +49,6 @@ namespace System.Windows
         /// </summary>
         public IList ApplicationLifetimeObjects { get; private set; }
 
-        public event StartupEventHandler Startup;
-
-        public event EventHandler Exit;
-
         /// <summary>
         /// The manifest resource named exactly as the URI, in any loaded assembly; null if none.
         /// </summary>
@@ -102,28 +98,6 @@ namespace System.Windows
                 return Current.Resources[key];
             }
             return ThemeResources.Dictionary.Contains(key) ? ThemeResources.Dictionary[key] : null;
-        }
-
-        /// <summary>
-        /// Host: raises Startup.
-        /// </summary>
-        public void RaiseStartup()
-        {
-            if (Startup != null)
-            {
-                Startup(this, new StartupEventArgs());
-            }
-        }
-
-        /// <summary>
-        /// Host: raises Exit.
-        /// </summary>
-        public void RaiseExit()
-        {
-            if (Exit != null)
-            {
-                Exit(this, EventArgs.Empty);
-            }
         }
     }
 

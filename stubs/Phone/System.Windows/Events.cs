@@ -16,10 +16,4 @@ namespace System.Windows
     }
 
     public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
-
-    public class StartupEventArgs : EventArgs
-    {
-    }
-
-    public delegate void StartupEventHandler(object sender, StartupEventArgs e);
 }
