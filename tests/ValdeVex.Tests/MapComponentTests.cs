@@ -394,6 +394,28 @@ namespace ValdeVex.Tests
                 page.DrawFrame();
                 page.Touch(held - new Vector2(0, 30));
                 Assert.Equal(1, hits);
+
+                // Held 20 km north, where no place is near: the city alone. Held 60 km north, past
+                // the city's data: the unknown place, whose bubble takes a tap too.
+                page.Map.LocateAndZoom(poi[0], poi[1] + 1656000, 100);
+                Await(done =>
+                {
+                    page.Hold.CitySearched += done;
+                    page.Touch(held, 40);
+                });
+                Assert.Null(page.Hold.POICollection);
+                Assert.Equal("北京市", page.Hold.SearchedCity.CityName);
+                page.Map.LocateAndZoom(poi[0], poi[1] + 4968000, 100);
+                Await(done =>
+                {
+                    page.Hold.CitySearched += done;
+                    page.Touch(held, 40);
+                });
+                Assert.Null(page.Hold.SearchedCity);
+                Assert.Equal("未知位置", page.Hold.HittedPOI.PoiName);
+                page.DrawFrame();
+                page.Touch(held - new Vector2(0, 30));
+                Assert.Equal(2, hits);
             });
         }
     }

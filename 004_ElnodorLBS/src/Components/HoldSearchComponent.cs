@@ -285,6 +285,7 @@ namespace Elnodor.LBS.Components
 					case ProtocolResultType.Success:
 						OnSearchCityRequestSuccess(result.Content, pois, index);
 						break;
+					case ProtocolResultType.NoResult:
 					case ProtocolResultType.ServerError:
 					case ProtocolResultType.ClientError:
 					case ProtocolResultType.NetException:
@@ -347,6 +348,7 @@ namespace Elnodor.LBS.Components
 						}
 					}
 					break;
+				case ProtocolResultType.NoResult:
 				case ProtocolResultType.NetException:
 				case ProtocolResultType.ClientError:
 				case ProtocolResultType.ServerError:
