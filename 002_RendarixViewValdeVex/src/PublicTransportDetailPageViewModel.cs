@@ -59,8 +59,7 @@ namespace Rendarix.View.ValdeVex
         #region 私有成员
         private Elnodor.LBS.WalkOrBusRoute[] m_list;
         /// <summary>
-        /// One shared item is refilled on every index read, so each returned item is the same
-        /// object and changes when another index is read.
+        /// The item the last index read built; each read builds a new one.
         /// </summary>
         private BusRouteInfoForUI m_current = new BusRouteInfoForUI();
 
@@ -141,8 +140,8 @@ namespace Rendarix.View.ValdeVex
         {
             get
             {
-               // Header and Detail are rebuilt from the array here, overwriting what the shared
-               // item held for the previous index.
+               // Header and Detail are built from the array here, into an item of this index's own.
+               m_current = new BusRouteInfoForUI();
                m_current.BusRoute =  m_list[index];
                m_current.Header = m_list[index].RouteHeader;
                SetDetail();
@@ -209,8 +208,7 @@ namespace Rendarix.View.ValdeVex
         #endregion
 
         /// <summary>
-        /// Yields the collection's shared item, so Current changes content on every MoveNext. Copy
-        /// values out before moving on.
+        /// Yields the collection's item of each index in turn.
         /// </summary>
         private struct _Enumerator : System.Collections.Generic.IEnumerator<BusRouteInfoForUI>
         {

@@ -106,15 +106,25 @@ namespace ValdeVex.Tests
         }
 
         [Fact]
-        public void BusRouteAndItsLegs()
+        public void BusRoutePlansListedEachRowOpeningItsOwnLegs()
         {
-            string[] trees = PhoneRun.Trees(PhoneRun.Accepted(PickBothPoints.Concat(new[] { "tap-element BusButton", "wait 2000", "tree",
-                "tap-element 1路", "wait 1000", "tree", "appbar 切换显示", "wait 1000", "tree" }).ToArray()));
+            // A start north-west and a destination south-east of the centre, each between a
+            // station of 2路 and one of 1路: two plans.
+            string[] trees = PhoneRun.Trees(PhoneRun.Accepted("appbar 规划路线", "wait 500",
+                "tap-element StartPointTextBox", "tap-element 地图选点", "wait 1500", "tap 200 370", "wait 800", "tap 200 330", "wait 1000",
+                "tap-element DestPointTextBox", "tap-element 地图选点", "wait 1500", "tap 280 430", "wait 800", "tap 280 390", "wait 1000",
+                "tap-element BusButton", "wait 2000", "tree", "tap-element 2路", "wait 1000", "tree", "back", "wait 1000",
+                "tap-element 1路", "wait 1000", "tree", "appbar 切换显示", "wait 1000", "tree"));
 
-            Assert.Contains("TextBlock \"1路\"", trees[0]);
+            string rows = trees[0].Substring(trees[0].IndexOf("#ResultListBox"));
+            Assert.Matches("TextBlock \"2路\"\\s+TextBlock \"步行距离: 2.4公里    预计时间: 40分钟\"", rows);
+            Assert.Matches("TextBlock \"1路\"\\s+TextBlock \"步行距离: 3公里    预计时间: 50分钟\"", rows);
             Assert.Contains("RouteBusDetailPage", trees[1]);
-            Assert.Contains("TextBlock \"在西门站乘坐1路，经过5站，到东门站下车\"", trees[1]);
-            Assert.Contains("ScrollViewer #RouteDetailPanel (collapsed)", trees[2]);
+            Assert.Contains("TextBlock \"在博物馆站乘坐2路，经过4站，到青松大街口站下车\"", trees[1]);
+            Assert.DoesNotContain("乘坐1路", trees[1]);
+            Assert.Contains("TextBlock \"在长河中站乘坐1路，经过2站，到云锦路口站下车\"", trees[2]);
+            Assert.DoesNotContain("乘坐2路", trees[2]);
+            Assert.Contains("ScrollViewer #RouteDetailPanel (collapsed)", trees[3]);
         }
 
         [Fact]
