@@ -198,6 +198,16 @@ namespace Rendarix.View.ValdeVex
                         SystemTray.ProgressIndicator = GlobalProgressIndicator.Current;
                         m_viewModel = new POIDetailPageViewModel(NavigationParameter.POI, m_mapPanel.POIComponent);
                         DataContext = m_viewModel;
+                        // The place viewed goes to the front of the history.
+                        m_mapPanel.HistoryComponent.Add(new Elnodor.LBS.History.HistoryItem()
+                        {
+                            Name = m_viewModel.CurPOI.PoiName,
+                            Address = m_viewModel.CurPOI.PoiAddress,
+                            TelephoneNo = m_viewModel.CurPOI.PoiTeleNumber,
+                            Longitude = m_viewModel.CurPOI.PoiLong,
+                            Latitude = m_viewModel.CurPOI.PoiLat,
+                            HistoryTime = DateTime.Now,
+                        });
                         if (NavigationParameter.POI.HasDetail)
                             MoreInfoButton.Visibility = Visibility.Collapsed;
                         break;

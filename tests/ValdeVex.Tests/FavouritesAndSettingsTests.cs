@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Elnodor.LBS.Favorites;
-using Elnodor.LBS.History;
 using Elnodor.LBS.View;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Text;
@@ -16,29 +16,24 @@ namespace ValdeVex.Tests
 {
     /// <summary>
     /// The favourites page with its groups and history, the pack-away page and the favourite's
-    /// detail, from the start through PhoneHost, on a favourite and a visited place as the app's own
-    /// components keep them (written in this process's store, then copied into the phone's: nothing
-    /// in the app adds a place to the history).
+    /// detail, from the start through PhoneHost: a favourite as the app's own component keeps it
+    /// (written in this process's store, then copied into the phone's), the places whose details
+    /// were opened.
     /// </summary>
     [Collection("IsolatedStore")]
     public class FavouritesPageTests
     {
-        private static readonly string[] s_kept = { "Favorite1229.sdf", "History1229.sdf" };
+        private static readonly string[] s_kept = { "Favorite1229.sdf" };
 
         [Fact]
-        public void FavouriteRegroupedThroughPackAwayOpensItsDetailGroupDeletedHistoryListed()
+        public void FavouriteRegroupedThroughPackAwayOpensItsDetailGroupDeleted()
         {
             new FavoriteDataContext(FavoriteDataContext.s_connectString).DeleteDatabase();
-            new HistoryDataContext(HistoryDataContext.s_connectString).DeleteDatabase();
             var map = new Map(new Screen());
             var text = new TextBlockTextGenerator();
             new FavoriteComponent(map, text).Add(new FavoriteItem
             {
                 Content = "长河饭庄", FavoriteGroupName = "公司", Address = "长河路1号", PhoneNumber = "010-62345678", Longitude = 1137797305, Latitude = 384461580,
-            });
-            new HistoryComponent(map, text).Add(new HistoryItem
-            {
-                Name = "第一医院", Address = "青松大街8号", Longitude = 1138063488, Latitude = 384498007, HistoryTime = DateTime.Now,
             });
 
             var server = new Server();
@@ -72,7 +67,6 @@ namespace ValdeVex.Tests
 
                 Assert.Contains("TextBlock \"公司\"", trees[1]);
                 Assert.Contains("Button \"长河饭庄\"", trees[1]);
-                Assert.Contains("TextBlock \"第一医院\"", trees[1]);
 
                 Assert.Contains("TextBlock \"朋友们\"", trees[2]);
                 Assert.Contains("Button \"长河饭庄总店\"", trees[2]);
@@ -85,6 +79,37 @@ namespace ValdeVex.Tests
                 Assert.Contains("FavoritePage", trees[4]);
                 Assert.DoesNotContain("长河饭庄总店", trees[4]);
                 Assert.DoesNotContain("朋友们", trees[4]);
+            }
+            finally
+            {
+                server.Stop();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void PlacesWhoseDetailsOpenedListedInHistoryNewestFirstOnceEachAfterARestart()
+        {
+            // From the name search's list: a place on the map, its bubble, its detail; back to the list.
+            Func<string, string[]> open = name => new[] { "tap-element " + name, "wait 2000", "tap 240 355", "wait 1000", "back", "wait 500", "back", "wait 500" };
+            string[] history = { "appbar 收藏夹", "wait 500", "select FavoritePivot 1", "tree" };
+            var server = new Server();
+            int port = server.Start(0);
+            string folder = Directory.CreateTempSubdirectory("valdevex-history").FullName;
+            try
+            {
+                string first = PhoneRun.Run(folder, port, new[] { "wait 500", "tap-element 接受", "wait 3000",
+                    "appbar 搜索", "wait 500", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 2000" }
+                    .Concat(open("长河饭庄")).Concat(open("长河银行ATM")).Concat(open("长河饭庄"))
+                    .Concat(new[] { "back", "wait 500", "back", "wait 500" }).Concat(history).ToArray());
+                string again = PhoneRun.Run(folder, port, new[] { "wait 1500" }.Concat(history).ToArray());
+
+                foreach (string tree in new[] { PhoneRun.Trees(first)[0], PhoneRun.Trees(again)[0] })
+                {
+                    string listed = tree.Substring(tree.IndexOf("TextBlock \"今天\""));
+                    Assert.Matches("(?s)TextBlock \"长河饭庄\".*TextBlock \"长河银行ATM\"", listed);
+                    Assert.Single(Regex.Matches(listed, "TextBlock \"长河饭庄\""));
+                }
             }
             finally
             {

@@ -6,7 +6,6 @@ using Elnodor.LBS;
 using Elnodor.LBS.Components;
 using Elnodor.LBS.FeedBack;
 using Elnodor.LBS.Favorites;
-using Elnodor.LBS.History;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Net;
 using Elnodor.WindowsPhone.Text;
@@ -17,7 +16,7 @@ namespace ValdeVex.Tests
 {
     /// <summary>
     /// The location library's components that keep the user's things in the isolated store:
-    /// favourites and their groups, history, feedback, tracks; each read back by a new component,
+    /// favourites and their groups, feedback, tracks; each read back by a new component,
     /// as after a restart.
     /// </summary>
     [Collection("IsolatedStore")]
@@ -73,21 +72,6 @@ namespace ValdeVex.Tests
 
             favorites.Delete(item);
             Assert.Empty(new FavoriteComponent(m_map, m_text).FavoriteItems);
-        }
-
-        [Fact]
-        public void HistoryKeepsOnePlacePerPointNewestFirst()
-        {
-            Reset(new HistoryDataContext(HistoryDataContext.s_connectString));
-            var history = new HistoryComponent(m_map, m_text);
-            var time = new DateTime(2012, 3, 4, 5, 6, 7);
-            history.Add(new HistoryItem { Name = "长河饭庄", Longitude = 1137797305, Latitude = 384461580, HistoryTime = time });
-            history.Add(new HistoryItem { Name = "第一医院", Longitude = 1138063488, Latitude = 384498007, HistoryTime = time.AddHours(1) });
-            // Back at the first place: its older entry is replaced.
-            history.Add(new HistoryItem { Name = "长河饭庄门口", Longitude = 1137797305, Latitude = 384461580, HistoryTime = time.AddHours(2) });
-
-            Assert.Equal(new[] { "长河饭庄门口", "第一医院" }, history.HistoryItems.Select(i => i.Name));
-            Assert.Equal(new[] { "长河饭庄门口", "第一医院" }, new HistoryComponent(m_map, m_text).HistoryItems.Select(i => i.Name));
         }
 
         [Fact]
