@@ -163,7 +163,9 @@ namespace LbsServer
                 {
                     Leg leg = route[i];
                     int[] first = leg.Points[0];
-                    int heading = Heading(first, leg.Points[1]);
+                    // The heading of the leg's longest step (a first step may only join the road).
+                    int along = Enumerable.Range(1, leg.Points.Count - 1).OrderByDescending(k => CityData.Meters(leg.Points[k - 1], leg.Points[k])).First();
+                    int heading = Heading(leg.Points[along - 1], leg.Points[along]);
                     if (leg.Line == null)
                     {
                         // Walk: guide, length, time, ends, steps to the point before the end, road.

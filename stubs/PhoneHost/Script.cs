@@ -3,11 +3,13 @@
 //   tap X Y | hold X Y | drag X1 Y1 X2 Y2 | pinch X Y FROM TO   touches on the screen (pinch: two
 //       fingers level about X,Y, their distance going FROM to TO)
 //   tap-element NAME | type NAME TEXT | key NAME KEY            the page's elements by x:Name or text
+//       (tap-element's NAME is the rest of its line)
 //   select NAME INDEX                                           a list's, picker's or pivot's item
 //   hold-element NAME [MENU-ITEM]                               a hold; the item of the menu it opens
 //   appbar TEXT                                                 app bar button or menu item
 //   back | answer OK|Cancel                                     back key; the next message box's answer
-//   gps LATITUDE LONGITUDE [ACCURACY] | compass DEGREES         the device's fixes and headings
+//   gps LATITUDE LONGITUDE [ACCURACY] | compass DEGREES         the device's fixes (ACCURACY in metres,
+//       horizontal and vertical, 10 when not given) and headings
 //   wait MILLISECONDS | screenshot FILE.png | tree              wait; the screen; the page's elements
 //   navigate PAGE          the app's NavigationServiceEx.NavigatedToPAGE from the page shown, for a
 //       page that nothing in the app opens
@@ -105,7 +107,7 @@ namespace PhoneHost
                     return Touches(new[] { centre - new Vector2(from, 0), centre + new Vector2(from, 0) },
                         new[] { centre - new Vector2(to, 0), centre + new Vector2(to, 0) }, MoveFrames, RestFrames);
                 case "tap-element":
-                    Element(w[1]).PerformTap();
+                    Element(line.Substring(w[0].Length).Trim()).PerformTap();
                     break;
                 case "type":
                     var box = (TextBox)Element(w[1]);
@@ -152,9 +154,11 @@ namespace PhoneHost
                     }
                     break;
                 case "gps":
+                    float accuracy = w.Length > 3 ? Number(w[3]) : 10;
                     GeoCoordinateWatcher.FeedPosition(new GeoCoordinate(Number(w[1]), Number(w[2]))
                     {
-                        HorizontalAccuracy = w.Length > 3 ? Number(w[3]) : 10,
+                        HorizontalAccuracy = accuracy,
+                        VerticalAccuracy = accuracy,
                     });
                     break;
                 case "compass":

@@ -32,7 +32,8 @@ namespace ValdeVex.Tests
         public void BusLineByNameListsTheLineThenItsStationsAndShowsItOnTheMap()
         {
             string[] trees = PhoneRun.Trees(PhoneRun.Accepted("appbar 查公交", "wait 500", "type BusSearchInfoTextBox 1路", "key BusSearchInfoTextBox Enter",
-                "wait 2000", "tree", "tap-element 1路", "wait 1000", "tree", "appbar 切换显示", "wait 1000", "tree"));
+                "wait 2000", "tree", "tap-element 1路", "wait 1000", "tree", "appbar 切换显示", "wait 1000", "tree", "appbar 切换显示", "wait 500",
+                "tap-element name = 东门,  id = 506, location = {X:1138146671 Y:384456613}", "wait 1000", "tree"));
 
             Assert.Contains("VehicleResultListPage", trees[0]);
             Assert.Contains("TextBlock \"首末车时间: 06:00-22:00  车隔: 8分  共6站\"", trees[0]);
@@ -44,6 +45,8 @@ namespace ValdeVex.Tests
             Assert.Equal(at.OrderBy(i => i), at);
             Assert.Contains("Grid #PublicTransportDetailGrid (collapsed)", trees[2]);
             Assert.DoesNotContain("TextBlock #ViewTextBlock (collapsed)", trees[2]);
+            // A station tapped: the map again, with its bubble.
+            Assert.Contains("Grid #PublicTransportDetailGrid (collapsed)", trees[3]);
         }
 
         [Fact]

@@ -200,18 +200,19 @@ namespace ValdeVex.Tests
         [Fact]
         public void MyLocationAfterConsentThenGpsButtonModesTurnTheMapWithTheCompass()
         {
-            string[] shots = Enumerable.Range(0, 4).Select(i => Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png")).ToArray();
+            string[] shots = Enumerable.Range(0, 5).Select(i => Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png")).ToArray();
             try
             {
                 string output = PhoneRun.Accepted(
-                    "screenshot " + shots[0], "answer OK", "tap 40 550", "wait 500", "gps 41.7145 123.4680 30", "wait 1500", "screenshot " + shots[1],
+                    "screenshot " + shots[0], "answer OK", "tap 40 550", "wait 500", "gps 41.7145 123.4680 300", "wait 1500", "screenshot " + shots[1],
+                    "gps 41.7150 123.4680 1000", "wait 1500", "screenshot " + shots[4],
                     "compass 90", "wait 1500", "screenshot " + shots[2], "tap 40 550", "wait 1500", "screenshot " + shots[3]);
                 List<Color>[] screens = shots.Select(StartTests.ReadPng).ToArray();
 
                 Assert.Contains("phone: MessageBox [是否允许悠悠地图获取并使用您的位置？]", output);
-                // The fix's accuracy circle covers the map about the position.
-                Assert.Equal(screens[0][0], screens[0][180 * 480 + 240]);
-                Assert.NotEqual(screens[1][0], screens[1][180 * 480 + 240]);
+                // The fix's accuracy circle, its shade as wide as the accuracy: 1000 m against 300 m.
+                Assert.Equal(0, ShadeWidth(screens[0]));
+                Assert.InRange((double)ShadeWidth(screens[4]) / ShadeWidth(screens[1]), 3, 4);
                 // Heading up: the compass turns the east-west highway upright; north up: level again.
                 Assert.True(HighwayIsLevel(screens[1]));
                 Assert.False(HighwayIsLevel(screens[2]));
@@ -224,6 +225,15 @@ namespace ValdeVex.Tests
                     File.Delete(shot);
                 }
             }
+        }
+
+        /// <summary>
+        /// How far apart across the screen the accuracy circle's grey shade over the map's ground lies.
+        /// </summary>
+        private static int ShadeWidth(List<Color> screen)
+        {
+            var shaded = Enumerable.Range(0, screen.Count).Where(i => screen[i].R > 200 && screen[i].R < 230 && Math.Abs(screen[i].R - screen[i].B) < 10).ToList();
+            return shaded.Count == 0 ? 0 : shaded.Max(i => i % 480) - shaded.Min(i => i % 480);
         }
 
         /// <summary>
