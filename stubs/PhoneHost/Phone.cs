@@ -1,11 +1,12 @@
 // Stand-in for the phone, for this project's start: a MonoGame window of the phone's 480x800
 // screen. It starts the app as the phone does (App and its lifetime objects, Launching, the start
-// page its manifest names), then each frame (30 a second, the phone's rate) runs the script's next step, the
-// Dispatcher's queued work and timers and the GameTimers, and shows what they drew; when nothing
-// was drawn the screen keeps the last frame. The back key on the first page, or the script's end,
-// closes the app as the phone does (Closing). Touches go to XNA's TouchPanel as the phone's touch
-// screen feeds it: MonoGame's DesktopGL platform passes no touch events of its own (it drops
-// SDL's finger events), so they are handed to TouchPanel's own event entry.
+// page its manifest names, or a caller's page given), then each frame (30 a second, the phone's
+// rate) runs the script's next step, the Dispatcher's queued work and timers and the GameTimers,
+// and shows what they drew; when nothing was drawn the screen keeps the last frame. The back key
+// on the first page, or the script's end, closes the app as the phone does (Closing). Touches go
+// to XNA's TouchPanel as the phone's touch screen feeds it: MonoGame's DesktopGL platform passes
+// no touch events of its own (it drops SDL's finger events), so they are handed to TouchPanel's
+// own event entry.
 using System;
 using System.IO;
 using System.Linq;
@@ -31,12 +32,18 @@ namespace PhoneHost
         private readonly GraphicsDeviceManager m_graphics;
         private readonly Script m_script;
         private readonly Color[] m_screen = new Color[Width * Height];
+        private readonly Uri m_startPage;
         private App m_app;
         private bool m_drawn;
         private bool m_closed;
 
-        public Phone(string[] script)
+        /// <summary>
+        /// The phone with the app; a caller's page (startPage, of any loaded assembly) is shown
+        /// instead of the start page the manifest names.
+        /// </summary>
+        public Phone(string[] script, Uri startPage = null)
         {
+            m_startPage = startPage;
             m_graphics = new GraphicsDeviceManager(this)
             {
                 PreferredBackBufferWidth = Width,
@@ -84,7 +91,7 @@ namespace PhoneHost
                 }
             }
             XElement task = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "WMAppManifest.xml")).Descendants("DefaultTask").First();
-            m_app.RootFrame.Navigate(new Uri("/" + task.Attribute("NavigationPage").Value, UriKind.Relative));
+            m_app.RootFrame.Navigate(m_startPage ?? new Uri("/" + task.Attribute("NavigationPage").Value, UriKind.Relative));
         }
 
         protected override void Update(GameTime gameTime)
