@@ -24,7 +24,7 @@ namespace ValdeVex.Tests
         /// <summary>
         /// Plays fingers on a GestureComponent, one frame at a time.
         /// </summary>
-        private class Fingers
+        internal class Fingers
         {
             public readonly GestureComponent Gestures = new GestureComponent();
             private TimeSpan m_time;
@@ -66,7 +66,7 @@ namespace ValdeVex.Tests
             }
         }
 
-        private class Recorder : GestureBase
+        internal class Recorder : GestureBase
         {
             public readonly List<EventArgs> Gestures = new List<EventArgs>();
 
@@ -82,7 +82,7 @@ namespace ValdeVex.Tests
             }
         }
 
-        private class RecorderComponent : IGesturable
+        internal class RecorderComponent : IGesturable
         {
             public readonly Recorder Recorder = new Recorder();
 

@@ -91,7 +91,7 @@ namespace Elnodor.LBS.Components.GPS
             }
         }
 
-        protected TraceCompassMode GPSInvalidTraceCompassMode;
+        protected TraceCompassMode GPSInvalidTraceCompassMode = TraceCompassMode.North;
 
         protected Screen Screen { get; private set; }
 
