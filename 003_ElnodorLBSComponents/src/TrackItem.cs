@@ -180,7 +180,7 @@ namespace Elnodor.LBS.Components
             var newPath = Path.Combine(directory, m_trackId.ToFileName());
             if (file.FileExists(oldPath) && !file.FileExists(newPath))
             {
-                file.CopyFile(oldPath, newPath);
+                file.MoveFile(oldPath, newPath);
             }
         }
 

@@ -114,7 +114,7 @@ namespace ValdeVex.Tests
         }
 
         [Fact]
-        public void RecordedTrackIsWrittenAndReadBack()
+        public void RecordedTrackKeepsTheFixesBetweenBeginAndEndAndIsRenamedAndDeleted()
         {
             const string DIR = "TrackTests";
             using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
@@ -123,22 +123,34 @@ namespace ValdeVex.Tests
                 {
                     store.DeleteFile(DIR + "/" + name);
                 }
-            }
-            var track = new TrackComponent(m_map, DIR);
-            var start = new DateTime(2012, 5, 6, 7, 8, 9);
-            track.Begin(start);
-            // Distances from the start as the GPS reports them; the first reading counts nothing.
-            track.Add(1137797305, 384461580, 120);
-            track.Add(1137858305, 384459925, 185);
-            track.Add(1137891578, 384453301, 250);
-            track.End();
+                var track = new TrackComponent(m_map, DIR);
+                var start = new DateTime(2012, 5, 6, 7, 8, 9);
+                // Distances from the start as the GPS reports them, fed before, while and after
+                // recording: each point keeps the way from the reading before it.
+                track.Add(1137736305, 384461580, 55);
+                track.Begin(start);
+                track.Add(1137797305, 384461580, 120);
+                track.Add(1137858305, 384459925, 185);
+                track.Add(1137891578, 384453301, 250);
+                track.End();
+                track.Add(1137950000, 384453301, 320);
 
-            var again = new TrackComponent(m_map, DIR);
-            TrackItem saved = again.TrackItemCollection.Single();
-            Assert.Equal(start, saved.DateTime);
-            Assert.Equal(130, saved.Distance);
-            again.Delete(saved);
-            Assert.Empty(new TrackComponent(m_map, DIR).TrackItemCollection);
+                // Three points and 195 m, in the file's name as the list reads it back.
+                Assert.Equal(new[] { "足迹." + start.Ticks + ".195.3.navtrack" }, store.GetFileNames(DIR + "/*"));
+                var again = new TrackComponent(m_map, DIR);
+                TrackItem saved = again.TrackItemCollection.Single();
+                Assert.Equal(start, saved.DateTime);
+                Assert.Equal(195, saved.Distance);
+
+                // Shown on the map and renamed: after a restart it is listed once, under its year.
+                again.DrawTrackItem(saved);
+                again.EditTrackItemName(saved, "晨跑");
+                TrackInCategory year = new TrackByCategory(new TrackComponent(m_map, DIR)).Single();
+                Assert.Equal("2012", year.Key);
+                Assert.Equal("晨跑", year.Single().Name);
+                again.Delete(saved);
+                Assert.Empty(new TrackComponent(m_map, DIR).TrackItemCollection);
+            }
         }
     }
 }
