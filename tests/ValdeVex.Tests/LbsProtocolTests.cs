@@ -10,7 +10,7 @@ namespace ValdeVex.Tests
 {
     /// <summary>
     /// The location library's protocols where no component takes the path (around search's
-    /// paging, the result codes for nothing found), against LbsServer started in-process on a free
+    /// paging, the bus line by number, the result codes for nothing found), against LbsServer started in-process on a free
     /// port; the other protocols' jobs are tested through their components (MapComponentTests,
     /// LocalComponentTests).
     /// </summary>
@@ -81,13 +81,28 @@ namespace ValdeVex.Tests
 
         #endregion
 
+        #region Bus line by number
+
+        [Fact]
+        public void BusLineByNumberGivesTheLineOfThatNumberWithItsStationCount()
+        {
+            var found = Call<BusLineByNumberProtocol.Args, BusLineByNumberProtocol.Result>(cb => new BusLineByNumberProtocol(HOST, m_port).AsyncRequest(
+                new BusLineByNumberProtocol.Args { CityCode = CITY, LineName = "1", PageStart = 1, PageCount = 10 }, cb));
+
+            BusLineInfo line = found.Content.Single();
+            Assert.Equal(new object[] { "1路", m_data.Lines.Single(l => l.Name == "1路").Stations.Length, 1 },
+                new object[] { line.Name, (int)line.StationCount, found.Content.TotalCount });
+        }
+
+        #endregion
+
         #region No result
 
         [Fact]
         public void ServerResultCodesForNothingFoundGiveNoContent()
         {
             // POI message 1 (no such name in the city); walk-or-bus result code 1 (no line reaches
-            // a point 60 km away); no bus line of the name.
+            // a point 60 km away); no bus line of the name or the number.
             var poi = SearchPoi(SearchPoiCondition.GenerateCondition(POISearchType.名称搜索, CITY, "不存在", 1, 32));
             int[] start = m_data.Pois.First(p => p.Name == "长河饭庄").Pt;
             var busArgs = new WalkOrBusRouteProtocol.Args
@@ -98,12 +113,16 @@ namespace ValdeVex.Tests
             var bus = Call<WalkOrBusRouteProtocol.Args, WalkOrBusRouteProtocol.Result>(cb => new WalkOrBusRouteProtocol(HOST, m_port).AsyncRequest(busArgs, cb));
             var line = Call<BusLineByFuzzyNameProtocol.Args, BusLineByFuzzyNameProtocol.Result>(cb => new BusLineByFuzzyNameProtocol(HOST, m_port).AsyncRequest(
                 new BusLineByFuzzyNameProtocol.Args { CityCode = CITY, LineName = "99路", PageStart = 1, PageCount = 10 }, cb));
+            var number = Call<BusLineByNumberProtocol.Args, BusLineByNumberProtocol.Result>(cb => new BusLineByNumberProtocol(HOST, m_port).AsyncRequest(
+                new BusLineByNumberProtocol.Args { CityCode = CITY, LineName = "99", PageStart = 1, PageCount = 10 }, cb));
 
             Assert.Equal(ProtocolResultType.NoResult, poi.ResultType);
             Assert.Null(poi.Content);
             Assert.Equal(ProtocolResultType.NoResult, bus.ResultType);
             Assert.Null(bus.Content);
             Assert.Null(line.Content);
+            Assert.Equal(ProtocolResultType.NoResult, number.ResultType);
+            Assert.Null(number.Content);
         }
 
         #endregion
