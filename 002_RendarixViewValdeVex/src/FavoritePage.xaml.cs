@@ -592,8 +592,10 @@ namespace Rendarix.View.ValdeVex
             {
                 addGroupButton.Focus();
             }
-            // Stepping needs at least two places: with 1 item it is off, with 2 or more it is on.
-            this.m_mapPanel.BackForwardComponent.Enabled = this.m_viewModel.Favorite.FavoriteItems.Count > 1;
+            // Stepping needs at least two places of the pivot's list (history on pivot 1, else the
+            // favourites): with 1 item it is off, with 2 or more it is on.
+            this.m_mapPanel.BackForwardComponent.Enabled = (this.FavoritePivot.SelectedIndex == 1
+                ? this.m_mapPanel.HistoryComponent.HistoryItems.Count : this.m_viewModel.Favorite.FavoriteItems.Count) > 1;
             this.m_mapPanel.FavoriteComponent.ShowAll();
             this.m_mapPanel.XNAPageFramework.Run();
         }

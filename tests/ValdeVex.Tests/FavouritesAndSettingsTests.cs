@@ -88,7 +88,7 @@ namespace ValdeVex.Tests
         }
 
         [Fact]
-        public void PlacesWhoseDetailsOpenedListedInHistoryNewestFirstOnceEachAfterARestart()
+        public void PlacesWhoseDetailsOpenedListedInHistoryNewestFirstOnceEachAfterARestartAndSteppedOnTheMap()
         {
             // From the name search's list: a place on the map, its bubble, its detail; back to the list.
             Func<string, string[]> open = name => new[] { "tap-element " + name, "wait 2000", "tap 240 355", "wait 1000", "back", "wait 500", "back", "wait 500" };
@@ -102,7 +102,10 @@ namespace ValdeVex.Tests
                     "appbar 搜索", "wait 500", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 2000" }
                     .Concat(open("长河饭庄")).Concat(open("长河银行ATM")).Concat(open("长河饭庄"))
                     .Concat(new[] { "back", "wait 500", "back", "wait 500" }).Concat(history).ToArray());
-                string again = PhoneRun.Run(folder, port, new[] { "wait 1500" }.Concat(history).ToArray());
+                // After a restart, the list and then, on the map, the back and forward buttons.
+                string[] shots = { Path.Combine(folder, "back.png"), Path.Combine(folder, "forward.png") };
+                string again = PhoneRun.Run(folder, port, new[] { "wait 1500" }.Concat(history).Concat(new[] { "appbar 切换显示", "wait 1500",
+                    "tap 30 680", "wait 1500", "screenshot " + shots[0], "tap 120 680", "wait 1500", "screenshot " + shots[1] }).ToArray());
 
                 foreach (string tree in new[] { PhoneRun.Trees(first)[0], PhoneRun.Trees(again)[0] })
                 {
@@ -110,6 +113,10 @@ namespace ValdeVex.Tests
                     Assert.Matches("(?s)TextBlock \"长河饭庄\".*TextBlock \"长河银行ATM\"", listed);
                     Assert.Single(Regex.Matches(listed, "TextBlock \"长河饭庄\""));
                 }
+                // Each step shows a place's bubble, the second at the other place.
+                List<Color>[] steps = shots.Select(StartTests.ReadPng).ToArray();
+                Assert.All(steps, screen => Assert.Contains(new Color(27, 161, 226), screen));
+                Assert.NotEqual(steps[0], steps[1]);
             }
             finally
             {
