@@ -61,7 +61,7 @@ namespace Rendarix.View.ValdeVex
         /// <summary>
         /// The item the last index read built; each read builds a new one.
         /// </summary>
-        private BusRouteInfoForUI m_current = new BusRouteInfoForUI();
+        private BusRouteInfoForUI m_current;
 
         private void SetDetail()
         {

@@ -1,12 +1,11 @@
 // Stand-in for the phone, for this project's start: a MonoGame window of the phone's 480x800
 // screen. It starts the app as the phone does (App and its lifetime objects, Launching, the start
-// page its manifest names, or a caller's page given), then each frame (30 a second, the phone's
-// rate) runs the script's next step, the Dispatcher's queued work and timers and the GameTimers,
-// and shows what they drew; when nothing was drawn the screen keeps the last frame. The back key
-// on the first page, or the script's end, closes the app as the phone does (Closing). Touches go
-// to XNA's TouchPanel as the phone's touch screen feeds it: MonoGame's DesktopGL platform passes
-// no touch events of its own (it drops SDL's finger events), so they are handed to TouchPanel's
-// own event entry.
+// page its manifest names, or a caller's page given), then each frame (30 a second, the phone's rate) runs the script's next step, the
+// Dispatcher's queued work and timers and the GameTimers, and shows what they drew; when nothing
+// was drawn the screen keeps the last frame. The back key on the first page, or the script's end,
+// closes the app as the phone does (Closing). Touches go to XNA's TouchPanel as the phone's touch
+// screen feeds it: MonoGame's DesktopGL platform passes no touch events of its own (it drops
+// SDL's finger events), so they are handed to TouchPanel's own event entry.
 using System;
 using System.IO;
 using System.Linq;

@@ -36,10 +36,7 @@ namespace ValdeVex.Tests
                 Content = "长河饭庄", FavoriteGroupName = "公司", Address = "长河路1号", PhoneNumber = "010-62345678", Longitude = 1137797305, Latitude = 384461580,
             });
 
-            var server = new Server();
-            int port = server.Start(0);
-            string folder = Directory.CreateTempSubdirectory("valdevex-favourites").FullName;
-            try
+            PhoneRun.WithStore(new Server(), (folder, port) =>
             {
                 PhoneRun.Run(folder, port, "wait 500", "tap-element 接受", "wait 1000");
                 string appFiles = Directory.GetDirectories(folder, "AppFiles", SearchOption.AllDirectories).Single();
@@ -79,12 +76,7 @@ namespace ValdeVex.Tests
                 Assert.Contains("FavoritePage", trees[4]);
                 Assert.DoesNotContain("长河饭庄总店", trees[4]);
                 Assert.DoesNotContain("朋友们", trees[4]);
-            }
-            finally
-            {
-                server.Stop();
-                Directory.Delete(folder, true);
-            }
+            });
         }
 
         [Fact]
@@ -93,10 +85,7 @@ namespace ValdeVex.Tests
             // From the name search's list: a place on the map, its bubble, its detail; back to the list.
             Func<string, string[]> open = name => new[] { "tap-element " + name, "wait 2000", "tap 240 355", "wait 1000", "back", "wait 500", "back", "wait 500" };
             string[] history = { "appbar 收藏夹", "wait 500", "select FavoritePivot 1", "tree" };
-            var server = new Server();
-            int port = server.Start(0);
-            string folder = Directory.CreateTempSubdirectory("valdevex-history").FullName;
-            try
+            PhoneRun.WithStore(new Server(), (folder, port) =>
             {
                 string first = PhoneRun.Run(folder, port, new[] { "wait 500", "tap-element 接受", "wait 3000",
                     "appbar 搜索", "wait 500", "type SearchInfoTextBox 长河", "key SearchInfoTextBox Enter", "wait 2000" }
@@ -117,12 +106,7 @@ namespace ValdeVex.Tests
                 List<Color>[] steps = shots.Select(StartTests.ReadPng).ToArray();
                 Assert.All(steps, screen => Assert.Contains(new Color(27, 161, 226), screen));
                 Assert.NotEqual(steps[0], steps[1]);
-            }
-            finally
-            {
-                server.Stop();
-                Directory.Delete(folder, true);
-            }
+            });
         }
     }
 

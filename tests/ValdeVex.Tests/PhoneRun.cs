@@ -27,11 +27,22 @@ namespace ValdeVex.Tests
         /// </summary>
         public static string Fresh(Server server, params string[] script)
         {
+            string output = null;
+            WithStore(server, (folder, port) => output = Run(folder, port, script));
+            return output;
+        }
+
+        /// <summary>
+        /// The runs given a fresh store folder and the server's port (started on a free port; both
+        /// gone at the end), for starts that share one store.
+        /// </summary>
+        public static void WithStore(Server server, Action<string, int> runs)
+        {
             int port = server.Start(0);
             string folder = Directory.CreateTempSubdirectory("valdevex-phone").FullName;
             try
             {
-                return Run(folder, port, script);
+                runs(folder, port);
             }
             finally
             {

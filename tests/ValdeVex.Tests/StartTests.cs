@@ -21,10 +21,7 @@ namespace ValdeVex.Tests
         [Fact]
         public void FirstStartAcceptsTermsAndDrawsServerRoadsSecondStartSkipsTerms()
         {
-            var server = new Server();
-            int port = server.Start(0);
-            string folder = Directory.CreateTempSubdirectory("valdevex-start").FullName;
-            try
+            PhoneRun.WithStore(new Server(), (folder, port) =>
             {
                 string shot = Path.Combine(folder, "map.png");
                 string first = PhoneRun.Run(folder, port, "wait 500", "tree", "tap-element 接受", "wait 4000", "tree", "screenshot " + shot);
@@ -40,12 +37,7 @@ namespace ValdeVex.Tests
                 string second = PhoneRun.Run(folder, port, "wait 1000", "tree");
                 Assert.Contains("Popup #AcceptPopup (closed)", second);
                 Assert.Contains("ApplicationBar [搜索]", second);
-            }
-            finally
-            {
-                server.Stop();
-                Directory.Delete(folder, true);
-            }
+            });
         }
 
         /// <summary>
