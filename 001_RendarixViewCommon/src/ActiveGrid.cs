@@ -551,7 +551,7 @@ namespace Rendarix.View.Common
                                 break;
                         }
 
-                        (this.Projection as PlaneProjection).LocalOffsetX = this.Offset;
+                        (this.Projection as PlaneProjection).LocalOffsetY = this.Offset;
                         this.m_from = this.m_location.Y - this.Margin.Top;
                         this.m_to = this.m_location.Y + this.Offset - this.Margin.Top;
                         if (this.m_from > this.m_to)
@@ -858,6 +858,11 @@ namespace Rendarix.View.Common
         private void OnFlick(object sender, FlickGestureEventArgs e)
         {
             if (!this.m_updateSuccess)
+            {
+                return;
+            }
+
+            if (this.m_from == this.m_to)
             {
                 return;
             }
