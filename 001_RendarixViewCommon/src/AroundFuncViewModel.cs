@@ -69,6 +69,11 @@ namespace Rendarix.View.Common
                         POICollection tmpPoics = result.Content;
                         Deployment.Current.Dispatcher.BeginInvoke(() =>
                         {
+                            if (Poies == null || UIPoies == null)
+                            {
+                                return;
+                            }
+
                             lock (m_modelLocker)
                             {
                                 // The centre POI is left out of both collections so it is not
