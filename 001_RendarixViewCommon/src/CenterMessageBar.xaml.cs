@@ -38,6 +38,9 @@ namespace Rendarix.View.Common
 
         private void OpenedAnimation(AnimationType type)
         {
+            if (m_autoCloseTimer != null)
+                m_autoCloseTimer.Dispose();
+            m_timer = 0;
             m_autoCloseTimer = new Timer(new TimerCallback(OnClosingPopup));
             // The first tick runs at once, then one runs every 1000 ms. With AutoCloseTime 2,
             // ticks land at 0 s (count 1) and 1 s (count 2), so the bar closes after about one
