@@ -131,6 +131,10 @@ namespace Rendarix.View.Common
                         {
                             lock (this.m_modelLocker)
                             {
+                                if (this.UIPoies == null)
+                                {
+                                    return;
+                                }
                                 foreach (POI poi in testCollection.SearchPoies)
                                 {
                                     this.Poies.Add(poi);
