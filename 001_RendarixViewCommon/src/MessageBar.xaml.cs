@@ -91,6 +91,9 @@ namespace Rendarix.View.Common
             sb.Children.Add(daukf);
             sb.Begin();
 
+            if (m_autoCloseTimer != null)
+                m_autoCloseTimer.Dispose();
+            m_timer = 0;
             // Due time 0 makes the first tick fire at once. With AutoCloseTime 2, ticks at 0 s and
             // 1 s bring the count to 2, so closing starts about 1 second after opening.
             m_autoCloseTimer = new Timer(OnClosingPopup);

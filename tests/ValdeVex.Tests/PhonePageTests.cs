@@ -44,6 +44,16 @@ namespace ValdeVex.Tests
             ((Border)bar.FindName("MessageBorder")).PerformTap();
             PumpUntil(() => !bar.IsOpen);
             Assert.Equal(Visibility.Collapsed, bar.Visibility);
+
+            // A second message while the first is up is shown its own time (two ticks a second
+            // apart): the first's timer doesn't close it at once.
+            var twice = new MessageBar { AutoCloseTime = 2 };
+            twice.ShowMessage("网络连接失败");
+            Thread.Sleep(300);
+            var shown = Stopwatch.StartNew();
+            twice.ShowMessage("请稍后再试");
+            PumpUntil(() => !twice.IsOpen);
+            Assert.InRange(shown.ElapsedMilliseconds, 900, 5000);
         }
     }
 }
