@@ -103,6 +103,10 @@ namespace Rendarix.View.Common
                         {
                             lock (m_modelLocker)
                             {
+                                if (m_Poies == null)
+                                {
+                                    return;
+                                }
                                 #region 查询数据
                                 // The condition carries the request's own coordinates. Directions
                                 // are taken from where the search was made, not from the current
