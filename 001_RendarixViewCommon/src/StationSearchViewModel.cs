@@ -135,6 +135,10 @@ namespace Rendarix.View.Common
                                 {
                                     lock (this.m_modelLocker)
                                     {
+                                        if (this.BusStationInfos == null)
+                                        {
+                                            return;
+                                        }
                                         foreach (BusLineInfo.Station item in stations)
                                         {
                                             this.BusStationInfos.Add(item);
