@@ -395,6 +395,10 @@ namespace Rendarix.View.Common
                                         {
                                             // BusLineInfos and the visibilities are bound to the
                                             // UI, so they change only inside this dispatcher call.
+                                            if (this.BusLineInfos == null)
+                                            {
+                                                return;
+                                            }
                                             ProcessVisibility = Visibility.Collapsed;
 
                                             // More results remain while TotalCount exceeds the
@@ -483,17 +487,18 @@ namespace Rendarix.View.Common
         #endregion
 
         /// <summary>
-        /// Resets request state after a failed reply. For a failed continue, it removes the last 32
-        /// entries of m_tempInfo and steps m_curPage back, so the more button asks for the same
-        /// page again. For a first page, only m_requesting is cleared.
+        /// Resets request state after a failed reply. For a failed continue, it removes the failed
+        /// page's entries from m_tempInfo and steps m_curPage back, so the more button asks for the
+        /// same page again. For a first page, only m_requesting is cleared.
         /// </summary>
         private void FailProcessCore()
         {
             if (this.BusLineInfos != null && this.m_isContinue)
             {
-                // With a Count of 64, this sets m_lineIndex to 32 and removes entries 32 to 63.
-                this.m_lineIndex = m_tempInfo.Count - PER_PAGE_COUNT;
-                m_tempInfo.RemoveRange(this.m_lineIndex, PER_PAGE_COUNT);
+                // A failed page 2 sets m_lineIndex to 32 and removes the entries from 32 on, none
+                // if its brief reply never came.
+                this.m_lineIndex = (this.m_curPage - 1) * PER_PAGE_COUNT;
+                m_tempInfo.RemoveRange(this.m_lineIndex, m_tempInfo.Count - this.m_lineIndex);
                 this.m_isContinue = false;
                 this.m_curPage--;
                 // Visibility is bound to the UI, so it is changed through the dispatcher; the

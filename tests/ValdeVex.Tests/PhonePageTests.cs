@@ -1,8 +1,15 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using Elnodor.LBS;
+using Elnodor.LBS.View;
+using Elnodor.WindowsPhone;
+using Elnodor.WindowsPhone.Component;
+using Elnodor.WindowsPhone.Text;
+using LbsServer;
 using Rendarix.View.Common;
 using Xunit;
 
@@ -54,6 +61,48 @@ namespace ValdeVex.Tests
             twice.ShowMessage("请稍后再试");
             PumpUntil(() => !twice.IsOpen);
             Assert.InRange(shown.ElapsedMilliseconds, 900, 5000);
+        }
+
+        [Fact]
+        public void BusLinesPagedByMoreKeepEveryPageAfterOneFailed()
+        {
+            // 40 lines named 夜班, more than a page (32) holds, on a server of the test's own that
+            // is down for one 更多 and up again on its port.
+            Func<Server> nightLines = () =>
+            {
+                var server = new Server();
+                Line model = server.Data.Lines[0];
+                server.Data.Lines = server.Data.Lines.Concat(Enumerable.Range(1, 40).Select(i => new Line
+                {
+                    Id = 4000 + i, Name = "夜班" + i + "路", Mode = model.Mode, Type = model.Type, Start = model.Start,
+                    End = model.End, Interval = model.Interval, Price = model.Price, Stations = model.Stations,
+                })).ToArray();
+                return server;
+            };
+            Server down = nightLines();
+            ushort port = (ushort)down.Start(0);
+            var camerist = new RouteCamerist(new Map(new Screen()));
+            var lines = new VehicleSearchViewModel(new BusComponentEx(camerist, "127.0.0.1", port, new TextBlockTextGenerator(), new BannerComponent(camerist)));
+            int completed = 0, failed = 0;
+            lines.BeginRequest("110000", "夜班", () => completed++, (o, e) => failed++);
+            PumpUntil(() => completed == 1);
+            Assert.Equal(32, lines.BusLineInfos.Count);
+
+            down.Stop();
+            lines.ContinueRequest(() => completed++, (o, e) => failed++);
+            PumpUntil(() => failed == 1);
+            Server up = nightLines();
+            up.Start(port);
+            try
+            {
+                lines.ContinueRequest(() => completed++, (o, e) => failed++);
+                PumpUntil(() => completed == 2);
+                Assert.Equal(40, lines.BusLineInfos.Count);
+            }
+            finally
+            {
+                up.Stop();
+            }
         }
     }
 }
