@@ -91,9 +91,13 @@ namespace Rendarix.View.ValdeVex
             }
 
             NetSetting.DomainName = DomainNameTextBox.Text;
-            // ushort.Parse throws for non-numeric text or values outside 0 to 65535, for example
-            // "70000".
-            NetSetting.Port = ushort.Parse(PortTextBox.Text);
+            // Text that is not numeric or falls outside 0 to 65535, for example "70000", is
+            // ignored, and the current port is kept.
+            ushort port;
+            if (ushort.TryParse(PortTextBox.Text, out port))
+            {
+                NetSetting.Port = port;
+            }
 
             // IsChecked is a nullable bool, and .Value throws if the box is ever left
             // indeterminate.
