@@ -288,9 +288,10 @@ namespace Rendarix.View.ValdeVex
 				TraceCompassComponent.SetUFORadians(MathHelper.ToRadians(-c));
 
 				var geo = GPSComponent.Position.Location;
-				// The larger of the two accuracies sets the circle radius. If the result is NaN,
-				// 5000 is used instead, so the circle is drawn large rather than not at all.
-				var accuracy = (geo.HorizontalAccuracy > geo.VerticalAccuracy) ?
+				// The larger of the two accuracies sets the circle radius, the horizontal one alone
+				// when the vertical is NaN (a fix without altitude). If the result is NaN, 5000 is
+				// used instead, so the circle is drawn large rather than not at all.
+				var accuracy = (geo.HorizontalAccuracy > geo.VerticalAccuracy || double.IsNaN(geo.VerticalAccuracy)) ?
 					geo.HorizontalAccuracy : geo.VerticalAccuracy;
 				if (double.IsNaN(accuracy))
 				{
@@ -462,9 +463,9 @@ namespace Rendarix.View.ValdeVex
 					{
 						return;
 					}
-					// UI work is posted to the page dispatcher. MapPanelPage must be set by
-					// OnNavigatedTo before this runs.
-					MapPanelPage.Page.Dispatcher.BeginInvoke(() =>
+					// UI work is posted to the UI thread dispatcher, so no page needs to be
+					// attached when this runs.
+					Deployment.Current.Dispatcher.BeginInvoke(() =>
 					{
 						// The browser opens only if the user taps OK.
 						MessageBoxResult messageBoxResult = MessageBox.Show(content, title, MessageBoxButton.OKCancel);
@@ -482,15 +483,15 @@ namespace Rendarix.View.ValdeVex
 					{
 						return;
 					}
-					// Level 7 goes to the update page without asking, and ExitApp is set on the
-					// event args.
-					Dispatcher dispatcher = ((DependencyObject)MapPanelPage.Page).Dispatcher;
+					// Level 7 goes to the update page without asking, from the page shown then, and
+					// ExitApp is set on the event args.
+					Dispatcher dispatcher = Deployment.Current.Dispatcher;
 					Action method = () =>
 					{
 						NavigationParameter.UpdateTitle = title;
 						NavigationParameter.UpdateContent = content;
 						NavigationParameter.UpdateURL = e.Version.Target.URL;
-						NavigationServiceEx.NavigatedToUpdatePage(((Page)MapPanelPage.Page).NavigationService);
+						NavigationServiceEx.NavigatedToUpdatePage(((Page)((Frame)Application.Current.RootVisual).Content).NavigationService);
 					};
 					dispatcher.BeginInvoke(method);
 					e.ExitApp = true;
