@@ -68,9 +68,9 @@ namespace Rendarix.View.ValdeVex
         // 周边检索按钮单击响应函数
         private void OnAroundButtonClick(object sender, System.Windows.Input.GestureEventArgs e)
         {
-            // The coordinates come from NavigationParameter.POI, the POI the page was opened with,
+            // The coordinates come from m_viewModel.CurPOI, the POI this page shows,
             // passed as X = longitude and Y = latitude.
-            NavigationParameter.AroundSearchCoordinate = new Microsoft.Xna.Framework.Point(NavigationParameter.POI.PoiLong, NavigationParameter.POI.PoiLat);
+            NavigationParameter.AroundSearchCoordinate = new Microsoft.Xna.Framework.Point(m_viewModel.CurPOI.PoiLong, m_viewModel.CurPOI.PoiLat);
             NavigationServiceEx.NavigatedToClassSearchPage(NavigationService);
         }
 
@@ -95,7 +95,7 @@ namespace Rendarix.View.ValdeVex
             exactMatchComponent.AsyncExactSucessed += OnAsyncExactSucessed;
             exactMatchComponent.AsyncExactFailed += OnAsyncExactFailed;
             exactMatchComponent.AsyncExactCancelled += OnAsyncExactCancelled;
-            exactMatchComponent.ExactMatchPOI(NavigationParameter.POI);
+            exactMatchComponent.ExactMatchPOI(m_viewModel.CurPOI);
             GlobalProgressIndicator.Increment();
         }
         /// <summary>

@@ -119,8 +119,8 @@ namespace Rendarix.View.ValdeVex
         private void OnAroundButtonClick(object sender, System.Windows.Input.GestureEventArgs e)
         {
             // XNA Point holds integers, with X as longitude and Y as latitude. The coordinate
-            // comes from NavigationParameter.POI, not from CurPOI.
-            NavigationParameter.AroundSearchCoordinate = new Microsoft.Xna.Framework.Point(NavigationParameter.POI.PoiLong, NavigationParameter.POI.PoiLat);
+            // comes from CurPOI, the POI this page shows.
+            NavigationParameter.AroundSearchCoordinate = new Microsoft.Xna.Framework.Point(m_viewModel.CurPOI.PoiLong, m_viewModel.CurPOI.PoiLat);
             NavigationServiceEx.NavigatedToClassSearchPage(NavigationService);
         }
 
@@ -145,7 +145,7 @@ namespace Rendarix.View.ValdeVex
             exactComponent.AsyncExactCancelled += OnAsyncExactCancelled;
             // Each outcome handler below removes all three subscriptions, so tapping again after a
             // failure or cancel never leaves duplicate handlers attached.
-            exactComponent.ExactMatchPOI(NavigationParameter.POI);
+            exactComponent.ExactMatchPOI(m_viewModel.CurPOI);
             // Paired with exactly one Decrement in whichever of the success, failure or cancel
             // handlers runs.
             GlobalProgressIndicator.Increment();

@@ -133,6 +133,23 @@ namespace ValdeVex.Tests
         }
 
         [Fact]
+        public void MapLabelDetailAfterAnotherPlacesDetailStillMatchesItself()
+        {
+            // The department store's detail; around it, eating places, one's detail opened; back
+            // on the store's detail, 更多 matches the store.
+            string output = PhoneRun.Accepted("pinch 240 400 100 300", "wait 2000", "tap 262 411", "wait 2500", "tap 240 355", "wait 1000",
+                "tap-element 周边", "wait 500", "tap-element 美食", "wait 1500", "tap-element 长河饭庄", "wait 3000", "tap 240 355", "wait 1000",
+                "back", "wait 300", "back", "wait 300", "back", "wait 300", "back", "wait 300",
+                "tap-element MoreInfoButton", "wait 1500", "tree");
+            string tree = PhoneRun.Trees(output).Single();
+
+            Assert.Contains("POIDetailPage", tree);
+            Assert.Equal(1, Shown(tree, "长河百货大楼"));
+            Assert.Equal(1, Shown(tree, "长河路1号"));
+            Assert.Equal(0, Shown(tree, "长河饭庄"));
+        }
+
+        [Fact]
         public void LongPressBubbleOpensThePlacesDetailWhichSetsTheStart()
         {
             string output = PhoneRun.Accepted("hold 240 400", "wait 3000", "tap 240 340", "wait 1000", "tree",
