@@ -345,6 +345,11 @@ namespace Rendarix.View.ValdeVex
                     case ProtocolResultType.Success:
                         Dispatcher.BeginInvoke(()=>
                         {                            
+                            if (DividedRGRouteList == null || CarForUICollection == null)
+                            {
+                                failProcess(this, new RequestExceptionEventArgs(RequestExceptionMessage.Canceled, ProtocolResultType.Canceled));
+                                return;
+                            }
                             DividedRGRouteList.Add(result.Content);                        
                             
                             RGRouteInfoForUI item = new RGRouteInfoForUI();
@@ -462,10 +467,12 @@ namespace Rendarix.View.ValdeVex
         #region IDisposable Members
 
         /// <summary>
-        /// After this, BeginRequest and any later success callback find both lists null.
+        /// The request in flight is aborted. After this, BeginRequest finds both lists null, and a
+        /// success posted before the abort is reported as cancelled.
         /// </summary>
         public void Dispose()
         {
+            RGComponent.Abort();
             DividedRGRouteList = null;            
             CarForUICollection = null;
         }
