@@ -267,6 +267,7 @@ namespace Elnodor.LBS.View
 				Pressing = false;
 				BackwardPressing = false;
 				ForwardPressing = false;
+				m_host.m_drawer.NeedRedrawFlag = true;
 				RaiseChildrenReleased(e);
 			}
 			protected override void OnDoubleTap(object sender, DoubleTapEventArgs e)
@@ -341,6 +342,7 @@ namespace Elnodor.LBS.View
 				if (Contains(e.Position))
 				{
 					Pressing = true;
+					m_host.m_drawer.NeedRedrawFlag = true;
 					return;
 				}
 				RaiseChildrenPressed(e);

@@ -275,6 +275,7 @@ namespace Elnodor.LBS.Components.Control
                 // Each press restarts the repeat count and clears both states, so a pressed state
                 // from an earlier touch can't remain.
                 m_holdingCount = 0;
+                m_host.m_drawer.NeedRedrawFlag = true;
                 
                 ZoomInPressing = ZoomOutPressing = false;
 
@@ -299,6 +300,7 @@ namespace Elnodor.LBS.Components.Control
                 // Cleared on every release, even outside the buttons, so the drawer returns to the
                 // unpressed textures.
                 ZoomInPressing = ZoomOutPressing = false;
+                m_host.m_drawer.NeedRedrawFlag = true;
 
                 var origin = e.Position;
 
@@ -327,6 +329,7 @@ namespace Elnodor.LBS.Components.Control
                 // Counting happens only while the current press began on a button.
                 if (!ZoomInPressing && !ZoomOutPressing)
                  {
+                    base.OnHolding(sender, e);
                     return;
                 }
 
