@@ -280,7 +280,7 @@ namespace Elnodor.LBS.Components
                 this.m_host = host;
                 this.m_screen = m_host.m_map.Screen;
                 // Thinning depends on scale, so the kept points are rebuilt on zoom. Screen
-                // positions are only recalculated on ViewChanged.
+                // positions are recalculated on ViewChanged and whenever the kept points change.
                 m_host.m_map.Zoomed += (object o, EventArgs e) =>
                 {
                     UpdateCoordinate();
@@ -321,11 +321,12 @@ namespace Elnodor.LBS.Components
             /// </summary>
             internal void UpdateCoordinate()
             {
-                // With nothing to draw the kept-point list is emptied. Screen positions already
-                // computed stay until the next view change.
+                // With nothing to draw the kept-point list is emptied and screen positions are
+                // recomputed.
                 if (m_host.m_drawingTrackItem == null || m_host.m_drawingTrackItem.TrackPoints == null || m_host.m_drawingTrackItem.TrackPoints.Count == 0)
                 {
                     m_lstTrackPoint = new List<TrackPoint>();
+                    UpdateScreenPosition();
                     return;
                 }
                 m_lstTrackPoint.Clear();
@@ -345,6 +346,7 @@ namespace Elnodor.LBS.Components
                         m_lstTrackPoint.Add(a);
                     }
                 }
+                UpdateScreenPosition();
             }
 
             /// <summary>
