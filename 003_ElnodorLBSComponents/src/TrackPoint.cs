@@ -23,7 +23,7 @@ namespace Elnodor.LBS.Components
         /// </summary>
         public static float CalculateDistance(TrackPoint a, TrackPoint b)
         {
-            int x1 = a.Longitude - b.Longitude;
+            double x1 = (double)a.Longitude - b.Longitude;
             double y1 = (a.Latitude - b.Latitude) * 1.300952202260894;
             return (float)Math.Sqrt(x1 * x1 + y1 * y1);
         }

@@ -119,6 +119,11 @@ namespace ValdeVex.Tests
                 track.End();
                 track.Add(1137950000, 384453301, 320);
 
+                // The map thins the track by the way between its points, 61000 units for the
+                // first step east.
+                Assert.Equal(61000f, TrackPoint.CalculateDistance(new TrackPoint { Longitude = 1137797305, Latitude = 384461580 },
+                    new TrackPoint { Longitude = 1137736305, Latitude = 384461580 }));
+
                 // Three points and 195 m, in the file's name as the list reads it back.
                 Assert.Equal(new[] { "足迹." + start.Ticks + ".195.3.navtrack" }, store.GetFileNames(DIR + "/*"));
                 var again = new TrackComponent(m_map, DIR);

@@ -452,7 +452,7 @@ namespace Elnodor.LBS.Favorites
                 // and bottom ones.
                 Rectangle _range = new Rectangle((int)_left, (int)_bottom, (int)(_right - _left), (int)(_top - _bottom));
                 Point position16 = new Point((int)longitude16, (int)latitude16);
-                int minDistance = int.MaxValue;
+                long minDistance = long.MaxValue;
                 bool ret = false;
                 // This is cleared before the scan, so a miss leaves no current item and stepping
                 // restarts from the first favourite.
@@ -462,11 +462,11 @@ namespace Elnodor.LBS.Favorites
                     Point itemPosition16 = new Point(item.Longitude, item.Latitude);
                     if (_range.Contains(itemPosition16))
                     {
-                        int x16 = position16.X - item.Longitude;
-                        int y16 = position16.Y - item.Latitude;
+                        long x16 = position16.X - item.Longitude;
+                        long y16 = position16.Y - item.Latitude;
                         // This is the squared distance in geo units. It gives the same nearest
                         // item as the true distance, without a square root.
-                        int distance = x16 * x16 + y16 * y16;
+                        long distance = x16 * x16 + y16 * y16;
                         if (distance < minDistance)
                         {
                             this.m_item = item;

@@ -465,7 +465,7 @@ namespace Elnodor.LBS.History
                 Rectangle range = new Rectangle((int)minX, (int)minY, (int)(maxX - minX), (int)(maxY - minY));
 
                 Point clickPoint = new Point((int)x, (int)y);
-                int distance = int.MaxValue;
+                long distance = long.MaxValue;
                 bool exists = false;
                 // Cleared before the search, so a missed tap leaves no current item. Stepping then
                 // restarts at index 0.
@@ -475,11 +475,11 @@ namespace Elnodor.LBS.History
                     Point point = new Point(item.Longitude, item.Latitude);
                     if (range.Contains(point))
                     {
-                        int x3 = clickPoint.X - item.Longitude;
-                        int y3 = clickPoint.Y - item.Latitude;
+                        long x3 = clickPoint.X - item.Longitude;
+                        long y3 = clickPoint.Y - item.Latitude;
                         // Squared distance is enough for comparing. On a tie the first item found
                         // is kept.
-                        int d = x3 * x3 + y3 * y3;
+                        long d = x3 * x3 + y3 * y3;
                         if (d < distance)
                         {
                             m_item = item;
