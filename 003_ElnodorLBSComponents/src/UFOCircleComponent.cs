@@ -136,8 +136,8 @@ namespace Elnodor.LBS.Components
 			/// </summary>
 			private double m_zoomRatio;
 
-			private static readonly Vector3 s_circleColor = Color.FromNonPremultiplied(104, 158, 232, 32).ToVector3();
-			private static readonly Vector3 s_figureColor = Color.FromNonPremultiplied(0,0,121,96).ToVector3();
+			private static readonly Vector3 s_circleColor = new Color(104, 158, 232).ToVector3();
+			private static readonly Vector3 s_figureColor = new Color(0,0,121).ToVector3();
 			private static readonly float s_circleAlpha =Color.FromNonPremultiplied(104, 158, 232, 32).A/255f;
 			private static readonly float s_figureAlpha = Color.FromNonPremultiplied(0, 0, 121, 96).A / 255f;
 			public _AbstractDrawer(UFOCircleComponent host)
