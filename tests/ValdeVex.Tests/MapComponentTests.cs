@@ -363,6 +363,18 @@ namespace ValdeVex.Tests
                 page.Map.LocateAndZoom(at[0], at[1], 100);
                 page.Touch(page.ScreenOf(at[0], at[1]) - new Vector2(0, 30));
                 Assert.Equal(1, hits);
+
+                // My location there: the address of the nearest place around it (the hospital's,
+                // with the hotel's 481 m off), given once.
+                var addresses = new List<string>();
+                page.Exact.AsyncExactSucessed += (o, e) => addresses.Add(page.Exact.MatchPOI.PoiAddress);
+                Await(done =>
+                {
+                    page.Exact.AsyncExactSucessed += done;
+                    page.Exact.ExactMatchPOI(new POI { PoiName = "我的位置", PoiLong = at[0], PoiLat = at[1], PoiType = "36992", ID = "-1" });
+                });
+                Thread.Sleep(200);
+                Assert.Equal(new[] { hospital.Addr }, addresses);
             });
         }
 

@@ -163,6 +163,7 @@ namespace Elnodor.LBS.ExactMatch
                    MyLocationExactMatch(poi);
                    return;
                 }
+                POIExactMatch(poi);
             }
             else
             {
@@ -236,7 +237,7 @@ namespace Elnodor.LBS.ExactMatch
                         bool found = false;
                         for(int i =0; i < pois.Length; i ++)
                         {
-                            // Only results that carry an address are used.
+                            // The first result (the nearest) that carries an address is used.
                             if(!string.IsNullOrEmpty(pois[i].PoiAddress))
                             {
                                 MatchPOI = new POI {  PoiName = poi.PoiName,
@@ -247,6 +248,7 @@ namespace Elnodor.LBS.ExactMatch
                                                     };
                                 RaiseExactSucessed();
                                 found = true;
+                                break;
                             }
                         }
                         // If no nearby result has an address, the address comes from a city lookup
