@@ -64,7 +64,23 @@ namespace Elnodor.LBS
 				var rWebRequest = requestar.AsyncState as HttpWebRequest;
 				// AsyncState is the m_request passed as state below, so the cast yields the same
 				// request.
-				var stream = rWebRequest.EndGetRequestStream(requestar);
+				Stream stream;
+				try
+				{
+					stream = rWebRequest.EndGetRequestStream(requestar);
+				}
+				catch (WebException exception)
+				{
+					try
+					{
+						callback(null, exception, context);
+					}
+					finally
+					{
+						Interlocked.Decrement(ref s_requestCount);
+					}
+					return;
+				}
 				try
 				{
 					stream.Write(postByte, 0, postByte.Length);
