@@ -842,7 +842,7 @@ namespace Elnodor.LBS
                     // drops to 4, the last one; index 3 drops to 2. When m_bUpdateIndex is false,
                     // the POI at the current index is shown without stepping.
                     m_iPOIIndex = m_iPOIIndex % m_host.m_poiArray.Count;
-                    if (m_iPOIIndex <= 0)
+                    if (m_iPOIIndex <= 0 && m_bUpdateIndex)
                     {
                         m_iPOIIndex = m_host.m_poiArray.Count;
                     }

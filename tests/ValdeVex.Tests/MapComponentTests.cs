@@ -204,6 +204,16 @@ namespace ValdeVex.Tests
                 POI other = around.First(p => Vector2.Distance(page.ScreenOf(p.PoiLong, p.PoiLat), centreAt) > 250);
                 page.Touch(page.ScreenOf(other.PoiLong, other.PoiLat) - new Vector2(0, 43));
                 Assert.Equal(new Point(other.PoiLong, other.PoiLat), page.Jumps.Last());
+
+                // The centre's own icon tapped, then the map's back button: the listed result
+                // nearest the centre, the first, shows without a step.
+                POI[] aroundOthers = around.Where(p => p.PoiName != centre.PoiName).ToArray();
+                poi.SetDisplayPOICollection(new ObservableCollection<POI>(aroundOthers), centre);
+                page.DrawFrame();
+                page.Touch(page.ScreenOf(centre.PoiLong, centre.PoiLat) - new Vector2(0, 43));
+                Assert.Equal(new Point(centre.PoiLong, centre.PoiLat), page.Jumps.Last());
+                poi.GoBackward();
+                Assert.Equal(new Point(aroundOthers[0].PoiLong, aroundOthers[0].PoiLat), page.Jumps.Last());
             });
         }
 
