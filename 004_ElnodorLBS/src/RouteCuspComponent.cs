@@ -183,7 +183,7 @@ namespace Elnodor.LBS
                     if (fSource < HitScreenDistanceSquared)
                     {
                         m_select = 1;
-                        Prepare(m_host.SourceCoordinate.X, m_host.SourceCoordinate.Y, m_host.m_sourceLocation.Name, 1);
+                        Prepare(m_host.SourceCoordinate.X, m_host.SourceCoordinate.Y, m_host.GetSourceName(), 1);
                         return true;
                     }
                 }
@@ -348,7 +348,8 @@ namespace Elnodor.LBS
 
         /// <summary>
         /// A null location is ignored, so the current source stays. Every call attaches a new pair
-        /// of handlers to the location. Disabling that location later clears the source.
+        /// of handlers to the location, which act only while it is the source: disabling it then
+        /// clears the source.
         /// </summary>
         public void SetSource(ICuspLocation location)
         {
@@ -359,10 +360,13 @@ namespace Elnodor.LBS
             SetStart(location.LongValue, location.LatValue);
             location.LocationChanged += (o, e) =>
             {
-                SetStart(location.LongValue, location.LatValue);
+                if (m_sourceLocation == location)
+                    SetStart(location.LongValue, location.LatValue);
             };
             location.EnabledChanged += (o, e) =>
             {
+                if (m_sourceLocation != location)
+                    return;
                 if (location.Enabled)
                 {
                     SetStart(location.LongValue, location.LatValue);
@@ -375,7 +379,8 @@ namespace Elnodor.LBS
         }
         /// <summary>
         /// A null location is ignored, so the current destination stays. Every call attaches a new
-        /// pair of handlers to the location. Disabling that location later clears the destination.
+        /// pair of handlers to the location, which act only while it is the destination: disabling
+        /// it then clears the destination.
         /// </summary>
         public void SetDestination(ICuspLocation location)
         {
@@ -386,10 +391,13 @@ namespace Elnodor.LBS
             SetDestination(location.LongValue, location.LatValue);
             location.LocationChanged += (o, e) =>
             {
-                SetDestination(location.LongValue, location.LatValue);
+                if (m_destLocation == location)
+                    SetDestination(location.LongValue, location.LatValue);
             };
             location.EnabledChanged += (o, e) =>
             {
+                if (m_destLocation != location)
+                    return;
                 if (location.Enabled)
                 {
                     SetDestination(location.LongValue, location.LatValue);
@@ -422,12 +430,8 @@ namespace Elnodor.LBS
         {
             if (m_sourceLocation != null)
             {
-                m_sourceLocation.LocationChanged -= (o, e) => { SetStart(m_sourceLocation.LongValue, m_sourceLocation.LatValue); };
-                m_sourceLocation.EnabledChanged += (o, e) => { if (m_sourceLocation.Enabled) { SetStart(m_sourceLocation.LongValue, m_sourceLocation.LatValue); } else { ClearSource(); } };
                 if (m_destLocation != null)
                 {
-                    m_destLocation.LocationChanged += (o, e) => { SetDestination(m_destLocation.LongValue, m_destLocation.LatValue); };
-                    m_destLocation.EnabledChanged += (o, e) => { if (m_destLocation.Enabled) { SetDestination(m_destLocation.LongValue, m_destLocation.LatValue); } else { ClearDest(); } }; ;
                     // The destination is kept first because SetDestination overwrites
                     // m_destLocation before SetSource runs.
                     ICuspLocation temp = m_destLocation;
@@ -445,8 +449,6 @@ namespace Elnodor.LBS
             {
                 if (m_destLocation != null)
                 {
-                    m_destLocation.LocationChanged += (o, e) => { SetDestination(m_destLocation.LongValue, m_destLocation.LatValue); };
-                    m_destLocation.EnabledChanged += (o, e) => { if (m_destLocation.Enabled) { SetDestination(m_destLocation.LongValue, m_destLocation.LatValue); } else { ClearDest(); } }; ;
                     SetSource(m_destLocation);
                     m_destLocation = null;
                     ClearDest();
