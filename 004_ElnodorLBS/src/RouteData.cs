@@ -105,9 +105,11 @@ namespace Elnodor.LBS
                 SegmentPointCountInfo[segIndex] = segPointCount;
                 SegmentOffsetInfo[segIndex] = widePointIndex;
                 SegmentDrawIndexOffsetInfo[segIndex] = wideDrawIndex;
+                Vector2[] segPoints = new Vector2[segPointCount];
+                Array.Copy(Points, widePointIndex, segPoints, 0, segPointCount);
 
                 // Offsets are unit directions here; PrepareToDraw scales them to the line width.
-                Offsets[offsetIndex++] = GetOffset(widePointIndex++, Points, 1, PointPositionType.Start, EXTEND_DIS);
+                Offsets[offsetIndex++] = GetOffset(widePointIndex++ - SegmentOffsetInfo[segIndex], segPoints, 1, PointPositionType.Start, EXTEND_DIS);
                 WideRoadDrawIndex[wideDrawIndex++] = (short)vertexIndex++;
                 WideRoadDrawIndex[wideDrawIndex++] = (short)vertexIndex++;
 
@@ -117,7 +119,7 @@ namespace Elnodor.LBS
                 // 2,3,4 | 4,3,5.
                 for (int pointIndex = 1; pointIndex < segPointCount - 1; pointIndex++)
                 {
-                    Offsets[offsetIndex++] = GetOffset(widePointIndex++, Points, 1, PointPositionType.Mid, EXTEND_DIS);
+                    Offsets[offsetIndex++] = GetOffset(widePointIndex++ - SegmentOffsetInfo[segIndex], segPoints, 1, PointPositionType.Mid, EXTEND_DIS);
                     WideRoadDrawIndex[wideDrawIndex++] = (short)vertexIndex;
                     WideRoadDrawIndex[wideDrawIndex++] = (short)vertexIndex;
                     WideRoadDrawIndex[wideDrawIndex++] = (short)(vertexIndex - 1);
@@ -126,7 +128,7 @@ namespace Elnodor.LBS
                     WideRoadDrawIndex[wideDrawIndex++] = (short)vertexIndex++;
                 }
 
-                Offsets[offsetIndex++] = GetOffset(widePointIndex++, Points, 1, PointPositionType.End, EXTEND_DIS);
+                Offsets[offsetIndex++] = GetOffset(widePointIndex++ - SegmentOffsetInfo[segIndex], segPoints, 1, PointPositionType.End, EXTEND_DIS);
                 WideRoadDrawIndex[wideDrawIndex++] = (short)vertexIndex;
                 WideRoadDrawIndex[wideDrawIndex++] = (short)vertexIndex;
                 WideRoadDrawIndex[wideDrawIndex++] = (short)(vertexIndex - 1);
@@ -341,10 +343,10 @@ namespace Elnodor.LBS
                 (dist2 != 0 || dist3 != 0))
             {
                 // Law of cosines for the angle at p between s and e. A zero distance makes this
-                // 0/0 or infinite, and only the lower bound is clamped, so Acos can return NaN.
-                // GetOffset tests for this.
+                // 0/0 or infinite; values past either bound are clamped, but 0/0 still makes Acos
+                // return NaN. GetOffset tests for this.
                 dCosAngle = (dist1 * dist1 + dist2 * dist2 - dist3 * dist3) / (2 * dist1 * dist2);
-                dAngle = System.Math.Acos(dCosAngle < -1.0 ? -1.0 : dCosAngle);
+                dAngle = System.Math.Acos(dCosAngle < -1.0 ? -1.0 : (dCosAngle > 1.0 ? 1.0 : dCosAngle));
             }
 
             double uRst = 0;

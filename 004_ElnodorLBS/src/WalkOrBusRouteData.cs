@@ -41,7 +41,9 @@ namespace Elnodor.LBS
                     SegmentPointCountInfo[segIndex] = countArray[segIndex];
                     SegmentOffsetInfo[segIndex] = widePointIndex;
                     SegmentDrawIndexOffsetInfo[segIndex] = wideDrawIndex;
-                    Vector2 offsetVector2 = GetOffset(widePointIndex, Points, 1, PointPositionType.Start, EXTEND_DIS);
+                    Vector2[] segPoints = new Vector2[countArray[segIndex]];
+                    Array.Copy(Points, widePointIndex, segPoints, 0, countArray[segIndex]);
+                    Vector2 offsetVector2 = GetOffset(widePointIndex - SegmentOffsetInfo[segIndex], segPoints, 1, PointPositionType.Start, EXTEND_DIS);
                     Offsets[s2wPointIndex++] = offsetVector2;
                     offsetVector2.X = offsetVector2.X * radis;
                     offsetVector2.Y = offsetVector2.Y * radis;
@@ -54,7 +56,7 @@ namespace Elnodor.LBS
                     ++vertexIndex;
                     for (int pointIndex = 1; pointIndex < countArray[segIndex] - 1; pointIndex++)
                     {
-                        offsetVector2 = GetOffset(widePointIndex, Points, 1, PointPositionType.Mid, EXTEND_DIS);
+                        offsetVector2 = GetOffset(widePointIndex - SegmentOffsetInfo[segIndex], segPoints, 1, PointPositionType.Mid, EXTEND_DIS);
                         Offsets[s2wPointIndex++] = offsetVector2;
                         offsetVector2.X = offsetVector2.X * radis;
                         offsetVector2.Y = offsetVector2.Y * radis;
@@ -71,7 +73,7 @@ namespace Elnodor.LBS
                         ++widePointIndex;
                         ++vertexIndex;
                     }
-                    offsetVector2 = GetOffset(widePointIndex, Points, 1, PointPositionType.End, EXTEND_DIS);
+                    offsetVector2 = GetOffset(widePointIndex - SegmentOffsetInfo[segIndex], segPoints, 1, PointPositionType.End, EXTEND_DIS);
                     Offsets[s2wPointIndex++] = offsetVector2;
                     offsetVector2.X = offsetVector2.X * radis;
                     offsetVector2.Y = offsetVector2.Y * radis;
