@@ -201,12 +201,12 @@ namespace Elnodor.LBS
 
         /// <summary>
         /// disInfo and polylineLength must come from GetPolylineDisInfo on the same polyline. With
-        /// fewer than two points the result is (-1000, -1000).
+        /// fewer than two points, or a length of zero, the result is (-1000, -1000).
         /// </summary>
         public static Vector2 GetScreen2DPosition(IList<Vector2> lstPolyline, IList<float> disInfo, float distance, float polylineLength, Screen screen)
         {
             Vector2 result = new Vector2(-1000, -1000);
-            if (lstPolyline != null && lstPolyline.Count > 1)
+            if (lstPolyline != null && lstPolyline.Count > 1 && polylineLength > 0)
             {
                 // Example: length 100 and distance 250 give 50.
                 distance %= polylineLength;      // 溢出循环处理
