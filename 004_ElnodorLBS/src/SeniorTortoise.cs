@@ -390,6 +390,7 @@ namespace Elnodor.LBS
                             // 5 × 0.6 = 3.
                             double localDistance = RouteHelper.CalculateDistance(longValue, latValue, geoP0.X, geoP0.Y) * dCosValue;
                             this.m_dDistance = m_screen.GetScreenXDistance(routeData.GeomDistance[pointIndex] + localDistance);
+                            this.m_iDistanceIndex = -1;
                         }
                         pointIndex++;
                     }
