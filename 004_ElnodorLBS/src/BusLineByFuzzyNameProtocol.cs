@@ -45,17 +45,13 @@ namespace Elnodor.LBS
             return string.Format(RequestFormat, DomainName, Port, 
                 args.CityCode, args.LineName, args.PageStart, args.PageCount);
         }
-        /// <summary>
-        /// This buffer is separate from the id protocol's but shared by all fuzzy searches;
-        /// ToBuffer may replace it.
-        /// </summary>
-        static byte[] s_buffer = new byte[1024];
         private PagedCollection<BusLineInfo> Parse(Stream stream, Args args)
         {
-            stream.ToBuffer(ref s_buffer);
+            byte[] buffer = new byte[1024];
+            stream.ToBuffer(ref buffer);
 
             BusReader reader = new BusReader();
-            reader.Initiailize(s_buffer);
+            reader.Initiailize(buffer);
 
             ResultCode resultCode = reader.ReadResultCode();
             if (resultCode != ResultCode.Success)

@@ -38,16 +38,12 @@ namespace Elnodor.LBS
             // The id is inserted into the query without escaping, so it must need none.
             return string.Format(RequestFormat, DomainName, Port, (args.Guid));
         }
-        /// <summary>
-        /// One buffer is shared by every request of this class. ToBuffer takes it by ref and may
-        /// replace it.
-        /// </summary>
-        static byte[] s_buffer = new byte[1024];
         private BusLineInfo Parse(Stream stream, Args args)
         {
-            stream.ToBuffer(ref s_buffer);
+            byte[] buffer = new byte[1024];
+            stream.ToBuffer(ref buffer);
             BusReader reader = new BusReader();
-            reader.Initiailize(s_buffer);
+            reader.Initiailize(buffer);
             ResultCode resultCode = reader.ReadResultCode();
             if (resultCode != ResultCode.Success)
             {

@@ -69,12 +69,13 @@ namespace Elnodor.LBS
         /// </summary>
         private PagedCollection<BusLineInfo> Parse(Stream stream, Args args)
         {
-            // s_buffer is shared by all instances. It is passed by ref, so the call may swap in a
-            // different array.
-            stream.ToBuffer(ref s_buffer);
+            // Each reply gets its own buffer. It is passed by ref, so the call may swap in a larger
+            // array.
+            byte[] buffer = new byte[1024];
+            stream.ToBuffer(ref buffer);
 
             BusReader reader= new BusReader();
-            reader.Initiailize(s_buffer, 0);
+            reader.Initiailize(buffer, 0);
 
             // Reads must follow the reply layout: result code, UInt16 page count, UInt32 total,
             // then the records.
@@ -115,7 +116,5 @@ namespace Elnodor.LBS
             // callback.
             AsyncCallback(GenerateRequestURL(args), args, new Result(), callback, Parse);
         }
-
-        private static byte[] s_buffer = new byte[1024];
     }
 }

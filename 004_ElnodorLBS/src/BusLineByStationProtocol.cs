@@ -38,16 +38,12 @@ namespace Elnodor.LBS
             return string.Format(RequestFormat, DomainName, Port, args.CityCode, args.StationName, args.PageStart, args.PageCount);
         }
 
-        /// <summary>
-        /// One buffer is shared by every instance. It is passed by ref, so ToBuffer may replace it
-        /// with a larger array.
-        /// </summary>
-        static byte[] s_buffer = new byte[1024];
         private PagedCollection<BusLineInfo> Parse(System.IO.Stream stream, Args args)
         {
-            IOExtension.ToBuffer(stream, ref s_buffer);
+            byte[] buffer = new byte[1024];
+            IOExtension.ToBuffer(stream, ref buffer);
             BusReader reader = new BusReader();
-            reader.Initiailize(s_buffer, 0);
+            reader.Initiailize(buffer, 0);
 
             // The header fields must be read in this order: result code, a 16-bit count for this
             // page, then a 32-bit total.

@@ -67,12 +67,12 @@ namespace Elnodor.LBS
 
 
 
-        private static byte[] s_buffer=new byte[1024];
         private PagedCollection<BusLineInfo.Station> Parse(Stream stream, Args args)
         {
-            stream.ToBuffer(ref s_buffer);
+            byte[] buffer = new byte[1024];
+            stream.ToBuffer(ref buffer);
             BusReader reader=new BusReader();
-            reader.Initiailize(s_buffer, 0);
+            reader.Initiailize(buffer, 0);
 
             ResultCode resultCode = reader.ReadResultCode();
             int resultCountPerPage = reader.ReadUInt16();

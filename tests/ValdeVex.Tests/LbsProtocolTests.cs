@@ -14,7 +14,6 @@ namespace ValdeVex.Tests
     /// port; the other protocols' jobs are tested through their components (MapComponentTests,
     /// LocalComponentTests).
     /// </summary>
-    // The bus protocols share a static buffer per class: tests that use them run one at a time.
     [Collection("BusProtocols")]
     public class LbsProtocolTests : IClassFixture<LbsProtocolTests.ServerFixture>
     {

@@ -22,7 +22,6 @@ namespace ValdeVex.Tests
     /// <summary>
     /// The location library's map components, each job as the pages drive it, against LbsServer
     /// in-process; the components made, registered and linked as MapPanel does, on the XNA thread.
-    /// (With LbsProtocolTests in one collection: the bus protocols share a static buffer.)
     /// </summary>
     [Collection("BusProtocols")]
     public class MapComponentTests : IClassFixture<LbsProtocolTests.ServerFixture>
