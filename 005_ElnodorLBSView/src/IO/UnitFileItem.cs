@@ -117,7 +117,7 @@ namespace Elnodor.LBS.View.IO
             var xOffset = blockId.X % level.XBlockCount;
             var yOffset = blockId.Y % level.YBlockCount;
 
-            var num = yOffset * level.YBlockCount + xOffset;
+            var num = yOffset * level.XBlockCount + xOffset;
             return num;
         }
 
