@@ -244,9 +244,24 @@ namespace Elnodor.LBS.View
             m_request.BeginGetRequestStream(ar =>
             {
                 var request = ar.AsyncState as HttpWebRequest;
-                using (var requestStream = request.EndGetRequestStream(ar))
+                try
                 {
-                    requestStream.Write(byteArray, 0, byteArray.Length);
+                    using (var requestStream = request.EndGetRequestStream(ar))
+                    {
+                        requestStream.Write(byteArray, 0, byteArray.Length);
+                    }
+                }
+                catch (WebException exception)
+                {
+                    try
+                    {
+                        callback(null, exception, context);
+                    }
+                    finally
+                    {
+                        Interlocked.Decrement(ref s_requestCount);
+                    }
+                    return;
                 }
 
                 request.BeginGetResponse(arCopy =>
