@@ -27,6 +27,9 @@ namespace Elnodor.LBS.View
 
             public Rectangle m_bounds;
 
+            private Boolean m_drawnZoomIn;
+            private Boolean m_drawnZoomOut;
+
 
             public Boolean Enabled
             {
@@ -50,7 +53,9 @@ namespace Elnodor.LBS.View
 
             protected override Boolean NeedRedraw()
             {
-                return this.NeedRedrawFlag;
+                return this.NeedRedrawFlag
+                    || (m_gesture != null
+                        && (m_gesture.ZoomInPressing != m_drawnZoomIn || m_gesture.ZoomOutPressing != m_drawnZoomOut));
             }
 
             public override void OnLoadContent(EventArgs e)
@@ -66,6 +71,9 @@ namespace Elnodor.LBS.View
 
             public override void OnDraw(GameTimerEventArgs e)
             {
+                m_drawnZoomIn = m_gesture.ZoomInPressing;
+                m_drawnZoomOut = m_gesture.ZoomOutPressing;
+
                 if (this.Enabled)
                 {
                     // Restarts the shared batch with default settings so the buttons are not drawn
@@ -89,7 +97,7 @@ namespace Elnodor.LBS.View
 
 
                     // Nothing is drawn again until NeedRedrawFlag is set, which the Enabled setter
-                    // does.
+                    // does, or until the pressed half changes.
                     this.NeedRedrawFlag = false;
                 }
             }
@@ -415,8 +423,9 @@ namespace Elnodor.LBS.View
             protected override void OnHolding(Object sender, HoldEventArgs e)
             {
                 // Repeats only while a button half is marked as pressed.
-                if (!ZoomInPressing && !ZoomOutPressing)
+                if (!this.Enabled || (!ZoomInPressing && !ZoomOutPressing))
                 {
+                    base.OnHolding(sender, e);
                     return;
                 }
 
