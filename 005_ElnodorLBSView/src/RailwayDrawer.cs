@@ -271,7 +271,8 @@ namespace Elnodor.LBS.View
                 Color[] textures = RailwayTextures[DesScale];
 
                 Texture2D texture;
-                // Each scale's texture is created on first use and then reused from the cache.
+                // Each scale's texture is created on first use and then reused from the cache until
+                // the style changes.
                 bool findTexture = m_texture2DCollection.TryGetValue(DesScale, out texture);
                 if (!findTexture)
                 {
@@ -337,14 +338,25 @@ namespace Elnodor.LBS.View
                 case StyleMode.Day:
                     RailwaySchemes = RailwayDaySchemes;
                     RailwayTextures = RailwayDayTextures;
+                    ClearTextureCache();
                     break;
                 case StyleMode.Night:
                     RailwaySchemes = RailwayNightSchemes;
                     RailwayTextures = RailwayNightTextures;
+                    ClearTextureCache();
                     break;
                 default:
                     break;
             }
+        }
+
+        private void ClearTextureCache()
+        {
+            foreach (var cached in m_texture2DCollection.Values)
+            {
+                cached.Dispose();
+            }
+            m_texture2DCollection.Clear();
         }
     }
 }
