@@ -462,12 +462,16 @@ namespace Elnodor.LBS.View {
         int lastIndex = reader.ReadN1();
         reader.SkipN1();
         float distance = 0;
-        layerData.Points[vertexIndex].Position.X = reader.ReadByte();
-        layerData.Points[vertexIndex].Position.Y = GetDecoratedRegularY(reader.ReadByte());
-        layerData.DrawIndex[indexIndex++] = vertexIndex;
-        layerData.DrawIndex[indexIndex++] = ((short)(vertexIndex + 1));
-        layerData.Distances[vertexIndex] = distance;
-        ++vertexIndex;
+        if (pointCounts[shapeIndex] > 0) {
+          layerData.Points[vertexIndex].Position.X = reader.ReadByte();
+          layerData.Points[vertexIndex].Position.Y = GetDecoratedRegularY(reader.ReadByte());
+          if (pointCounts[shapeIndex] > 1) {
+            layerData.DrawIndex[indexIndex++] = vertexIndex;
+            layerData.DrawIndex[indexIndex++] = ((short)(vertexIndex + 1));
+          }
+          layerData.Distances[vertexIndex] = distance;
+          ++vertexIndex;
+        }
         for (int index = 0; index < pointCounts[shapeIndex] - 2; index++) {
           var pointx = reader.ReadByte();
           layerData.Points[vertexIndex].Position.X = pointx;
