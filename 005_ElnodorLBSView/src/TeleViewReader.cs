@@ -169,9 +169,9 @@ namespace Elnodor.LBS.View
         {
             Int16 iResult;
 
-            iResult = DataBuffer[m_iOffset + 1];
+            iResult = DataBuffer[m_iOffset + 0];
             iResult <<= 8;
-            iResult |= DataBuffer[m_iOffset + 0];
+            iResult |= DataBuffer[m_iOffset + 1];
 
             return iResult;
         }
@@ -180,9 +180,9 @@ namespace Elnodor.LBS.View
         {
             ushort iResult;
 
-            iResult = DataBuffer[m_iOffset + 1];
+            iResult = DataBuffer[m_iOffset + 0];
             iResult <<= 8;
-            iResult |= DataBuffer[m_iOffset + 0];
+            iResult |= DataBuffer[m_iOffset + 1];
 
             return iResult;
         }
@@ -205,9 +205,9 @@ namespace Elnodor.LBS.View
         {
             ushort iResult;
 
-            iResult = DataBuffer[m_iOffset + 1];
+            iResult = DataBuffer[m_iOffset + 0];
             iResult <<= 8;
-            iResult |= DataBuffer[m_iOffset + 0];
+            iResult |= DataBuffer[m_iOffset + 1];
 
             return iResult << 1;
         }
@@ -216,9 +216,9 @@ namespace Elnodor.LBS.View
         {
             ushort iResult;
 
-            iResult = DataBuffer[m_iOffset + 1];
+            iResult = DataBuffer[m_iOffset + 0];
             iResult <<= 8;
-            iResult |= DataBuffer[m_iOffset + 0];
+            iResult |= DataBuffer[m_iOffset + 1];
 
             return iResult << 1;
         }
