@@ -366,8 +366,8 @@ namespace Elnodor.LBS.View
         /// <returns></returns>
         public static TeleGeomType AsTeleGeomType(this TeleLayerType layerType)
         {
-            // Only the types at hash indices 0 to 23 map to a geometry type, and all of them map
-            // to 道路Data. 高速道路, the metro, light-rail and maglev layers, and 标记 all reach the
+            // Only the types at hash indices 0 to 24 map to a geometry type, and all of them map
+            // to 道路Data. The metro, light-rail and maglev layers, and 标记 all reach the
             // default and throw.
             switch (layerType)
             {
@@ -395,6 +395,7 @@ namespace Elnodor.LBS.View
                 case TeleLayerType.省道:
                 case TeleLayerType.城市快速路:
                 case TeleLayerType.国道:
+                case TeleLayerType.高速道路:
                     return TeleGeomType.道路Data;
                 default:
                     throw new ArgumentOutOfRangeException("layerType");
