@@ -145,6 +145,7 @@ namespace Elnodor.LBS.View
 					unitFileItem.TimeLine = CurrentTimeLine;
 				}
 
+				unitFileItem.TimeLine = CurrentTimeLine;
 				m_unitTable.Add(unitId, unitFileItem);
 
 				HappyBirthday();
