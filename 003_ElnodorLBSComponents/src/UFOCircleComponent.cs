@@ -630,9 +630,9 @@ namespace Elnodor.LBS.Components
 					double dY1;
 					dY1 = (dValue / (2 * dDividerparent * dDividedby));
 
-					// Only the lower bound is clamped. A cosine rounded above 1 yields NaN, which
-					// callers check.
-					dResultvalue = Math.Acos(dY1 < -1 ? -1 : dY1);
+					// Both bounds are clamped, so a cosine rounded past them doesn't yield NaN;
+					// 0/0 still does, which callers check.
+					dResultvalue = Math.Acos(dY1 < -1 ? -1 : (dY1 > 1 ? 1 : dY1));
 				}
 				double ptvalue = 0;
 

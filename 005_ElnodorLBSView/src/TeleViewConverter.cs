@@ -1032,7 +1032,7 @@ namespace Elnodor.LBS.View {
       if ((a == 0.0f && b == 0.0f) || (a == 0.0f && c == 0.0f) || (b != 0.0f || c != 0.0f)) {
         dAngle = a * a + b * b - c * c;
         double cosx = dAngle / (2 * a * b);
-        dAngle = Math.Acos(cosx < -1.0f ? -1.0f : cosx);
+        dAngle = Math.Acos(cosx < -1.0f ? -1.0f : (cosx > 1.0f ? 1.0f : cosx));
       }
       double dMultiple = 0.0f;
       a = px * (sy - ey);

@@ -267,7 +267,7 @@ namespace Elnodor.LBS.View
 		/// <summary>
 		/// Angle at p from p-&gt;s to p-&gt;e, found with the law of cosines in 0..pi and mirrored
 		/// to 2pi minus the angle when the cross product is negative. Example: s(1,0), p(0,0),
-		/// e(0,1) gives pi/2. Only values below -1 are clamped before Acos. When the distance guard
+		/// e(0,1) gives pi/2. Values are clamped to -1..1 before Acos. When the distance guard
 		/// fails, the result stays 0.
 		/// </summary>
 		public static double CalcVectorAngle(double sx, double sy, double px, double py, double ex, double ey)
@@ -288,7 +288,7 @@ namespace Elnodor.LBS.View
 			if ((d1 != 0 || d2 != 0) && ((d1 != 0 && d3 !=0) || (d2 != 0 && d3 != 0)))
 			{
 				dAngle = (d1 * d1 + d2 * d2 - d3 * d3) / (2 * d1 * d2);
-				dAngle = Math.Acos(dAngle < -1 ? -1 : dAngle);
+				dAngle = Math.Acos(dAngle < -1 ? -1 : (dAngle > 1 ? 1 : dAngle));
 			}
 
 			double cross = 0;
