@@ -169,6 +169,10 @@ namespace Elnodor.WindowsPhone.Device.Compass
             m_compass.TimeBetweenUpdates = this.TimeBetweenUpdates;
             m_compass.Calibrate += this.OnCalibrate;
             m_compass.CurrentValueChanged += this.OnCurrentValueChanged;
+            if (Running)
+            {
+                m_compass.Start();
+            }
             
         }
 
