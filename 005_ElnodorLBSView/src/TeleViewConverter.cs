@@ -462,12 +462,16 @@ namespace Elnodor.LBS.View {
         int lastIndex = reader.ReadN1();
         reader.SkipN1();
         float distance = 0;
-        layerData.Points[vertexIndex].Position.X = reader.ReadByte();
-        layerData.Points[vertexIndex].Position.Y = GetDecoratedRegularY(reader.ReadByte());
-        layerData.DrawIndex[indexIndex++] = vertexIndex;
-        layerData.DrawIndex[indexIndex++] = ((short)(vertexIndex + 1));
-        layerData.Distances[vertexIndex] = distance;
-        ++vertexIndex;
+        if (pointCounts[shapeIndex] > 0) {
+          layerData.Points[vertexIndex].Position.X = reader.ReadByte();
+          layerData.Points[vertexIndex].Position.Y = GetDecoratedRegularY(reader.ReadByte());
+          if (pointCounts[shapeIndex] > 1) {
+            layerData.DrawIndex[indexIndex++] = vertexIndex;
+            layerData.DrawIndex[indexIndex++] = ((short)(vertexIndex + 1));
+          }
+          layerData.Distances[vertexIndex] = distance;
+          ++vertexIndex;
+        }
         for (int index = 0; index < pointCounts[shapeIndex] - 2; index++) {
           var pointx = reader.ReadByte();
           layerData.Points[vertexIndex].Position.X = pointx;
@@ -1028,7 +1032,7 @@ namespace Elnodor.LBS.View {
       if ((a == 0.0f && b == 0.0f) || (a == 0.0f && c == 0.0f) || (b != 0.0f || c != 0.0f)) {
         dAngle = a * a + b * b - c * c;
         double cosx = dAngle / (2 * a * b);
-        dAngle = Math.Acos(cosx < -1.0f ? -1.0f : cosx);
+        dAngle = Math.Acos(cosx < -1.0f ? -1.0f : (cosx > 1.0f ? 1.0f : cosx));
       }
       double dMultiple = 0.0f;
       a = px * (sy - ey);

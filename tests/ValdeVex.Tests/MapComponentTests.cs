@@ -22,7 +22,6 @@ namespace ValdeVex.Tests
     /// <summary>
     /// The location library's map components, each job as the pages drive it, against LbsServer
     /// in-process; the components made, registered and linked as MapPanel does, on the XNA thread.
-    /// (With LbsProtocolTests in one collection: the bus protocols share a static buffer.)
     /// </summary>
     [Collection("BusProtocols")]
     public class MapComponentTests : IClassFixture<LbsProtocolTests.ServerFixture>
@@ -204,6 +203,16 @@ namespace ValdeVex.Tests
                 POI other = around.First(p => Vector2.Distance(page.ScreenOf(p.PoiLong, p.PoiLat), centreAt) > 250);
                 page.Touch(page.ScreenOf(other.PoiLong, other.PoiLat) - new Vector2(0, 43));
                 Assert.Equal(new Point(other.PoiLong, other.PoiLat), page.Jumps.Last());
+
+                // The centre's own icon tapped, then the map's back button: the listed result
+                // nearest the centre, the first, shows without a step.
+                POI[] aroundOthers = around.Where(p => p.PoiName != centre.PoiName).ToArray();
+                poi.SetDisplayPOICollection(new ObservableCollection<POI>(aroundOthers), centre);
+                page.DrawFrame();
+                page.Touch(page.ScreenOf(centre.PoiLong, centre.PoiLat) - new Vector2(0, 43));
+                Assert.Equal(new Point(centre.PoiLong, centre.PoiLat), page.Jumps.Last());
+                poi.GoBackward();
+                Assert.Equal(new Point(aroundOthers[0].PoiLong, aroundOthers[0].PoiLat), page.Jumps.Last());
             });
         }
 
@@ -363,6 +372,18 @@ namespace ValdeVex.Tests
                 page.Map.LocateAndZoom(at[0], at[1], 100);
                 page.Touch(page.ScreenOf(at[0], at[1]) - new Vector2(0, 30));
                 Assert.Equal(1, hits);
+
+                // My location there: the address of the nearest place around it (the hospital's,
+                // with the hotel's 481 m off), given once.
+                var addresses = new List<string>();
+                page.Exact.AsyncExactSucessed += (o, e) => addresses.Add(page.Exact.MatchPOI.PoiAddress);
+                Await(done =>
+                {
+                    page.Exact.AsyncExactSucessed += done;
+                    page.Exact.ExactMatchPOI(new POI { PoiName = "我的位置", PoiLong = at[0], PoiLat = at[1], PoiType = "36992", ID = "-1" });
+                });
+                Thread.Sleep(200);
+                Assert.Equal(new[] { hospital.Addr }, addresses);
             });
         }
 
