@@ -124,7 +124,7 @@ namespace Rendarix.View.Common
                 switch (result.ResultType)
                 {
                     case ProtocolResultType.Success:
-                        POICollection testCollection = ((POIProtocol.Result)result).Content;
+                        POICollection found = result.Content;
                         // The bound ObservableCollections are changed only on the UI thread, so
                         // the list work is dispatched there.
                         Deployment.Current.Dispatcher.BeginInvoke(() =>
@@ -135,7 +135,7 @@ namespace Rendarix.View.Common
                                 {
                                     return;
                                 }
-                                foreach (POI poi in testCollection.SearchPoies)
+                                foreach (POI poi in found.SearchPoies)
                                 {
                                     this.Poies.Add(poi);
                                     // Inserting at Count - 1 keeps the sentinel row last.
@@ -149,7 +149,7 @@ namespace Rendarix.View.Common
                                 // The "more" row shows while pages fetched so far cover fewer than
                                 // the total. With TotalCount 70, page 2 covers 64 and shows it,
                                 // and page 3 covers 96 and hides it.
-                                if (testCollection.TotalCount > m_curPage * PER_PAGE_COUNT)
+                                if (found.TotalCount > m_curPage * PER_PAGE_COUNT)
                                 {
                                     info.MoreInfoVisibility = System.Windows.Visibility.Visible;
                                 }

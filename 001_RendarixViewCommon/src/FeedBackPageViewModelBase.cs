@@ -65,17 +65,15 @@ namespace Rendarix.View.Common
                 {
                     case ProtocolResultType.Success:
 
-                        // Content is expected to be a FeedBackItem[]. Any other type gives null
-                        // here.
-                        FeedBackItem[] testCollection = ((FeedbackGetProtocol.Result)result).Content as FeedBackItem[];
+                        FeedBackItem[] received = result.Content;
                         Deployment.Current.Dispatcher.BeginInvoke(() =>
                             {
                                 // Items are passed to Add from the last array element to the
                                 // first. Reversing this loop changes the order the component
                                 // receives them.
-                                for (int i = testCollection.Length - 1; i >= 0; i--)
+                                for (int i = received.Length - 1; i >= 0; i--)
                                 {
-                                    this.m_feedBackComponent.Add(testCollection[i]);
+                                    this.m_feedBackComponent.Add(received[i]);
                                 }
                                 completeProcess();
                             });
