@@ -5,7 +5,7 @@ using Xunit;
 namespace ValdeVex.Tests
 {
     /// <summary>
-    /// The city lists 004 reads from its embedded, gzip-compressed resources.
+    /// The city lists ElnodorLBS reads from its embedded, gzip-compressed resources.
     /// </summary>
     public class AdminDataTests
     {

@@ -12,9 +12,9 @@ using Xunit;
 namespace ValdeVex.Tests
 {
     /// <summary>
-    /// GPS and compass jobs of 006, fed through the phone stand-in's watcher and compass (which are
-    /// static, shared devices, and the watcher reports through the dispatcher: keep every test that
-    /// feeds them or pumps the dispatcher in this collection).
+    /// GPS and compass jobs of ElnodorWindowsPhoneDevice, fed through the phone stand-in's watcher
+    /// and compass (which are static, shared devices, and the watcher reports through the
+    /// dispatcher: keep every test that feeds them or pumps the dispatcher in this collection).
     /// </summary>
     [Collection("Device")]
     public class DeviceTests

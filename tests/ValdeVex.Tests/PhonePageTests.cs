@@ -16,8 +16,8 @@ using Xunit;
 namespace ValdeVex.Tests
 {
     /// <summary>
-    /// Pages and controls of 001/002 through their own XAML on the phone stand-in. In the devices'
-    /// collection: they share the host's dispatcher.
+    /// Pages and controls of RendarixViewCommon and RendarixViewValdeVex through their own XAML on
+    /// the phone stand-in. In the devices' collection: they share the host's dispatcher.
     /// </summary>
     [Collection("Device")]
     public class PhonePageTests
