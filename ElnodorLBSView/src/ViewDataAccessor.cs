@@ -534,17 +534,12 @@ namespace Elnodor.LBS.View
             //考虑到绿色过渡到的问题，leftOrder将不自动映射为OrderList来处理，懒得修改这些东西了，就算了吧 - 11.21
             if (leftOrder != null)
             {
-                // Unanswered ids are sorted and deduplicated, then given placeholders like a failed
-                // request, so the background does not request them again.
+                // Unanswered ids are sorted and deduplicated, then taken as a failed request's
+                // (placeholders), so the background does not request them again.
                 leftOrder.Sort();
                 leftOrder.RemoveSame();
-                ViewData[] virtualArr = new ViewData[leftOrder.Count];
-                for (int i = 0; i < virtualArr.Length; i++)
-                {
-                    virtualArr[i] = ViewData.CreateVirtualViewData(leftOrder[i]);
-                }
                 //服了，递归
-                AsyncBackgroundProcess(AsyncVirtualViewDataProcess(virtualArr));
+                AsyncProcessFailure(null, leftOrder.ToArray());
             }
             else
             {
