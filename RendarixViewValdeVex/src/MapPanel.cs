@@ -491,7 +491,7 @@ namespace Rendarix.View.ValdeVex
 						NavigationParameter.UpdateTitle = title;
 						NavigationParameter.UpdateContent = content;
 						NavigationParameter.UpdateURL = e.Version.Target.URL;
-						NavigationServiceEx.NavigatedToUpdatePage(((Page)((Frame)Application.Current.RootVisual).Content).NavigationService);
+						NavigationServiceEx.NavigatedToUpdatePage(((Page)((App)Application.Current).RootFrame.Content).NavigationService);
 					};
 					dispatcher.BeginInvoke(method);
 					e.ExitApp = true;
