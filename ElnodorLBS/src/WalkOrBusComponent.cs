@@ -1267,9 +1267,10 @@ namespace Elnodor.LBS
             // Divide must run before SwitchTortoise, which enables travellers by index in the list
             // Divide rebuilds.
             Divide(routes.Routes);    // update m_aDicRouteData and m_aBusLinkInfo
+            // The picked leg belongs to the old routes, so it is dropped before Update.
+            m_selectedRoute = null;
             Update();
 
-            m_selectedRoute = null;
             m_bNeedRedraw = true;
 
             // The first route always gets the traveller and the banner after new data arrives.

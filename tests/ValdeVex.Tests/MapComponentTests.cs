@@ -338,6 +338,10 @@ namespace ValdeVex.Tests
                 Assert.Equal(ride.BusStations[0].Position, busRoute.Links[0].LinkGeom.Last());
                 Assert.Equal(ride.BusStations.Last().Position, busRoute.Links[2].LinkGeom[0]);
                 Assert.Equal(busRoute.Links[0].LinkLength + busRoute.Links[2].LinkLength, busRoute.RouteWalkLength);
+                // Its last leg picked, then a route of fewer legs: that route shows.
+                page.BusRoute.SetSelectedLink(0, 2, false, false);
+                page.BusRoute.SetData(new WalkOrBusRoute { RouteHeader = "2路", Links = busRoute.Links.Take(2).ToArray() });
+                Assert.Equal("公交路线: 2路", BannerTexts(page.BusRoute)[0]);
                 // With one route shown, the arrows step through its legs, each bubble at the leg's end.
                 page.BusRoute.SetData(bus.Content.Routes[0]);
                 page.BusRoute.GoForwardRoute();
