@@ -171,7 +171,12 @@ namespace Elnodor.LBS.Components
             {
                 return;
             }
-            m_trackId.Count = m_lstTrackPoint.Count;
+            // A track read from its file name keeps the count that name gives until its points
+            // are loaded.
+            if (m_bLoaded)
+            {
+                m_trackId.Count = m_lstTrackPoint.Count;
+            }
             // The old path is built before the name changes, so both paths come from the same id
             // except for the name.
             var oldFileName = m_trackId.ToFileName();

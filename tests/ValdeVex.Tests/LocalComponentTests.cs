@@ -131,9 +131,10 @@ namespace ValdeVex.Tests
                 Assert.Equal(start, saved.DateTime);
                 Assert.Equal(195, saved.Distance);
 
-                // Shown on the map and renamed: after a restart it is listed once, under its year.
-                again.DrawTrackItem(saved);
+                // Renamed before its points are read, then shown on the map: after a restart it
+                // is listed once, under its year.
                 again.EditTrackItemName(saved, "晨跑");
+                again.DrawTrackItem(saved);
                 TrackInCategory year = new TrackByCategory(new TrackComponent(m_map, DIR)).Single();
                 Assert.Equal("2012", year.Key);
                 Assert.Equal("晨跑", year.Single().Name);
