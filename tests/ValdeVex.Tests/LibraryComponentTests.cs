@@ -216,6 +216,7 @@ namespace ValdeVex.Tests
             Microsoft.Xna.Framework.Point mark = marks.Single();
             Assert.InRange(mark.X, 1137797305 - 50, 1137797305 + 50);
             Assert.InRange(mark.Y, 384456613 - 50, 384456613 + 50);
+            Assert.Equal(mark, ufo.Coordinate);
         }
 
         [Fact]

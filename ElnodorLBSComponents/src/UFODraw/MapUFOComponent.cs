@@ -142,12 +142,14 @@ namespace Elnodor.LBS.Components.UFODraw
 
         public void OnPositionChanged(GeoCoordinate coordinate, bool initializing)
         {
-            this.IGPSEncrypter.TryConvertToMarCoordinate(coordinate, out this.m_location.X, out this.m_location.Y);
-            // An out-of-range result leaves the flags unchanged and raises no event.
-            if (!CoordinateSystem.JudgeGeoCoordinateWithinRange(this.m_location.X, this.m_location.Y))
+            Point location;
+            this.IGPSEncrypter.TryConvertToMarCoordinate(coordinate, out location.X, out location.Y);
+            // An out-of-range result leaves the location and the flags unchanged and raises no event.
+            if (!CoordinateSystem.JudgeGeoCoordinateWithinRange(location.X, location.Y))
             {
                 return;
             }
+            this.m_location = location;
             this.m_hasFlags = true;
             // An unknown coordinate, or any fix during initialization, counts as unconfirmed and
             // makes the dot flash.
