@@ -4,11 +4,13 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Elnodor.LBS.DataBaseUpDater;
 using Elnodor.LBS.Favorites;
 using Elnodor.LBS.View;
 using Elnodor.WindowsPhone;
 using Elnodor.WindowsPhone.Text;
 using LbsServer;
+using Microsoft.Phone.Data.Linq;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -28,6 +30,17 @@ namespace ValdeVex.Tests
         [Fact]
         public void FavouriteRegroupedThroughPackAwayOpensItsDetailGroupDeleted()
         {
+            // A database upgraded by two columns at once is written with its new version.
+            new FavoriteDataContext(FavoriteDataContext.s_connectString).DeleteDatabase();
+            using (var context = new FavoriteDataContext(FavoriteDataContext.s_connectString))
+            {
+                context.CreateDatabase();
+                var updater = new FavoriteDBUpdater(context, 1);
+                updater.AddColumn("Website");
+                updater.AddColumn("Rating");
+                updater.CheckVersion();
+                Assert.Equal(1, context.CreateDatabaseSchemaUpdater().DatabaseSchemaVersion);
+            }
             new FavoriteDataContext(FavoriteDataContext.s_connectString).DeleteDatabase();
             var map = new Map(new Screen());
             var text = new TextBlockTextGenerator();

@@ -19,7 +19,6 @@ namespace Elnodor.LBS.DataBaseUpDater
             int dbVersion = m_dbUpdater.DatabaseSchemaVersion;
             if (dbVersion < m_newDBVerson)
             {
-                m_dbUpdater.DatabaseSchemaVersion = m_newDBVerson;
                 m_dbUpdater.AddColumn<FavoriteItem>(columnName);
             }
         }

@@ -286,7 +286,7 @@ namespace Elnodor.LBS.Favorites
                 // below reads items.
                 FavoriteDBUpdater dbUpdator = new FavoriteDBUpdater(m_dataContext, 1);
                 dbUpdator.AddColumn("FavoriteGroupName");
-                dbUpdator.Execute();
+                dbUpdator.CheckVersion();
             }
 
             var items =
