@@ -131,6 +131,8 @@ namespace ValdeVex.Tests
             Assert.Equal(new float[] { 330 }, angles);
             Compass.FeedHeading(24);
             Assert.Equal(new float[] { 330, 336 }, angles);
+            // The map's direction is the reverse of that turn.
+            Assert.Equal(24, compass.AntiAngle);
 
             // Landscape turns the map a further quarter; without anti-wobble every reading counts.
             GlobalPhoneResource.PageOrientation = PageOrientation.LandscapeLeft;

@@ -218,6 +218,7 @@ namespace Elnodor.WindowsPhone.Device.Compass
                 if (tAngle >= TOLERABLY_ANGLE)
                 {
                     DestAngle = estimateAngle;
+                    AntiAngle = 360 - DestAngle;
                     shouldUpdateAngle = true;
                 }
                 else
@@ -243,6 +244,7 @@ namespace Elnodor.WindowsPhone.Device.Compass
                         if (m_averageAngle > SHOCK_ANGLE)
                         {
                             DestAngle = estimateAngle;
+                            AntiAngle = 360 - DestAngle;
                             shouldUpdateAngle = true;
                         }
                     }
