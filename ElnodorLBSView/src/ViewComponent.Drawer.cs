@@ -417,8 +417,9 @@ namespace Elnodor.LBS.View
 						item.CalculateViewMatrix(this.m_camerist);
 						item.Using = true;
 					}
-					UpdateViewDataLayerNumber();
 					m_viewData.AddRange(blockArray);
+					// Runs after AddRange so layer numbers of the held blocks are included.
+					UpdateViewDataLayerNumber();
 					m_needBlock = m_neededBlockIdList.Count != 0;
 					// 清除变化记录
 					m_blockChanged = false;
