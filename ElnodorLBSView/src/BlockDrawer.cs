@@ -46,6 +46,9 @@ namespace Elnodor.LBS.View
 
             LevelInfo p = TeleRule.Levels[m_camerist.Level];
 
+            // The screen outline below leaves the geo-coordinate projection set, so the blocks'
+            // perspective projection is set again every frame.
+            m_effect.Projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver2, (float)m_screen.AspectRatio, 1e-06f, 1e+06f);
             for (int i = 0; i < blocks.Length; i++)
             {
                 // All blocks reuse the same eight outline vertices; only the view matrix moves
